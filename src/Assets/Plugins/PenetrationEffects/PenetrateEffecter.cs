@@ -1,0 +1,13 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PenetrateEffecter : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

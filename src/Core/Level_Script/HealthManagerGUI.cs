@@ -1,0 +1,383 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class HealthManagerGUI : MonoBehaviour
+{
+    public AliceHealthManager healthManager;
+    public ThirdPersonController _thirdPersonController;
+    public Texture2D HeadHealthGUI;
+    public Texture2D BodyUHealthGUI;
+    public Texture2D BodyDHealthGUI;
+    public Texture2D ArmLHealthGUI;
+    public Texture2D ArmRHealthGUI;
+    public Texture2D LegLHealthGUI;
+    public Texture2D LegRHealthGUI;
+    public Texture2D BrainHealthGUI;
+    public Texture2D HeartHealthGUI;
+    public Texture2D ChestHealthGUI;
+    public Texture2D StomachHealthGUI;
+    public Texture2D UterusHealthGUI;
+    public Texture2D BleedLightGUI;
+    public Texture2D BleedMediumGUI;
+    public Texture2D BleedHeavyGUI;
+    public Texture2D concussionGUI;
+    public Texture2D hemorrhagicShockGUI;
+    public Texture2D noO2GUI;
+    public float defaultAlpha = 0.5f;
+    public Texture2D HeartGUI;
+    public Texture2D AcheEffect;
+    public GUITexture createdAcheEffect;
+    public float AcheEffectPower = 0.5f;
+    public Texture2D LOCEffect;
+    public GUITexture createdLOCEffect;
+    public float LOCEffectPower = 0.8f;
+    public MotionBlur tiredVisibleSim;
+    Color heartColor;
+    public Gradient healthColor;
+
+    public virtual void Awake()
+    {
+        if (! createdAcheEffect)
+            createdAcheEffect = ((GUITexture)( new GameObject("acheEffect", typeof(GUITexture)).GetComponent(typeof(GUITexture)) ));
+        if (createdAcheEffect)
+        {
+            createdAcheEffect.texture = AcheEffect;
+            createdAcheEffect.color = Color.red;
+            float tmp_ase0 = (float)0;
+            Color tmp_ase1 = createdAcheEffect.color;
+            tmp_ase1.a = tmp_ase0;
+            Color aseColor = tmp_ase1;
+            createdAcheEffect.color = aseColor;
+            createdAcheEffect.transform.position = new Vector3(0.5f, 0.5f, -1);
+        }
+        if (! createdLOCEffect)
+            createdLOCEffect = ((GUITexture)( new GameObject("locEffect", typeof(GUITexture)).GetComponent(typeof(GUITexture)) ));
+        if (createdLOCEffect)
+        {
+            createdLOCEffect.texture = LOCEffect;
+            createdLOCEffect.color = Color.black;
+            float tmp_lce0 = (float)0;
+            Color tmp_lce1 = createdLOCEffect.color;
+            tmp_lce1.a = tmp_lce0;
+            Color lceColor = tmp_lce1;
+            createdLOCEffect.color = lceColor;
+            createdLOCEffect.transform.position = new Vector3(0.5f, 0.5f, 0);
+        }
+    }
+
+    public virtual Color GetHealthColor(PartHelth partHealthData)
+    {
+        Color returnTemp = new Color();
+        if (GameManager.IsDifficultyReal())
+        {
+            returnTemp = healthColor.Evaluate(partHealthData.health / partHealthData.healthMax);
+            returnTemp.a = defaultAlpha;
+        }
+        else
+        {
+            if (partHealthData.state < PartBodyStat.Unrecoverable)
+            {
+                returnTemp = healthColor.Evaluate(partHealthData.health / partHealthData.healthMax);
+                returnTemp.a = defaultAlpha;
+            }
+            else
+                returnTemp = new Color(0.2f, 0.2f, 0.2f, defaultAlpha);
+        }
+        return returnTemp;
+    }
+
+    public virtual Color GetHealthColor(PartHelth partHealthDataA, PartHelth partHealthDataB)
+    {
+        if (partHealthDataA.state <= PartBodyStat.Unrecoverable && partHealthDataB.state <= PartBodyStat.Unrecoverable)
+            return GetHealthColor(partHealthDataA);
+        else
+            return new Color(0.2f, 0.2f, 0.2f, defaultAlpha);
+    }
+
+    private bool bloodLossEffecting = false;
+    private bool bloodLossStopping = false;
+    private float currentBLE = 0;
+    private float targetBLE = 0;
+    public float bloodLossEffectSpeed = 0.3f;
+    public float bloodLossEffectAccel = 0.3f;
+    private float currentBLEVelocity = 0;
+
+    public virtual IEnumerator BloodLossEffecter()
+    {
+        if (bloodLossEffecting)
+            yield break;
+        bloodLossEffecting = true;
+        StartCoroutine("StartRandomizer");
+        while (bloodLossEffecting && !(bloodLossStopping))
+        {
+            currentBLEVelocity = Mathf.MoveTowards(currentBLEVelocity, (targetBLE - currentBLE) * bloodLossEffectSpeed, bloodLossEffectAccel * Time.deltaTime);
+            currentBLE += currentBLEVelocity * Time.deltaTime;
+            yield return null;
+        }
+        while (currentBLE > 0)
+        {
+            currentBLEVelocity = Mathf.MoveTowards(currentBLEVelocity, -1 * bloodLossEffectSpeed, bloodLossEffectAccel * Time.deltaTime);
+            currentBLE += currentBLEVelocity * Time.deltaTime;
+        }
+        StopCoroutine("StartRandomizer");
+        bloodLossEffecting = false;
+        bloodLossStopping = false;
+        yield break;
+    }
+
+    public virtual IEnumerator StartRandomizer()
+    {
+        while (true)
+        {
+            yield return new WaitForSeconds( UnityEngine.Random.Range(1, 2) );
+            targetBLE = UnityEngine.Random.Range(0.17f, 0.25f) + UnityEngine.Random.Range(0.17f, 0.25f);
+        }
+    }
+
+    public virtual void GetPartHealthGUI(Rect r)
+    {
+        GUI.color = GetHealthColor(healthManager.entireHealthData.Head);
+        GUI.DrawTexture(r, HeadHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.BodyUp);
+        GUI.DrawTexture(r, BodyUHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.BodyDown);
+        GUI.DrawTexture(r, BodyDHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.ArmLeft);
+        GUI.DrawTexture(r, ArmLHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.ArmRight);
+        GUI.DrawTexture(r, ArmRHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.LegLeft, healthManager.entireHealthData.BodyDown);
+        GUI.DrawTexture(r, LegLHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.LegRight, healthManager.entireHealthData.BodyDown);
+        GUI.DrawTexture(r, LegRHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.Stomach);
+        GUI.DrawTexture(r, StomachHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.Uterus);
+        GUI.DrawTexture(r, UterusHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.Brain);
+        GUI.DrawTexture(r, BrainHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.Chest);
+        GUI.DrawTexture(r, ChestHealthGUI, ScaleMode.ScaleToFit, true);
+        GUI.color = GetHealthColor(healthManager.entireHealthData.Heart);
+        GUI.DrawTexture(r, HeartHealthGUI, ScaleMode.ScaleToFit, true);
+    }
+    
+    public virtual void GetHealthStateList(GUIStyle s)
+    {
+        if (healthManager.heartBeatStop)
+        {
+            GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=red>", Trang.Localize("StopHeartBeat")), "</color>"), s, GUILayout.ExpandHeight(false));
+        }
+        else if (healthManager.stopBreath)
+        {
+            GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=red>", Trang.Localize("StopBreath")), "</color>"), s, GUILayout.ExpandHeight(false));
+        }
+        else if (healthManager.hemorrhagicShock)
+        {
+            GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=yellow>", Trang.Localize("HemorrhagicShock")), "</color>"), s, GUILayout.ExpandHeight(false));
+        }
+        GUILayout.Label(Trang.Localize("Head"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.Head, s);
+        GUILayout.Label(Trang.Localize("BodyUp"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.BodyUp, s);
+        GUILayout.Label(Trang.Localize("BodyDown"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.BodyDown, s);
+        GUILayout.Label(Trang.Localize("ArmLeft"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.ArmLeft, s);
+        GUILayout.Label(Trang.Localize("ArmRight"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.ArmRight, s);
+        GUILayout.Label(Trang.Localize("LegLeft"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.LegLeft, s);
+        GUILayout.Label(Trang.Localize("LegRight"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.LegRight, s);
+        GUILayout.Label(Trang.Localize("Brain"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.Brain, s);
+        GUILayout.Label(Trang.Localize("Chest"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.Chest, s);
+        GUILayout.Label(Trang.Localize("Heart"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.Heart, s);
+        GUILayout.Label(Trang.Localize("Stomach"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.Stomach, s);
+        GUILayout.Label(Trang.Localize("Uterus"), s, GUILayout.ExpandHeight(false));
+        GetHealthState(healthManager.entireHealthData.Uterus, s);
+    }
+
+    public virtual void GetHealthState(PartHelth part, GUIStyle s)
+    {
+        if (part.state < PartBodyStat.Unfunctional && !(part.nowBleeding >= 0.1f))
+            GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=green>", Trang.Localize("AllGreen")), "</color>"), s, GUILayout.ExpandHeight(false));
+        if (GameManager.IsDifficultyReal())
+        {
+            if (part.state >= PartBodyStat.Unfunctional) 
+            {
+                GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=red>", Trang.Localize("PartUnfunctional")), "</color>"), s, GUILayout.ExpandHeight(false));
+            }
+            else if (part.state > PartBodyStat.Unrecoverable)
+            {
+                GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=red>", Trang.Localize("PartBroken")), "</color>"), s, GUILayout.ExpandHeight(false));
+                return; 
+            }
+        } 
+        else 
+        { 
+            if (part.state == PartBodyStat.Unfunctional) 
+            { 
+                GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=yellow>", Trang.Localize("PartUnfunctional")), "</color>"), s, GUILayout.ExpandHeight(false));
+            }
+            else if (part.state == PartBodyStat.Unrecoverable)
+            {
+                GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=red>", Trang.Localize("PartUnrecoverable")), "</color>"), s, GUILayout.ExpandHeight(false));
+            }
+            else if (part.state > PartBodyStat.Unrecoverable)
+            { 
+                GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=red>", Trang.Localize("PartBroken")), "</color>"), s, GUILayout.ExpandHeight(false));
+                return; 
+            }
+        }
+        if (part.nowBleeding > 0.5f)
+            GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=red>", Trang.Localize("DeadlyBleeding")), "</color>"), s, GUILayout.ExpandHeight(false));
+        else if (part.nowBleeding > 0.25f)
+            GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=yellow>", Trang.Localize("HeavyBleeding")), "</color>"), s, GUILayout.ExpandHeight(false));
+        else if (part.nowBleeding > 0.1f)
+            GUILayout.Label(RuntimeServices.op_Addition(" ", Trang.Localize("LightBleeding")), s, GUILayout.ExpandHeight(false));
+    }
+
+    public virtual float GetHeartBeatRPM()
+    {
+        return Mathf.Round(healthManager.heartBeatRPM * healthManager.heartBeat);
+    }
+
+    public virtual float GetBloodPressureHigh()
+    {
+        return Mathf.Round(healthManager.bloodPressureHigh * GetBloodPressure());
+    }
+    
+    public virtual float GetBloodPressureLow()
+    {
+
+        return Mathf.Round(healthManager.bloodPressureLow * GetBloodPressure());
+    }
+
+    public virtual float GetBloodPressure()
+    {
+        return healthManager.heartBeat * ((healthManager.bloodAmount * 0.5f) + 0.5f);
+    }
+
+    public virtual void Update()
+    {
+        if (healthManager.bloodLossStrength > 0)
+        {
+            if (! bloodLossEffecting)
+                StartCoroutine( BloodLossEffecter() );
+        }
+        else
+        {
+            if (bloodLossEffecting)
+                bloodLossStopping = true;
+        }
+        if (GameManager.effectForceOff)
+        {
+            Color tmp_upd0 = createdAcheEffect.color;
+            tmp_upd0.a = 0;
+            createdAcheEffect.color = tmp_upd0;
+            Color tmp_upd1 = createdLOCEffect.color;
+            tmp_upd1.a = 0;
+            createdLOCEffect.color = tmp_upd1;
+            tiredVisibleSim.blurAmount = 0;
+        }
+        else
+        {
+            if (createdAcheEffect)
+            {
+                Color tmp_upd2 = createdAcheEffect.color;
+                tmp_upd2.a = healthManager.ahceAlpha * AcheEffectPower;
+                createdAcheEffect.color = tmp_upd2;
+            }
+            if (createdLOCEffect)
+            {
+                Color tmp_upd3 = createdLOCEffect.color;
+                tmp_upd3.a = healthManager.bloodLossStrength * currentBLE * LOCEffectPower;
+                createdLOCEffect.color = tmp_upd3;
+            }
+            tiredVisibleSim.blurAmount = healthManager.currentBlurAmount;
+        }
+        tiredVisibleSim.enabled = !(tiredVisibleSim.blurAmount == 0);
+    }
+
+    public virtual void DrawHud()
+    {
+        GUI.color = Color.white;
+        Rect r = new Rect(Screen.width / 100, Screen.height - Screen.width / 9, Screen.width / 10, Screen.width / 10);
+        GetPartHealthGUI(r);
+        if (!(healthManager.heartBeatStop))
+        {
+            heartColor.r = healthManager.bloodAmount;
+            heartColor.a = healthManager.heartBeatGraph.Evaluate(healthManager.heartTime) * defaultAlpha;
+        }
+        else
+        {
+            heartColor.a = healthManager.heartBeatGraph.Evaluate(0) * defaultAlpha;
+        }
+        GUI.color = heartColor;
+        GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15, Screen.height - Screen.width / 13, Screen.width / 40, Screen.width / 40), HeartGUI, ScaleMode.StretchToFill, true, 10f);
+        if ((healthManager.bloodLoss > 0.5f))
+        {
+            GUI.color = Color.red;
+            float tmp_gui0 = (float)defaultAlpha;
+            Color tmp_gui1 = GUI.color;
+            tmp_gui1.a = tmp_gui0;
+            Color guiColor = tmp_gui1;
+            GUI.color = guiColor;
+            GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15, Screen.height - Screen.width / 20, Screen.width / 40, Screen.width / 40), BleedHeavyGUI, ScaleMode.StretchToFill, true, 10f);
+        }
+        else if ((healthManager.bloodLoss > 0.3f))
+        {
+            GUI.color = Color.red;
+            float tmp_gui2 = (float)defaultAlpha;
+            Color tmp_gui3 = GUI.color;
+            tmp_gui3.a = tmp_gui2;
+            Color guiColor2 = tmp_gui3;
+            GUI.color = guiColor2;
+            GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15, Screen.height - Screen.width / 20, Screen.width / 40, Screen.width / 40), BleedMediumGUI, ScaleMode.StretchToFill, true, 10f);
+        }
+        else if ((healthManager.bloodLoss > 0.1f))
+        {
+            GUI.color = Color.red;
+            float tmp_gui4 = (float)defaultAlpha;
+            Color tmp_gui5 = GUI.color;
+            tmp_gui5.a = tmp_gui4;
+            Color guiColor3 = tmp_gui5;
+            GUI.color = guiColor3;
+            GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15, Screen.height - Screen.width / 20, Screen.width / 40, Screen.width / 40), BleedLightGUI, ScaleMode.StretchToFill, true, 10f);
+        }
+        var indexRangeBase = Screen.width / 25;
+        GUI.color = Color.white;
+        float tmp_gui6 = (float)defaultAlpha;
+        Color tmp_gui7 = GUI.color;
+        tmp_gui7.a = tmp_gui6;
+        Color guiColor4 = tmp_gui7;
+        GUI.color = guiColor4;
+        if (healthManager.noO2)
+        {
+            GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15 + indexRangeBase, Screen.height - Screen.width / 20, Screen.width / 30, Screen.width / 30), noO2GUI, ScaleMode.StretchToFill, true, 10f);
+            indexRangeBase += Screen.width / 25;
+        }
+        if (healthManager.hemorrhagicShock)
+        {
+            GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15 + indexRangeBase, Screen.height - Screen.width / 20, Screen.width / 30, Screen.width / 30), hemorrhagicShockGUI, ScaleMode.StretchToFill, true, 10f);
+            indexRangeBase += Screen.width / 25;
+        }
+        if (healthManager.concussion)
+        {
+            GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15 + indexRangeBase, Screen.height - Screen.width / 20, Screen.width / 30, Screen.width / 30), concussionGUI, ScaleMode.StretchToFill, true, 10f);
+            indexRangeBase += Screen.width / 25;
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class EffectData {
+	public string name;
+	public GameObject @object;
+}
+
+[Serializable]
+public class EffectSwitcher : MonoBehaviour {
+	public EffectData[] Effects;
+
+	public void SetEffect (string nam) {
+		var effectData = Effects;
+		
+		foreach (EffectData dat in effectData) {
+			EffectData effect = dat;
+			effect.@object.SetActive( false );
+		}
+			
+		for ( int i = 0; i < effectData.Length; i++ )
+			effectData[i].@object.SetActive (effectData[i].name == nam);
+	}
+
+	public void OnDisable () {
+		var effectData = Effects;
+		
+		for ( int i = 0; i < effectData.Length; i++ ) {
+			effectData[i].@object.BroadcastMessage( "DeactivateEffects", SendMessageOptions.DontRequireReceiver );
+			effectData[i].@object.SetActive( false );
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class PlayTimeCounter : MonoBehaviour
+{
+	public virtual void OnDestroy()
+	{
+		GameManager.PlayTime += Time.timeSinceLevelLoad;
+	}
+	
+	public virtual void SaveAll(int slotnum)
+	{
+		string slot = slotnum.ToString();
+		GameManager.PlayTime += Time.timeSinceLevelLoad;
+		PlayerPrefs.SetFloat("Slot" + slot + "_" + "PlayTime", GameManager.PlayTime);
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Door : MonoBehaviour
+{
+
+	public virtual void  Start (){
+
+	}
+	
+	public virtual void  OnCollisionEnter (){
+		if (enabled)
+		SendMessageUpwards("StopIt");
+	}
+}
