@@ -1,0 +1,81 @@
+// Stand-in for Unity's navigation data (UnityEngine): NavMesh queries on an open plane (a sample is the point itself, a path its two ends,
+// nothing blocks a ray), NavMeshPath, NavMeshHit, OffMeshLink and its data, NavMeshObstacle, OcclusionPortal and the navigation enums.
+namespace UnityEngine
+{
+	public static class NavMesh
+	{
+		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int allowedMask)
+		{
+			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = allowedMask, hit = true };
+			return true;
+		}
+		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int passableMask, NavMeshPath path)
+		{
+			path.Set(sourcePosition, targetPosition);
+			return true;
+		}
+		public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int passableMask)
+		{
+			hit = new NavMeshHit { position = targetPosition, distance = Vector3.Distance(sourcePosition, targetPosition), mask = passableMask };
+			return false;
+		}
+	}
+
+	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+	public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
+	public enum OffMeshLinkType { LinkTypeManual, LinkTypeDropDown, LinkTypeJumpAcross }
+
+	public sealed class NavMeshPath
+	{
+		Vector3[] m_Corners = new Vector3[0];
+		NavMeshPathStatus m_Status = NavMeshPathStatus.PathInvalid;
+
+		public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
+		public NavMeshPathStatus status { get { return m_Status; } }
+		public void ClearCorners() { m_Corners = new Vector3[0]; m_Status = NavMeshPathStatus.PathInvalid; }
+		internal void Set(Vector3 from, Vector3 to) { m_Corners = new[] { from, to }; m_Status = NavMeshPathStatus.PathComplete; }
+	}
+
+	public struct NavMeshHit
+	{
+		public Vector3 position { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public int mask { get; set; }
+		public bool hit { get; set; }
+	}
+
+	public struct OffMeshLinkData
+	{
+		bool m_Valid, m_Activated;
+		OffMeshLinkType m_LinkType;
+		Vector3 m_StartPos, m_EndPos;
+		OffMeshLink m_Link;
+
+		internal OffMeshLinkData(OffMeshLink link, Vector3 startPos, Vector3 endPos)
+		{
+			m_Valid = true; m_Activated = link.activated; m_LinkType = OffMeshLinkType.LinkTypeManual;
+			m_StartPos = startPos; m_EndPos = endPos; m_Link = link;
+		}
+
+		public bool valid { get { return m_Valid; } }
+		public bool activated { get { return m_Activated; } }
+		public OffMeshLinkType linkType { get { return m_LinkType; } }
+		public Vector3 startPos { get { return m_StartPos; } }
+		public Vector3 endPos { get { return m_EndPos; } }
+		public OffMeshLink offMeshLink { get { return m_Link; } }
+	}
+
+	public sealed class OffMeshLink : Component
+	{
+		public bool activated = true, biDirectional = true;
+		public Transform startTransform, endTransform;
+	}
+
+	public sealed class NavMeshObstacle : Behaviour { }
+
+	public sealed class OcclusionPortal : Component
+	{
+		public bool open = true;
+	}
+}
