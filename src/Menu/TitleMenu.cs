@@ -419,6 +419,7 @@ public class TitleMenu : MonoBehaviour{
 					menuState = States.Top;
 					currentSingleMission.difficulty = selectDifficulty;
 					GameManager.currentSingleMission = currentSingleMission;
+					GameManager.MapSeed = GameManager.currentSingleMission.mapSeed;
 					StartCoroutine( levelLoader.LoadToNextLevel(GameManager.currentSingleMission.targetLevel,false) );
 				}
 				
@@ -439,6 +440,7 @@ public class TitleMenu : MonoBehaviour{
 				foreach(FieldSaveData i2 in GameManager.saveDatas){
 					if(GUILayout.Button(i2.GetDataLabel(),GUILayout.Height(Screen.height/14))){
 						GameManager.currentSingleMission = new FieldSaveData(i2);
+						GameManager.MapSeed = GameManager.currentSingleMission.mapSeed;
 						StartCoroutine( levelLoader.LoadToNextLevel(GameManager.currentSingleMission.targetLevel,false) );
 					}
 				}
@@ -493,6 +495,7 @@ public class TitleMenu : MonoBehaviour{
 					menuState = States.Top;
 					currentSingleMission.difficulty = selectDifficulty;
 					GameManager.currentSingleMission = currentSingleMission;
+					GameManager.MapSeed = GameManager.currentSingleMission.mapSeed;
 					StartCoroutine( levelLoader.LoadToNextLevel(GameManager.currentSingleMission.targetLevel,false) );
 				}
 				

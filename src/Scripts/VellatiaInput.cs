@@ -26,7 +26,7 @@ public class VellatiaInput : MonoBehaviour {
     public static bool useJoystick;
 
     public void  Awake (){
-        defaultkeyDatasStatic = defaultkeyDatas.Clone() as keydata[];
+        defaultkeyDatasStatic = defaultkeyDatas.Select(k => k.Copy()).ToArray();
 		LoadData();
 		print("Vellatia Input Loaded!");
     }
@@ -40,14 +40,14 @@ public class VellatiaInput : MonoBehaviour {
 	public static void LoadDefault (){
 		keyDatas = new Hashtable();
 		foreach(keydata k in defaultkeyDatasStatic){
-			keyDatas.Add(k.name ,k);
+			keyDatas.Add(k.name ,k.Copy());
 		}
 	}
 	public static void LoadData (){
 		if(LoadUserData()){
 			UpdateBinds(userDatas);
 		}else{
-			userDatas =  defaultkeyDatasStatic.Clone() as keydata[];
+			userDatas =  defaultkeyDatasStatic.Select(k => k.Copy()).ToArray();
 			UpdateBinds(userDatas);
 		}
 	}

@@ -53,6 +53,10 @@ public class FieldSaveData : FieldData{
 		this.fileName = t.fileName;
 		this.playTime = t.playTime;
 		this.initialized = t.initialized;
+		this.difficulty = t.difficulty;
+		this.Objects = t.Objects;
+		this.Squads = t.Squads;
+		this.Soldiers = t.Soldiers;
 	}
 
 	public FieldSaveData(FieldData t){
@@ -60,6 +64,9 @@ public class FieldSaveData : FieldData{
 		this.missionTitle = t.missionTitle;
 		this.missionDiscript = t.missionDiscript;
 		this.initialized = t.initialized;
+		this.Objects = t.Objects;
+		this.Squads = t.Squads;
+		this.Soldiers = t.Soldiers;
 	}
 
 	public virtual string GetDataLabel(){

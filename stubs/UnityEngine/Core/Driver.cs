@@ -40,6 +40,9 @@ namespace UnityEngine
 			finally { Engine.buildingAsset = false; }
 		}
 
+		// A text or binary asset, as the inspector hands a scene its TextAssets.
+		public static TextAsset MakeTextAsset(string name, byte[] bytes) { return new TextAsset(name, bytes); }
+
 		internal static void Print(string line)
 		{
 			Log.Add(line);

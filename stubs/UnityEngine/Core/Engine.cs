@@ -34,15 +34,18 @@ namespace UnityEngine
 			foreach (Transform c in go.transform.children) MakeAsset(c.gameObject);
 		}
 
+		// While a scene is being built, its objects wake only once the whole scene is there, as Unity loads a scene.
+		static bool building;
+
 		internal static void ComponentAdded(Component c)
 		{
-			if (c.gameObject.activeInHierarchy) Wake(c);
+			if (!building && c.gameObject.activeInHierarchy) Wake(c);
 		}
 
 		static void Wake(Component c)
 		{
-			if (c.destroyed) return;
-			if (awoken.Add(c)) Messages.CallIfExists(c, "Awake");
+			if (c.destroyed || !awoken.Add(c)) return;
+			Messages.CallIfExists(c, "Awake");
 			if (!(c is Behaviour) || ((Behaviour)c).enabled && !c.destroyed) Enable(c, true);
 		}
 
@@ -54,18 +57,22 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(Behaviour b, bool on)
 		{
+			if (building) return;
 			if (!awoken.Contains(b)) { if (on) Wake(b); return; }
 			Enable(b, on);
 		}
 
 		internal static void ActivationChanged(GameObject go, bool on)
 		{
+			if (building) return;
 			foreach (Component c in go.Descendants(true).ToArray())
 			{
 				if (c.gameObject.isAsset) continue;
 				if (on)
 				{
-					if (c.gameObject.activeInHierarchy) Wake(c);
+					if (!c.gameObject.activeInHierarchy) continue;
+					if (!awoken.Contains(c)) Wake(c);
+					else if (!(c is Behaviour) || ((Behaviour)c).enabled) Enable(c, true);
 				}
 				else if (awoken.Contains(c) && c is Behaviour && ((Behaviour)c).enabled)
 				{
@@ -183,7 +190,12 @@ namespace UnityEngine
 			toDestroy.RemoveAll(d => d.Key.destroyed);
 			loadedLevelName = name; loadedLevel = index;
 			Time.LevelLoaded();
-			scenes[index].Value();
+			building = true;
+			try { scenes[index].Value(); }
+			finally { building = false; }
+			foreach (GameObject go in scene.ToArray())
+				if (!go.destroyed && go.activeInHierarchy)
+					foreach (Component c in go.components.ToArray()) Wake(c);
 			foreach (Component c in Live()) if (c is MonoBehaviour) Messages.CallIfExists(c, "OnLevelWasLoaded", index);
 		}
 

@@ -3,12 +3,12 @@ using UnityEngine;
 [System.Serializable]
 public class AdvancedBulletDamage: BulletDamage
 {
-    public override void OnJointBreak()
+    public virtual void OnJointBreak()
     {
         var dat = new PartDamage(thisPart, 0, 0, Vector3.zero, DamageType.Melee, false);
     }
 
-    public override void OnCollisionEnter(Collision collision)
+    public virtual void OnCollisionEnter(Collision collision)
     {
         float dmg = 0;
         PartDamage dat = null;

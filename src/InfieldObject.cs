@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+/**
+ * フィールドにある物一つのデータ (FieldData.Objects)
+ */
+[Serializable]
+public class InfieldObject
+{
+}

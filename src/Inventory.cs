@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Inventory : MonoBehaviour
+{
+	[System.NonSerialized]
+	public static bool gearing;
+}
