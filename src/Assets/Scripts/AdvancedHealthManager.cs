@@ -30,7 +30,7 @@ public class AdvancedHealthManager : HealthManager
 	public death_ragdoll ragdoller;
 	bool deadlyAche;
 
-	public override IEnumerator Start()
+	public new virtual IEnumerator Start()
 	{
 		if (GameManager.IsDifficultyReal())
 		{
@@ -145,7 +145,7 @@ public class AdvancedHealthManager : HealthManager
 		}
 		entireHealthData.UpdateBleedingAll(bloodGain, 0.8f);
 		bloodLoss = Mathf.Clamp01(entireHealthData.GetAllBleeding());
-		bloodAmount = Mathf.Clamp01(bloodAmount + bloodLoss * Time.deltaTime);
+		bloodAmount = Mathf.Clamp01(bloodAmount - bloodLoss * Time.deltaTime);
 		if (bloodLoss > 0.5f)
 		{ 
 			heavyBleedTime += Time.deltaTime * bloodLoss;

@@ -121,6 +121,7 @@ public class HealthManagerGUI : MonoBehaviour
         {
             currentBLEVelocity = Mathf.MoveTowards(currentBLEVelocity, -1 * bloodLossEffectSpeed, bloodLossEffectAccel * Time.deltaTime);
             currentBLE += currentBLEVelocity * Time.deltaTime;
+            yield return null;
         }
         StopCoroutine("StartRandomizer");
         bloodLossEffecting = false;
@@ -211,7 +212,7 @@ public class HealthManagerGUI : MonoBehaviour
             GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=green>", Trang.Localize("AllGreen")), "</color>"), s, GUILayout.ExpandHeight(false));
         if (GameManager.IsDifficultyReal())
         {
-            if (part.state >= PartBodyStat.Unfunctional) 
+            if (part.state >= PartBodyStat.Unfunctional && part.state <= PartBodyStat.Unrecoverable) 
             {
                 GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" <color=red>", Trang.Localize("PartUnfunctional")), "</color>"), s, GUILayout.ExpandHeight(false));
             }

@@ -49,7 +49,7 @@ namespace UnityEngine
 		public static bool CanStreamedLevelBeLoaded(string levelName) { return Engine.LevelIndex(levelName) >= 0; }
 		public static float GetStreamProgressForLevel(string levelName) { return Engine.LevelIndex(levelName) >= 0 ? 1f : 0f; }
 		public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
-		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+		public static void OpenURL(string url) { Driver.Print("OpenURL: " + url); }
 		public static void CaptureScreenshot(string filename)
 		{
 			string path = Path.IsPathRooted(filename) ? filename : Path.Combine(Directory.GetCurrentDirectory(), filename);

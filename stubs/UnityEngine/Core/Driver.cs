@@ -32,6 +32,13 @@ namespace UnityEngine
 			for (int i = 0; i < count && !Application.quitRequested; i++) Engine.Frame();
 		}
 
+		// Ends the run as Application.Quit does.
+		public static void Quit()
+		{
+			Application.quitRequested = true;
+			Engine.Shutdown();
+		}
+
 		// A prefab: an object that is not in the scene and gets no messages until it is instantiated.
 		public static GameObject Prefab(string name, params Type[] components)
 		{

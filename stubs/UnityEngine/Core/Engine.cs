@@ -177,6 +177,14 @@ namespace UnityEngine
 				if (op.progress >= 0.9f && op.allowSceneActivation) { pendingAsync = null; LoadNow(op.level); op.progress = 1f; op.isDone = true; }
 			}
 			if (pendingLevel != null) { string l = pendingLevel; pendingLevel = null; LoadNow(l); }
+			if (Application.quitRequested) Shutdown();
+		}
+
+		// Quitting: every script hears OnApplicationQuit, then every object is destroyed.
+		internal static void Shutdown()
+		{
+			foreach (Component c in Live()) if (c is MonoBehaviour) Messages.CallIfExists(c, "OnApplicationQuit");
+			foreach (GameObject go in scene.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 		}
 
 		internal static int LevelIndex(string name) { return scenes.FindIndex(s => s.Key == name); }

@@ -995,7 +995,7 @@ public class AliceHealthManager : HealthManager
 
     public override bool HasUnderBody()
     {
-        return entireHealthData.BodyDown.state != PartBodyStat.Broken;
+        return !entireHealthData.BodyDown.IsBroken();
     }
 
     public override void HearBlastSound(float level)
@@ -1005,8 +1005,8 @@ public class AliceHealthManager : HealthManager
 
     public override bool CanStand()
     {
-        return OneLegAlive() && entireHealthData.LegLeft.state != PartBodyStat.Broken &&
-            entireHealthData.LegRight.state != PartBodyStat.Broken && entireHealthData.BodyDown.state == PartBodyStat.NoProblem;
+        return OneLegAlive() && !entireHealthData.LegLeft.IsBroken() &&
+            !entireHealthData.LegRight.IsBroken() && entireHealthData.BodyDown.state == PartBodyStat.NoProblem;
     }
 
     public override bool CanFreeLook()

@@ -295,14 +295,14 @@ public class OptionManager : MonoBehaviour {
                     this.KeyAssembleNegGUI(VellatiaInput.GetKeyData("MoveX"), "MoveLeft");
                     this.KeyAssembleGUI(VellatiaInput.GetKeyData("ViewY"), "LookUp");
                     this.KeyAssembleNegGUI(VellatiaInput.GetKeyData("ViewY"), "LookDown");
-                    this.KeyAssembleGUI(VellatiaInput.GetKeyData("ViewX"), "LookLeft");
-                    this.KeyAssembleNegGUI(VellatiaInput.GetKeyData("ViewX"), "LookRight");
+                    this.KeyAssembleGUI(VellatiaInput.GetKeyData("ViewX"), "LookRight");
+                    this.KeyAssembleNegGUI(VellatiaInput.GetKeyData("ViewX"), "LookLeft");
                     this.KeyAssembleGUI(VellatiaInput.GetKeyData("MenuEnter"), "MenuEnter");
                     this.KeyAssembleGUI(VellatiaInput.GetKeyData("MenuBack"), "MenuCancel");
                     this.KeyAssembleGUI(VellatiaInput.GetKeyData("MenuY"), "MenuUp");
                     this.KeyAssembleNegGUI(VellatiaInput.GetKeyData("MenuY"), "MenuDown");
-                    this.KeyAssembleGUI(VellatiaInput.GetKeyData("MenuX"), "MenuLeft");
-                    this.KeyAssembleNegGUI(VellatiaInput.GetKeyData("MenuX"), "MenuRight");
+                    this.KeyAssembleGUI(VellatiaInput.GetKeyData("MenuX"), "MenuRight");
+                    this.KeyAssembleNegGUI(VellatiaInput.GetKeyData("MenuX"), "MenuLeft");
                     this.KeyAssembleGUI(VellatiaInput.GetKeyData("Pause"), "GamePause");
                     this.KeyAssembleGUI(VellatiaInput.GetKeyData("FreeLook"), "FreeLook");
                     this.KeyAssembleGUI(VellatiaInput.GetKeyData("SwitchMainWeapon"), "SwitchMainWeapon");
@@ -720,6 +720,7 @@ public class OptionManager : MonoBehaviour {
         if (SSAA) {
             if (this.SelectedAntialiasing > 0) {
                 SSAA.mode = (AAMode) Enum.Parse(typeof(AAMode), this.AntialiasingList[this.SelectedAntialiasing]);
+                SSAA.enabled = true;
             } else {
                 SSAA.enabled = false;
             }

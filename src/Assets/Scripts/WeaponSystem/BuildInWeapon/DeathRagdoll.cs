@@ -78,7 +78,7 @@ public class death_ragdoll : FPSComponent
 	}
 
 	//Call it when you want to start death_ragdoll
-	void StartRagdoll ()
+	public virtual void StartRagdoll ()
 	{
 		if (ragdolling)
 			return;
@@ -141,7 +141,7 @@ public class death_ragdoll : FPSComponent
 		CrossFadeRagdoll(0.3f);
 	}
 	
-	void CrossFadeRagdoll (float fadeTime)
+	public virtual void CrossFadeRagdoll (float fadeTime)
 	{
 		if (rootRigid.transform.forward.y < 0)
 			StartCoroutine(CrossFadeRagdoll(recoverAnimationsDown,fadeTime));

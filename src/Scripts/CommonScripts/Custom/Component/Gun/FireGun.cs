@@ -249,6 +249,7 @@ public class FireGun : FPSComponent
 		thisIsActivatedByPlayer = f.isPlayer;
 		LaserEffect.SetBool(thisIsActivatedByPlayer);
 		_bulletData.bulletShooter = f;
+		if (thisIsActivatedByPlayer) _bulletData.SetIsPlayer(); else _bulletData.DeleteIsPlayer();
 	}
 
 	public override void OnObjectCargo(int bringerIndex)
