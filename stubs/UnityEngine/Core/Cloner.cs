@@ -92,6 +92,30 @@ namespace UnityEngine
 				}
 		}
 
+		// As Unity's serializer does for a new script: serialized fields left null get an empty string, array or list,
+		// or a new instance of their [Serializable] class.
+		internal static void FillDefaults(object o, int depth)
+		{
+			if (depth > 7 || Builtin(o.GetType())) return;
+			for (Type t = o.GetType(); t != null && t != typeof(object) && !Builtin(t); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Flags))
+				{
+					if (!f.IsPublic || f.IsInitOnly || f.IsNotSerialized) continue;
+					Type ft = f.FieldType;
+					object v = f.GetValue(o);
+					bool plainClass = ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !Builtin(ft);
+					if (v == null)
+					{
+						if (ft == typeof(string)) v = "";
+						else if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft)) v = Array.CreateInstance(ft.GetElementType(), 0);
+						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft)) v = Activator.CreateInstance(ft);
+						else if (plainClass && ft.GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(ft);
+						if (v != null) f.SetValue(o, v);
+					}
+					if (v != null && plainClass && !(v is string)) FillDefaults(v, depth + 1);
+				}
+		}
+
 		static bool Serializable(Type t)
 		{
 			if (t.IsArray) return Serializable(t.GetElementType());

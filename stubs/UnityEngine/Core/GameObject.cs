@@ -43,6 +43,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Cloner.FillDefaults(c, 0);
 			c.gameObject = this;
 			components.Add(c);
 			if (!isAsset) Engine.ComponentAdded(c);

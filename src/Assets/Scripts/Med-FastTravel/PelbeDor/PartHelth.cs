@@ -18,8 +18,8 @@ public class PartHelth
     public float timeBloodLossMax;
     public float suddenBloodLossMin;
     public float suddenBloodLossMax;
-    public BleedEffectData bleed = new BleedEffectData();
-    public BleedEffectData bleedWhenBroke = new BleedEffectData();
+    public BleedEffectData bleed;
+    public BleedEffectData bleedWhenBroke;
     public bool damaging;
     public PartBodyStat state;
 
@@ -157,7 +157,7 @@ public class PartHelth
 public class PartHelthData : PartHelth
 {
 
-    public Collider[] cols = new Collider[0];
+    public Collider[] cols;
     public Joint joint;
 
     public float BreakDamage = -100;
