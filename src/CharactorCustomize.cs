@@ -531,7 +531,7 @@ public class CharactorCustomize : MonoBehaviour
     public virtual void CharactorCustomizedPart()
     {
         var n = 0;
-        var partDataArray = (partData[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(partData), (partData[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(partData), (partData[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(partData), (partData[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(partData), (partData[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(partData), (partData[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(partData), Face, frontHairs)), sideHairs)), rearHairs)), tops)), pants)), shoes));
+        var partDataArray = GetAllPartData();
         for (var length = partDataArray.Length; n < length; n++)
         {
             partDataArray[n].HidePart();
@@ -539,11 +539,13 @@ public class CharactorCustomize : MonoBehaviour
         playerAvater.face = SetPart(Face, playerAvater.face);
         playerAvater.frontHair = SetPart(frontHairs, playerAvater.frontHair);
         playerAvater.sideHair = SetPart(sideHairs, playerAvater.sideHair);
+        playerAvater.rearHair = SetPart(rearHairs, playerAvater.rearHair);
         playerAvater.top.type = SetPart(tops, playerAvater.top.type);
         playerAvater.pants.type = SetPart(pants, playerAvater.pants.type);
         playerAvater.topsInner.type = SetPart(topsInner, playerAvater.topsInner.type);
         playerAvater.pantsInner.type = SetPart(pantsInner, playerAvater.pantsInner.type);
         playerAvater.shoes.type = SetPart(shoes, playerAvater.shoes.type);
+        playerAvater.socks.type = SetPart(socks, playerAvater.socks.type);
         if (Face[playerAvater.face].targetMaterials != null)
         {
             FaceMat = Face[playerAvater.face].targetMaterials;

@@ -41,7 +41,7 @@ public class DynamicFieldManager : MonoBehaviour
 					if ((bool)(UnityEngine.Object)gameObject3)
 					{
 						Weapon weapon = (Weapon)gameObject3.GetComponent(typeof(Weapon));
-						player.BroadcastMessage("GrabWeapon", gameObject3);
+						player.BroadcastMessage("GrabWeapon", weapon);
 						gameObject3.BroadcastMessage("ReadyNow");
 					}
 					gameObject2 = gameObject3;

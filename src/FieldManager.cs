@@ -20,6 +20,17 @@ public class FieldManager : MonoBehaviour
 	}
 
 	/**
+	 * FieldObjectsがFieldMasterに送る物の登録 ("AddObject")。保存される物に加える
+	 */
+	public virtual void AddObject(InfieldObject obj)
+	{
+		InfieldObject[] added = new InfieldObject[Objects.Length + 1];
+		Objects.CopyTo(added, 0);
+		added[Objects.Length] = obj;
+		Objects = added;
+	}
+
+	/**
 	 * 今のフィールドの状態 (兵士、分隊、物) をFieldDataにする
 	 */
 	public virtual FieldData SaveAll()

@@ -508,7 +508,7 @@ public class WeaponController  : MonoBehaviour {
 	}
 	
 	public void FullAutoReload(){
-		BroadcastMessage("WeaponAutoReload",SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage("WeaponAutoReload",((FPSRoleManager)transform.root.GetComponent(typeof(FPSRoleManager))).GetUsingWepMag(),SendMessageOptions.DontRequireReceiver);
 	}
 	
 	public void MagazineTap   (){

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /**
  * 兵士のAI (Soldier.aiScript)。キャラクターのルートにFPSRoleManagerと一緒につける
- * 知覚は簡易版: 視覚は目からの視野角・距離・Linecast、聴覚は距離
+ * 知覚: 視覚は目からの視野角・距離・視線(Linecast)、聴覚は目標の出している音(AISound.GetCurrentNoise)
  */
 [System.Serializable]
 public class CompanionAI : MonoBehaviour
@@ -11,8 +11,6 @@ public class CompanionAI : MonoBehaviour
 	public float viewAngle = 120f;
 	// 見える距離
 	public float viewDistance = 100f;
-	// 聞こえる距離
-	public float hearingDistance = 30f;
 	// 視線を遮るレイヤー
 	public LayerMask sightMask = Physics.DefaultRaycastLayers;
 	// この速さより速ければ移動中
@@ -29,7 +27,10 @@ public class CompanionAI : MonoBehaviour
 	 */
 	public virtual bool CanChangeAIStat()
 	{
-		return this.enabled && this.gameObject.activeInHierarchy;
+		if ( !this.enabled || !this.gameObject.activeInHierarchy ) return false;
+		FPSRoleManager roler = this.GetRoler();
+		if ( roler && ( roler.IsDead() || roler.isCaptured ) ) return false;
+		return true;
 	}
 
 	/**
@@ -37,6 +38,9 @@ public class CompanionAI : MonoBehaviour
 	 */
 	public virtual bool IsMoving()
 	{
+		// 移動命令を実行中 (ドアの前で待っている間も)
+		NaviMeshMover mover = (NaviMeshMover)this.GetComponent( typeof( NaviMeshMover ) );
+		if ( mover && mover.enabled && mover.moving ) return true;
 		FPSRoleManager roler = this.GetRoler();
 		if ( !roler ) return false;
 		return roler.GetVelocity().sqrMagnitude > this.movingSpeed * this.movingSpeed;
@@ -49,18 +53,29 @@ public class CompanionAI : MonoBehaviour
 	{
 		if ( target == null || !target.gameObject ) return 0f;
 		Vector3 pos = target.fpsRoler && target.fpsRoler.centerTransform ? target.fpsRoler.centerTransform.position : target.gameObject.transform.position;
-		return this.SightScore( pos, target.gameObject.transform.root );
+		float score = this.SightScore( pos, target.gameObject.transform.root );
+		// 目標の体勢による目立ちやすさ (しゃがむと見えにくく、走ると見えやすい)
+		if ( target.fpsRoler && target.fpsRoler.moveScript ) score = Mathf.Clamp01( score * target.fpsRoler.moveScript.GetCurrentStealth() );
+		return score;
 	}
 
 	/**
-	 * 敵の聞こえやすさ 0(聞こえない)..1
+	 * 敵の聞こえやすさ 0(聞こえない)..音量
+	 * 目標が出している音(体についた足音・声、目標が撃った銃声)のうち、耳に一番大きく届くもの
 	 */
 	public virtual float CanListenTarget( EnemyList target )
 	{
 		if ( target == null || !target.gameObject ) return 0f;
-		float dist = Vector3.Distance( this.GetEyePosition(), target.gameObject.transform.position );
-		if ( dist > this.hearingDistance ) return 0f;
-		return 1f - dist / this.hearingDistance;
+		Vector3 ear = this.GetEyePosition();
+		Transform targetRoot = target.gameObject.transform.root;
+		float noise = 0f;
+		foreach ( AISound s in Object.FindObjectsOfType( typeof( AISound ) ) )
+		{
+			if ( !s.sounder ) continue;
+			if ( s.transform.root != targetRoot && !( target.fpsRoler && s.fpsRoler == target.fpsRoler ) ) continue;
+			noise = Mathf.Max( noise, s.GetCurrentNoise( Vector3.Distance( ear, s.sounder.transform.position ) ) );
+		}
+		return noise;
 	}
 
 	/**
@@ -101,7 +116,7 @@ public class CompanionAI : MonoBehaviour
 	private Vector3 GetEyePosition()
 	{
 		FPSRoleManager roler = this.GetRoler();
-		if ( roler && roler.eyeTransform ) return roler.eyeTransform.position;
+		if ( roler ) return roler.GetWorldEyePosition();
 		return this.transform.position;
 	}
 

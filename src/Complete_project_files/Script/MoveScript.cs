@@ -21,7 +21,7 @@ public class MoveScript : MonoBehaviour {
 		if((t.centerTransform.position-fpsRoler.centerTransform.position).sqrMagnitude>4)yield break;
 		if(beingCapturing)yield break;
 		beingCapturing=true;
-		yield return StartCoroutine(t.moveScript.DoDown());
+		yield return StartCoroutine(t.moveScript.StartDown());
 		_animation.CrossFade(captureAnimation.name,0.3f,PlayMode.StopAll);
 		yield return StartCoroutine( t.moveScript.StartCaptured(fpsRoler));
 		if(enabled)t.YouAreCaptured();
@@ -151,7 +151,7 @@ public class MoveScript : MonoBehaviour {
 	}
 	
 	public virtual void FullAutoReload(){
-		BroadcastMessage("WeaponAutoReload",SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage("WeaponAutoReload",fpsRoler.GetUsingWepMag(),SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void MagazineTap(){
@@ -164,6 +164,156 @@ public class MoveScript : MonoBehaviour {
 			(weaponControll==WeaponControll.ReloadMainSwap)||
 			(weaponControll==WeaponControll.ReloadAlt)
 		);
+	}
+
+	public virtual float GetCurrentMaxSpeed(){
+		return 0;
+	}
+
+	public virtual void Start(){}
+
+	public virtual void OnFPSInvisible(){}
+
+	public virtual void OnFPSVisible(){}
+
+	public virtual void OnStartingRagdoll(){}
+
+	public virtual void OnStoppedRagdoll(bool isTumbled){}
+
+	public virtual void Update(){}
+
+	public virtual void LateUpdate(){}
+
+	public virtual IEnumerator SetWeapon(bool a){
+		yield break;
+	}
+
+	public virtual bool ReadyToFire(){
+		return false;
+	}
+
+	public virtual void AnimUpdate(){}
+
+	public virtual void SetWatchPos(Vector3 pos){}
+
+	public virtual void DeleteWatchPos(){}
+
+	public virtual void DeleteWatchPos(Vector3 pos){}
+
+	public virtual void StartSmashMelee(){}
+
+	public virtual void StartMelee(){}
+
+	public virtual IEnumerator StartTackleMelee(){
+		yield break;
+	}
+
+	public virtual AnimationClip HasTackleMelee(){
+		return null;
+	}
+
+	public virtual object CanTackleMelee(){
+		return false;
+	}
+
+	public virtual bool HasMountMelee(){
+		return false;
+	}
+
+	public virtual object CanMountMelee(){
+		return false;
+	}
+
+	public virtual bool CanSmashMelee(){
+		return false;
+	}
+
+	public virtual bool CanMelee(){
+		return false;
+	}
+
+	public virtual bool CanStompMelee(){
+		return false;
+	}
+
+	public virtual object CanReload(){
+		return false;
+	}
+
+	public virtual object CanDejam(){
+		return false;
+	}
+
+	public virtual void StartMountMelee(){}
+
+	public virtual void StartStompMelee(){}
+
+	public virtual void StartDejam(){}
+
+	public virtual void StartReload(){}
+
+	public virtual void FinishMelee(){}
+
+	public virtual void FinishDejam(){}
+
+	public virtual void FinishReload(){}
+
+	public virtual void SetHeading(float angle){}
+
+	public virtual void SetHeading(Vector3 vector){}
+
+	public virtual void DeleteHeading(){}
+
+	public virtual void SetElevation(float a){}
+
+	public virtual void MeleeFire(){}
+
+	public virtual void FiredBullet(){}
+
+	public virtual Quaternion GetAngle(Vector3 from,Vector3 to){
+		return Quaternion.LookRotation(to-from);
+	}
+
+	public virtual void AnimInit(AIWeaponAnimationSet target){}
+
+	public virtual float GetTackleAnimLength(){
+		return 0;
+	}
+
+	public virtual float GetStompAnimLength(){
+		return 0;
+	}
+
+	public virtual float GetMeleeAnimLength(){
+		return 0;
+	}
+
+	public virtual float GetSmashAnimLength(){
+		return 0;
+	}
+
+	public virtual IEnumerator StartTumble(){
+		yield break;
+	}
+
+	public virtual IEnumerator StartDown(){
+		yield break;
+	}
+
+	public virtual void ImHit(){}
+
+	public virtual void ImHit(Vector3 fromPos){}
+
+	public virtual void MountFinishedByEnemy(){}
+
+	public virtual void FinishMounted(){}
+
+	public virtual IEnumerator SetBodyReadyEngage(bool a){
+		yield break;
+	}
+
+	public virtual bool IsRunning(){
+		return false;
 	}
 
 	public virtual void Main(){}

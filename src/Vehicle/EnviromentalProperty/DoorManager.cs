@@ -114,7 +114,7 @@ public class DoorManager : MonoBehaviour
 
         offMeshLink.activated = !isLocked;
 
-        if (Mathf.Abs(_transform.rotation.eulerAngles.y - targetAngle) < 1)
+        if (Mathf.Abs(Mathf.DeltaAngle(_transform.rotation.eulerAngles.y, targetAngle)) < 1)
     	{
     		foreach(var ua in navObstacles)
             ua.enabled = true;

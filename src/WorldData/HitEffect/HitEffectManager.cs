@@ -13,7 +13,7 @@ public class HitEffectManager : MonoBehaviour
 	public virtual void  Update (){
 		if ( started){
 		
-		if (!thisObject.frontSideParticle.isPlaying || thisObject.backSideParticle.isPlaying){
+		if (!thisObject.frontSideParticle.isPlaying && !thisObject.backSideParticle.isPlaying){
 			  SendMessageUpwards("FinishEffect");
 		}
 		

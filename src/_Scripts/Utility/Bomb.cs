@@ -39,7 +39,7 @@ public class Bomb:MonoBehaviour
         foreach (Collider col in colliders)
         {
             float curDis = Vector3.Distance(col.ClosestPointOnBounds(explosionPos), explosionPos);
-            if ((col.gameObject.layer & (hitLayer.value > 0 ? 1 : 0)) != 0)
+            if (((1 << col.gameObject.layer) & hitLayer.value) != 0)
             {
                 if (!Physics.Linecast(col.transform.position, transform.position, out CastHit, hitLayer.value | barreaLayer.value))
                 {
@@ -53,7 +53,7 @@ public class Bomb:MonoBehaviour
                                     explosionPos, DamageType.Blast , null));
                 }
                 col.transform.root.gameObject.BroadcastMessage("HearBlastSound",
-                                                               Mathf.InverseLerp(explosionRadius, 0, curDis),
+                                                               Mathf.InverseLerp(0, explosionRadius, curDis),
                                                                SendMessageOptions.DontRequireReceiver);
             }
         }
@@ -65,7 +65,7 @@ public class Bomb:MonoBehaviour
             {
                 continue;
             }
-            if ((col.gameObject.layer & (hitLayer.value > 0 ? 1 : 0)) != 0)
+            if (((1 << col.gameObject.layer) & hitLayer.value) != 0)
             {
                 if (col.attachedRigidbody &&
                     !Physics.Linecast(col.transform.position, transform.position, out CastHit, barreaLayer))

@@ -1,17 +1,29 @@
-// Stand-in for Unity's navigation data (UnityEngine): NavMesh queries on an open plane (a sample is the point itself, a path its two ends,
-// nothing blocks a ray), NavMeshPath, NavMeshHit, OffMeshLink and its data, NavMeshObstacle, OcclusionPortal and the navigation enums.
+// Stand-in for Unity's navigation data (UnityEngine): the walkable surface is the top of the solid, non-moving colliders (a baked navmesh
+// covers the floors); a sample is the floor point under the point, a path its two ends when both are on the floor, nothing blocks a ray;
+// NavMeshPath, NavMeshHit, OffMeshLink and its data, NavMeshObstacle, OcclusionPortal and the navigation enums.
 namespace UnityEngine
 {
 	public static class NavMesh
 	{
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int allowedMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = allowedMask, hit = true };
-			return true;
+			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, mask = allowedMask };
+			float best = Mathf.Infinity;
+			foreach (RaycastHit h in Physics.RaycastAll(sourcePosition + Vector3.up * maxDistance, Vector3.down, maxDistance * 2f))
+			{
+				Collider c = h.collider;
+				if (c.isTrigger || c is CharacterController || c.attachedRigidbody && !c.attachedRigidbody.isKinematic || c.GetComponentInParent(typeof(NavMeshAgent))) continue;
+				float d = Vector3.Distance(h.point, sourcePosition);
+				if (d < best) { best = d; hit.position = h.point; hit.normal = h.normal; hit.distance = d; hit.hit = true; }
+			}
+			return hit.hit;
 		}
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int passableMask, NavMeshPath path)
 		{
-			path.Set(sourcePosition, targetPosition);
+			NavMeshHit from, to;
+			path.ClearCorners();
+			if (!SamplePosition(sourcePosition, out from, 2f, passableMask) || !SamplePosition(targetPosition, out to, 2f, passableMask)) return false;
+			path.Set(from.position, to.position);
 			return true;
 		}
 		public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int passableMask)

@@ -16,7 +16,7 @@ public class AdvancedBulletDamage: BulletDamage
         foreach (ContactPoint contact in collision.contacts)
         {
             avrNormal += contact.normal;
-            contact.otherCollider.attachedRigidbody.AddExplosionForce(collision.relativeVelocity.magnitude/2,
+            if (contact.otherCollider.attachedRigidbody) contact.otherCollider.attachedRigidbody.AddExplosionForce(collision.relativeVelocity.magnitude/2,
                                                                       contact.point,
                                                                       collision.relativeVelocity.magnitude*2);
             avrNormal /= 2;

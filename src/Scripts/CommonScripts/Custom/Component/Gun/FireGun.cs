@@ -465,7 +465,7 @@ public class FireGun : FPSComponent
 		}
 		else if (this.GetAllAmmo() == 0)
 		{
-			result = WeaponState.NoAmmo;
+			result = WeaponState.Empty;
 		}
 		else if (this.isJammedBullet)
 		{
@@ -473,7 +473,7 @@ public class FireGun : FPSComponent
 		}
 		else if (gunIsInsideWall)
 		{
-			result = WeaponState.GunInsideWall;
+			result = WeaponState.InsideWall;
 		}
 		else if (this.ChamberNow > 0 && !gunIsInsideWall)
 		{
