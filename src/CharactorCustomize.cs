@@ -268,6 +268,7 @@ public class CharactorCustomize : MonoBehaviour
             alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, topsInner[playerAvater.topsInner.type].GetCurrentPart(healthManager)));
             alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, pantsInner[playerAvater.pantsInner.type].GetCurrentPart(healthManager)));
             alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, shoes[playerAvater.shoes.type].GetCurrentPart(healthManager)));
+            alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, socks[playerAvater.socks.type].GetCurrentPart(healthManager)));
             alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, GetDefaultBrokenPart(healthManager)));
         }
         else
@@ -281,6 +282,7 @@ public class CharactorCustomize : MonoBehaviour
             alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, topsInner[playerAvater.topsInner.type].GetCurrentPart()));
             alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, pantsInner[playerAvater.pantsInner.type].GetCurrentPart()));
             alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, shoes[playerAvater.shoes.type].GetCurrentPart()));
+            alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, socks[playerAvater.socks.type].GetCurrentPart()));
         }
         var n3 = 0;
         var skinnedMeshRendererArray6 = alls;

@@ -28,7 +28,7 @@ public class partData
 	public virtual void UnLoad()
 	{
 		foreach (SkinnedMeshRenderer r in GetAllRenderers())
-			Object.Destroy(r.gameObject);
+			Object.Destroy(r);
 		objects = new SkinnedMeshRenderer[0];
 		brokenObjects = new SkinnedMeshRenderer[0];
 		objectTexture = new Texture[0];

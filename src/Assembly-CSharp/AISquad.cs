@@ -255,7 +255,7 @@ public class AISquad
 	    	{
 	    		if ( enemy == null ) return;
 	    		if ( enemy.neutralize || enemy.confirmKilled ) continue;
-	    		if ( enemy.known > 1f ) this.TargetEnemyCount++;
+	    		if ( enemy.known >= 1f ) this.TargetEnemyCount++;
 	    	}
     	}
 

@@ -34,12 +34,6 @@ namespace UnityScript.Lang
 			set { if (index >= items.Count) length = index + 1; items[index] = value; }
 		}
 
-		public object this[object index]
-		{
-			get { return this[Reflect.ToIndex(index)]; }
-			set { this[Reflect.ToIndex(index)] = value; }
-		}
-
 		public int length
 		{
 			get { return items.Count; }

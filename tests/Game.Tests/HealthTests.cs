@@ -35,8 +35,8 @@ public class HealthTests : GameTest, IDisposable
 		base.Dispose();
 	}
 
-	static FieldManager field;
-	static void BuildField()
+	internal static FieldManager field;
+	internal static void BuildField()
 	{
 		field = new GameObject("FieldMaster").AddComponent<FieldManager>();
 		new GameObject("SectorMaster", typeof(Board)).tag = "SectorMaster";
@@ -54,7 +54,7 @@ public class HealthTests : GameTest, IDisposable
 		effects.shellMaxCount = effects.HitEffectMaxCount = 3;
 	}
 
-	static GameObject Child(GameObject parent, string name, params Type[] types)
+	internal static GameObject Child(GameObject parent, string name, params Type[] types)
 	{
 		GameObject c = Driver.Prefab(name, types);
 		c.transform.parent = parent.transform;
@@ -94,7 +94,7 @@ public class HealthTests : GameTest, IDisposable
 		return root;
 	}
 
-	static GameObject PlayerPrefab()
+	internal static GameObject PlayerPrefab()
 	{
 		GameObject root = Character<AliceHealthManager>(AITeam.Blufor, new EntireHealthData(), typeof(BulletDamage));
 		AliceHealthManager hm = root.GetComponent<AliceHealthManager>();
@@ -111,7 +111,7 @@ public class HealthTests : GameTest, IDisposable
 		return root;
 	}
 
-	static GameObject AIPrefab(HealthSimMode mode)
+	internal static GameObject AIPrefab(HealthSimMode mode)
 	{
 		GameObject root = Character<AdvancedHealthManager>(AITeam.Opfor, new AIEntireHealthData(), typeof(AdvancedBulletDamage));
 		root.GetComponent<AdvancedHealthManager>().simMode = mode;

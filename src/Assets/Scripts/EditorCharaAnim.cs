@@ -47,7 +47,7 @@ public class EditorCharaAnim : MonoBehaviour
         foreach(AnimationClip aClip in IdleAnims){
             _animation[aClip.name].wrapMode = WrapMode.ClampForever;
         }
-        animTime = Random.Range(shortestTime,longestTime);
+        animTime = Random.Range(shortestTime,longestTime)+Time.time;
 	}
 
     public virtual void Update()

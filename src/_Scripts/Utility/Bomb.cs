@@ -41,7 +41,7 @@ public class Bomb:MonoBehaviour
             float curDis = Vector3.Distance(col.ClosestPointOnBounds(explosionPos), explosionPos);
             if (((1 << col.gameObject.layer) & hitLayer.value) != 0)
             {
-                if (!Physics.Linecast(col.transform.position, transform.position, out CastHit, hitLayer.value | barreaLayer.value))
+                if (!Physics.Linecast(col.transform.position, transform.position, out CastHit, barreaLayer.value))
                 {
                     bulletHitter = (BulletDamage) col.collider.gameObject.GetComponent(typeof (BulletDamage));
 

@@ -138,7 +138,11 @@ namespace UnityEngine
 		{
 			Time.BeginFrame();
 			foreach (Component c in Live())
-				if (c is MonoBehaviour && c.EngineActive && awoken.Contains(c) && started.Add(c)) Messages.CallIfExists(c, "Start");
+				if (c is MonoBehaviour && c.EngineActive && awoken.Contains(c) && started.Add(c))
+				{
+					Messages.CallIfExists(c, "Main");
+					Messages.CallIfExists(c, "Start");
+				}
 			Input.BeginFrame();
 			fixedAccumulator += Time.deltaTime;
 			while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)

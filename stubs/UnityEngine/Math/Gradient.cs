@@ -3,6 +3,7 @@ using System;
 
 namespace UnityEngine
 {
+	[System.Serializable]
 	public class Gradient
 	{
 		GradientColorKey[] m_ColorKeys = new GradientColorKey[] { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };

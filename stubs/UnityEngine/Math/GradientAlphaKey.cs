@@ -3,6 +3,7 @@ using System;
 
 namespace UnityEngine
 {
+	[System.Serializable]
 	public struct GradientAlphaKey
 	{
 		public float alpha;

@@ -3,6 +3,7 @@ using System;
 
 namespace UnityEngine
 {
+	[System.Serializable]
 	public struct GradientColorKey
 	{
 		public Color color;

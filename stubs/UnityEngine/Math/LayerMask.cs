@@ -3,6 +3,7 @@ using System;
 
 namespace UnityEngine
 {
+	[System.Serializable]
 	public struct LayerMask
 	{
 		internal static string[] layerNames = new string[32] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };

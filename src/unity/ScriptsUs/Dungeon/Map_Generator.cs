@@ -4,6 +4,7 @@ public partial class Map_Generator : MonoBehaviour
 {
 	public virtual UnityScript.Lang.Array DigCheck(dynamic x, dynamic y, dynamic z)
 	{
+		x = (int)x; y = (int)y; z = (int)z;
 		dynamic map = mapdata;
 		var bornen = new UnityScript.Lang.Array();
 		if (z < mapWidth-1 && !(map[x][y][z+1].HasWay))

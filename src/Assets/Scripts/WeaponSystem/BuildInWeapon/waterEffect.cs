@@ -26,12 +26,12 @@ public class waterEffects : MonoBehaviour
 		
 		if (other.attachedRigidbody && other.GetType () == typeof(CapsuleCollider)) {
 			CapsuleCollider capsule = (CapsuleCollider)other;
-			other.attachedRigidbody.AddForce(new Vector3 (0.0f, (capsule.radius * Mathf.PI * capsule.height + capsule.radius * Mathf.PI * Mathf.PI) * Floater, 0.0f));
+			other.attachedRigidbody.AddForce(new Vector3 (0.0f, (Mathf.PI * capsule.radius * capsule.radius * (capsule.height - 2 * capsule.radius) + 4f / 3f * Mathf.PI * capsule.radius * capsule.radius * capsule.radius) * Floater, 0.0f));
 		}
 		
 		if (other.attachedRigidbody && other.GetType () == typeof(SphereCollider)) {
 			SphereCollider sphere = (SphereCollider)other;
-			other.attachedRigidbody.AddForce(new Vector3 (0.0f, sphere.radius * Mathf.PI * Mathf.PI * Floater, 0.0f));
+			other.attachedRigidbody.AddForce(new Vector3 (0.0f, 4f / 3f * Mathf.PI * sphere.radius * sphere.radius * sphere.radius * Floater, 0.0f));
 		}
 	}
 

@@ -474,6 +474,35 @@ public class MeshMoveAnimator : MoveScript {
 		}
 		
 		if(tumbling||Downing){
+			mover.HaltThisFlame();
+
+			slipDir=Vector3.Lerp(slipDir,Vector3.zero,Time.deltaTime*10);
+
+			
+			if(tumbling){
+				if(nowAnimPhase==animPhase.Start){
+					characterState=CharacterState.TumblingStart;
+				}else if(nowAnimPhase==animPhase.Doing){
+
+					characterState=CharacterState.Tumbling;
+				}else if(nowAnimPhase==animPhase.End){
+
+					characterState=CharacterState.TumblingEnd;
+
+				}
+			}else{
+				if(nowAnimPhase==animPhase.Start){
+					characterState=CharacterState.DownStart;
+				}else if(nowAnimPhase==animPhase.Doing){
+
+					characterState=CharacterState.Downed;
+				}else if(nowAnimPhase==animPhase.End){
+
+					characterState=CharacterState.StandingUpFromDown;
+				}
+			}
+
+			
 			if(weaponControll==WeaponControll.ReloadMainEmpty)
 				FinishReload();
 			if(weaponControll==WeaponControll.FixJam)
@@ -645,38 +674,7 @@ public class MeshMoveAnimator : MoveScript {
 			}
 				
 			
-			if(tumbling||Downing){
-
-				mover.HaltThisFlame();
-
-				slipDir=Vector3.Lerp(slipDir,Vector3.zero,Time.deltaTime*10);
-
-				
-				if(tumbling){
-					if(nowAnimPhase==animPhase.Start){
-						characterState=CharacterState.TumblingStart;
-					}else if(nowAnimPhase==animPhase.Doing){
-
-						characterState=CharacterState.Tumbling;
-					}else if(nowAnimPhase==animPhase.End){
-
-						characterState=CharacterState.TumblingEnd;
-
-					}
-				}else{
-					if(nowAnimPhase==animPhase.Start){
-						characterState=CharacterState.DownStart;
-					}else if(nowAnimPhase==animPhase.Doing){
-
-						characterState=CharacterState.Downed;
-					}else if(nowAnimPhase==animPhase.End){
-
-						characterState=CharacterState.StandingUpFromDown;
-					}
-				}
-
-				
-			}else if(mounting&&IsTrue(meleeManager.IsMounting())){
+			if(mounting&&IsTrue(meleeManager.IsMounting())){
 				mover.HaltThisFlame();
 				MeleeManager tmm=(MeleeManager)meleeManager.pairOfMount.GetComponent(typeof(MeleeManager));
 				
