@@ -74,8 +74,6 @@ namespace Boo.Lang.Runtime
 
 		public static string op_Addition(string lhs, string rhs) { return string.Concat(lhs, rhs); }
 
-		public static string op_Addition(string lhs, object rhs) { return string.Concat(lhs, rhs); }
-
 		static bool UserOperator(string name, object lhs, object rhs, out object result)
 		{
 			object[] args = { lhs, rhs };

@@ -21,8 +21,6 @@ namespace Edelweiss.DecalSystem
 		public int DecalsMeshLowerTriangleIndex { get; internal set; }
 		public int DecalsMeshUpperTriangleIndex { get; internal set; }
 		public int DecalsMeshVertexCount { get { return DecalsMeshUpperVertexIndex - DecalsMeshLowerVertexIndex; } }
-		public int DecalsMeshTriangleCount { get { return (DecalsMeshUpperTriangleIndex - DecalsMeshLowerTriangleIndex) / 3; } }
-		public bool IsActiveProjector { get { return DecalsMesh != null && DecalsMesh.ActiveDecalProjector == this; } }
 
 		public DecalProjector(Vector3 a_Position, Quaternion a_Rotation, Vector3 a_Scale, float a_CullingAngle, float a_MeshOffset, int a_UV1RectangleIndex, int a_UV2RectangleIndex)
 		{
@@ -40,16 +38,5 @@ namespace Edelweiss.DecalSystem
 		/// Unit box [-0.5, 0.5]^3 to world.
 		public Matrix4x4 ProjectorToWorldMatrix { get { return Matrix4x4.TRS(Position, Rotation, Scale); } }
 		public Matrix4x4 WorldToProjectorMatrix { get { return ProjectorToWorldMatrix.inverse; } }
-		public Bounds WorldBounds
-		{
-			get
-			{
-				Matrix4x4 m = ProjectorToWorldMatrix;
-				Bounds b = new Bounds(m.MultiplyPoint3x4(new Vector3(-0.5f, -0.5f, -0.5f)), Vector3.zero);
-				for (int i = 1; i < 8; i++)
-					b.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) != 0 ? 0.5f : -0.5f, (i & 2) != 0 ? 0.5f : -0.5f, (i & 4) != 0 ? 0.5f : -0.5f)));
-				return b;
-			}
-		}
 	}
 }

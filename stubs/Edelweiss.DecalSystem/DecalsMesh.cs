@@ -20,7 +20,6 @@ namespace Edelweiss.DecalSystem
 			m_Decals = a_Decals;
 		}
 
-		public DS_Decals Decals { get { return m_Decals; } }
 		public IList<DecalProjector> Projectors { get { return m_Projectors.AsReadOnly(); } }
 		public IList<Vector3> Vertices { get { return m_Vertices.AsReadOnly(); } }
 		public IList<Vector3> Normals { get { return m_Normals.AsReadOnly(); } }

@@ -4,5 +4,4 @@ using UnityEngine;
 public class MotionBlur : MonoBehaviour
 {
 	public float blurAmount = 0.8f;
-	public bool extraBlur = false;
 }

@@ -47,8 +47,6 @@ namespace UnityScript.Lang
 
 		public int push(object value) { items.Add(value); return items.Count; }
 
-		public int Push(object value) { return push(value); }
-
 		public void Add(object value) { items.Add(value); }
 
 		public Array splice(int index, int howMany, params object[] insert)

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
 
 	public sealed class Animation : Behaviour, IEnumerable
 	{
@@ -17,20 +16,12 @@ namespace UnityEngine
 		bool _playAutomatically = true;
 		bool _animatePhysics;
 		WrapMode _wrapMode;
-		AnimationCullingType _cullingType;
 		List<AnimationClip> _clips = new List<AnimationClip>();
 		List<string> _clipNames = new List<string>();
 		[NonSerialized] List<AnimationState> _states;
 		[NonSerialized] bool _autoPlayPending;
 
-		public AnimationClip clip
-		{
-			get { return _clip; }
-			set { _clip = value; if (value != null && Find(value.name) == null) _states.Add(new AnimationState(this, value, value.name)); }
-		}
-		public bool playAutomatically { get { return _playAutomatically; } set { _playAutomatically = value; } }
 		public bool animatePhysics { get { return _animatePhysics; } set { _animatePhysics = value; } }
-		public AnimationCullingType cullingType { get { return _cullingType; } set { _cullingType = value; } }
 		public WrapMode wrapMode
 		{
 			get { return _wrapMode; }
@@ -58,7 +49,6 @@ namespace UnityEngine
 
 		public AnimationState this[string name] { get { return Find(name); } }
 		public IEnumerator GetEnumerator() { return States.ToArray().GetEnumerator(); }
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -66,11 +56,6 @@ namespace UnityEngine
 			RemoveClip(newName);
 			_clips.Add(clip); _clipNames.Add(newName);
 			States.Add(new AnimationState(this, clip, newName));
-		}
-		public void RemoveClip(AnimationClip clip)
-		{
-			for (int i = _clips.Count - 1; i >= 0; i--) if (_clips[i] == clip) { _clips.RemoveAt(i); _clipNames.RemoveAt(i); }
-			States.RemoveAll(s => s.clip == clip);
 		}
 		public void RemoveClip(string clipName)
 		{
@@ -132,7 +117,6 @@ namespace UnityEngine
 			StopOthers(s, mode, fadeLength);
 		}
 
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
 		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
 		public void Blend(string animation, float targetWeight, float fadeLength)
 		{
@@ -144,12 +128,7 @@ namespace UnityEngine
 		}
 
 		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
 		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Queue(animation, 0f, queue, mode); }
-		public AnimationState CrossFadeQueued(string animation) { return CrossFadeQueued(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return CrossFadeQueued(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return CrossFadeQueued(animation, fadeLength, queue, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return Queue(animation, fadeLength, queue, mode); }
 
 		AnimationState Queue(string animation, float fade, QueueMode queue, PlayMode mode)
 		{
@@ -188,7 +167,6 @@ namespace UnityEngine
 		{
 			foreach (AnimationState s in States.ToArray()) if (s.name == name || s.queuedFrom == name) Stop(s);
 		}
-		public void Rewind() { foreach (AnimationState s in States) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 		public void Sample() { }
 		public void SyncLayer(int layer) { }

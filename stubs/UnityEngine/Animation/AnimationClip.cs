@@ -8,18 +8,11 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		float _length = 1f;
-		float _frameRate = 60f;
 		WrapMode _wrapMode;
 		readonly List<AnimationEvent> _events = new List<AnimationEvent>();
 
 		public float length { get { return _length; } set { _length = Mathf.Max(0f, value); } }
-		public float frameRate { get { return _frameRate; } set { _frameRate = value; } }
 		public WrapMode wrapMode { get { return _wrapMode; } set { _wrapMode = value; } }
-		public AnimationEvent[] events
-		{
-			get { return _events.ToArray(); }
-			set { _events.Clear(); if (value != null) foreach (AnimationEvent e in value) AddEvent(e); }
-		}
 		public void AddEvent(AnimationEvent evt)
 		{
 			if (evt == null) return;

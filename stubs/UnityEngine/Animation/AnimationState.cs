@@ -41,8 +41,6 @@ namespace UnityEngine
 		}
 		public WrapMode wrapMode { get { return _wrapMode; } set { _wrapMode = value; } }
 		public float length { get { return _clip.length; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
-		public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
 
 		public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
 		public void AddMixingTransform(Transform mix, bool recursive) { if (mix != null && !mixingTransforms.Contains(mix)) mixingTransforms.Add(mix); }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioSource (UnityEngine): plays a clip for its length (isPlaying, time), one-shots and PlayClipAtPoint; nothing is heard.
+// Stand-in for Unity's AudioSource (UnityEngine): plays a clip for its length (isPlaying), one-shots and PlayClipAtPoint; nothing is heard.
 using System;
 using System.Collections.Generic;
 
@@ -8,21 +8,18 @@ namespace UnityEngine
 	{
 		AudioClip _clip;
 		float _volume = 1f, _pitch = 1f, _minDistance = 1f, _maxDistance = 500f;
-		bool _loop, _mute, _playOnAwake = true;
+		bool _loop, _playOnAwake = true;
 		[NonSerialized] bool _playing, _paused, _awakePending;
 		[NonSerialized] float _time, _delay, _lastRealtime;
 		[NonSerialized] List<float> _oneShots;
 
 		public AudioClip clip { get { return _clip; } set { _clip = value; } }
 		public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
-		public float pitch { get { return _pitch; } set { _pitch = value; } }
 		public bool loop { get { return _loop; } set { _loop = value; } }
-		public bool mute { get { return _mute; } set { _mute = value; } }
 		public bool playOnAwake { get { return _playOnAwake; } set { _playOnAwake = value; } }
 		public float minDistance { get { return _minDistance; } set { _minDistance = Mathf.Max(0f, value); } }
 		public float maxDistance { get { return _maxDistance; } set { _maxDistance = Mathf.Max(0.01f, value); } }
 		public bool isPlaying { get { return _playing && !_paused || _oneShots != null && _oneShots.Count > 0; } }
-		public float time { get { return _playing ? _time : 0f; } set { _time = Mathf.Max(0f, value); } }
 
 		public void Play() { Play(0UL); }
 		public void Play(ulong delay)
@@ -34,8 +31,6 @@ namespace UnityEngine
 			_lastRealtime = Time.realtimeSinceStartup;
 		}
 		public void Stop() { _playing = false; _paused = false; _time = 0f; _delay = 0f; }
-		public void Pause() { if (_playing) _paused = true; }
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (clip == null) return;
@@ -44,7 +39,6 @@ namespace UnityEngine
 			_oneShots.Add(clip.length);
 		}
 
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
 		{
 			if (clip == null) return;

@@ -37,10 +37,8 @@ namespace UnityEngine
 			get { return (Environment.GetEnvironmentVariable("LANG") ?? "").StartsWith("ja") ? SystemLanguage.Japanese : SystemLanguage.English; }
 		}
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
-		public static int loadedLevel { get { return Engine.loadedLevel; } }
 
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; }
-		public static void LoadLevel(int index) { Engine.pendingLevel = Engine.scenes[index].Key; }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			if (Engine.LevelIndex(name) < 0) { Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings."); return new AsyncOperation { isDone = true }; }
@@ -65,7 +63,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Driver.Print("Warning: " + message); }
 		public static void LogError(object message) { Driver.Print("Error: " + message); }
 		public static void LogException(Exception exception) { Driver.Print("Exception: " + exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
@@ -222,7 +219,6 @@ namespace UnityEngine
 		public string error { get { return task.IsFaulted ? task.Exception.InnerException.Message : task.IsCompleted ? null : ""; } }
 		public byte[] bytes { get { return task.IsCompletedSuccessfully ? task.Result : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public void Dispose() { }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Component, Behaviour and MonoBehaviour (UnityEngine): the script base with messages, coroutines and Invoke.
+// Stand-in for Unity's Component, Behaviour and MonoBehaviour (UnityEngine): the script base with messages and coroutines.
 using System;
 using System.Collections;
 
@@ -11,25 +11,17 @@ namespace UnityEngine
 		public Transform transform { get { return _gameObject.transform; } }
 		public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
 		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
-		public bool CompareTag(string tag) { return _gameObject.tag == tag; }
 
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return _gameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return _gameObject.GetComponents(type); }
 		public T[] GetComponents<T>() where T : Component { return _gameObject.GetComponents<T>(); }
 		public Component GetComponentInChildren(Type type) { return _gameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() where T : Component { return _gameObject.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type) { return _gameObject.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return _gameObject.GetComponentsInChildren(type, includeInactive); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return _gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public Component GetComponentInParent(Type type) { return _gameObject.GetComponentInParent(type); }
 
 		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { _gameObject.BroadcastMessage(methodName); }
 		public void BroadcastMessage(string methodName, object parameter) { _gameObject.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, options); }
@@ -37,7 +29,6 @@ namespace UnityEngine
 		public void SendMessageUpwards(string methodName) { _gameObject.SendMessageUpwards(methodName); }
 		public void SendMessageUpwards(string methodName, object value) { _gameObject.SendMessageUpwards(methodName, value); }
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) { _gameObject.SendMessageUpwards(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessageUpwards(methodName, value, options); }
 
 		public Rigidbody rigidbody { get { return _gameObject.rigidbody; } }
 		public Collider collider { get { return _gameObject.collider; } }
@@ -45,9 +36,7 @@ namespace UnityEngine
 		public Animation animation { get { return _gameObject.animation; } }
 		public AudioSource audio { get { return _gameObject.audio; } }
 		public Light light { get { return _gameObject.light; } }
-		public Camera camera { get { return _gameObject.camera; } }
 		public GUITexture guiTexture { get { return _gameObject.guiTexture; } }
-		public ParticleSystem particleSystem { get { return _gameObject.particleSystem; } }
 
 		// Engine hooks: built-in components step here (animation time, audio playback, agents, bodies).
 		internal virtual void EngineUpdate() { }
@@ -74,8 +63,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -84,24 +71,7 @@ namespace UnityEngine
 			return r is IEnumerator ? Engine.StartCoroutine(this, (IEnumerator)r, methodName) : null;
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-
-		public void Invoke(string methodName, float time) { Engine.StartCoroutine(this, Delayed(methodName, time, -1f), "Invoke:" + methodName); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.StartCoroutine(this, Delayed(methodName, time, repeatRate), "Invoke:" + methodName); }
-		public void CancelInvoke() { Engine.StopInvokes(this, null); }
-		public void CancelInvoke(string methodName) { Engine.StopInvokes(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.HasCoroutine(this, "Invoke:" + methodName); }
-		IEnumerator Delayed(string methodName, float time, float repeat)
-		{
-			yield return new WaitForSeconds(time);
-			do
-			{
-				Messages.Call(this, methodName, null, false);
-				if (repeat >= 0f) yield return new WaitForSeconds(repeat);
-			} while (repeat >= 0f);
-		}
 
 		public static void print(object message) { Debug.Log(message); }
 	}

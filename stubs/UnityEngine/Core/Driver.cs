@@ -18,7 +18,7 @@ namespace UnityEngine
 			Engine.scenes.Add(new KeyValuePair<string, Action>(sceneName, build));
 		}
 
-		// Starts afresh on this scene: every object, kept ones too, goes first.
+		// Starts afresh on this scene: every object goes first.
 		public static void Load(string sceneName)
 		{
 			foreach (GameObject go in Engine.SceneObjects().Where(g => g.transform.parent == null)) Engine.DestroyNow(go);

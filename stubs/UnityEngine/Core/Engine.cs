@@ -198,7 +198,7 @@ namespace UnityEngine
 			int index = LevelIndex(name);
 			if (index < 0) { Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings."); return; }
 			foreach (GameObject go in scene.ToArray())
-				if (go.transform.parent == null && !go.transform.root.gameObject.keepOnLoad) DestroyNow(go);
+				if (go.transform.parent == null) DestroyNow(go);
 			toDestroy.RemoveAll(d => d.Key.destroyed);
 			loadedLevelName = name; loadedLevel = index;
 			Time.LevelLoaded();
@@ -267,35 +267,8 @@ namespace UnityEngine
 				if (ReferenceEquals(co.owner, owner) && (name == null ? (invokesToo || co.methodName == null || !co.methodName.StartsWith("Invoke:")) : co.methodName == name))
 				{ co.stopped = true; coroutines.Remove(co); }
 		}
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in coroutines.ToArray())
-				if (ReferenceEquals(co.owner, owner) && co.stack.Count > 0 && co.stack[0] == routine) { co.stopped = true; coroutines.Remove(co); }
-		}
-		internal static void StopInvokes(MonoBehaviour owner, string name)
-		{
-			foreach (Coroutine co in coroutines.ToArray())
-				if (ReferenceEquals(co.owner, owner) && co.methodName != null && (name == null ? co.methodName.StartsWith("Invoke:") : co.methodName == "Invoke:" + name))
-				{ co.stopped = true; coroutines.Remove(co); }
-		}
-		internal static bool HasCoroutine(MonoBehaviour owner, string name) { return coroutines.Any(c => ReferenceEquals(c.owner, owner) && c.methodName == name && !c.stopped); }
 
 		// ---------------------------------------------------------------- types by name
-		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
-		internal static Type FindType(string name)
-		{
-			Type t;
-			if (typeCache.TryGetValue(name, out t)) return t;
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
-				t = types.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
-				if (t != null) break;
-			}
-			typeCache[name] = t;
-			return t;
-		}
 		internal static bool HasTypeName(Type type, string name)
 		{
 			for (Type t = type; t != null; t = t.BaseType) if (t.Name == name) return true;

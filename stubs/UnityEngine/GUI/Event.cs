@@ -14,6 +14,5 @@ namespace UnityEngine
 		public KeyCode keyCode { get; set; }
 		public char character { get; set; }
 		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public void Use() { type = EventType.Used; }
 	}
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static void Label(Rect position, string text, GUIStyle style) { IMGUI.Record("Label", text, null, null, false); }
 		public static void Box(Rect position, string text) { IMGUI.Record("Box", text, null, null, false); }
 		public static void Box(Rect position, string text, GUIStyle style) { IMGUI.Record("Box", text, null, null, false); }
-		public static void DrawTexture(Rect position, Texture image) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { }
@@ -40,14 +39,7 @@ namespace UnityEngine
 		public static bool Toggle(Rect position, bool value, string text) { return IMGUI.Toggle(value, new GUIContent(text)); }
 		public static bool Toggle(Rect position, bool value, GUIContent content) { return IMGUI.Toggle(value, content); }
 		public static int Toolbar(Rect position, int selected, string[] texts) { return IMGUI.Cells("Toolbar", selected, GUIContent.Temp(texts)); }
-		public static int Toolbar(Rect position, int selected, GUIContent[] contents) { return IMGUI.Cells("Toolbar", selected, contents); }
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return IMGUI.Cells("SelectionGrid", selected, GUIContent.Temp(texts)); }
-		public static int SelectionGrid(Rect position, int selected, GUIContent[] content, int xCount) { return IMGUI.Cells("SelectionGrid", selected, content); }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return IMGUI.Slider(value, leftValue, rightValue); }
-		public static string TextField(Rect position, string text) { return IMGUI.Text("TextField", text, -1); }
-		public static string TextField(Rect position, string text, int maxLength) { return IMGUI.Text("TextField", text, maxLength); }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return IMGUI.Window(id, clientRect, func, new GUIContent(text)); }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) { return IMGUI.Window(id, clientRect, func, content); }
 
 		// ---------------------------------------------------------------- engine side
 		internal static void BeginFrame() { IMGUI.BeginFrame(); }

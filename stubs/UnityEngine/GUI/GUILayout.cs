@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
 		public static void FlexibleSpace() { }
-		public static void Space(float pixels) { }
 
 		public static void Label(string text, params GUILayoutOption[] options) { IMGUI.Record("Label", text, null, null, false); }
 		public static void Label(GUIContent content, params GUILayoutOption[] options) { IMGUI.Record("Label", content.text, content.tooltip, null, false); }
@@ -33,10 +32,7 @@ namespace UnityEngine
 		public static bool Button(string text, params GUILayoutOption[] options) { return IMGUI.Button(new GUIContent(text)); }
 		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return IMGUI.Button(content); }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return IMGUI.Toggle(value, new GUIContent(text)); }
-		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return IMGUI.Cells("SelectionGrid", selected, GUIContent.Temp(texts)); }
-		public static int SelectionGrid(int selected, GUIContent[] content, int xCount, params GUILayoutOption[] options) { return IMGUI.Cells("SelectionGrid", selected, content); }
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return IMGUI.Slider(value, leftValue, rightValue); }
-		public static string TextField(string text, params GUILayoutOption[] options) { return IMGUI.Text("TextField", text, -1); }
 		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return IMGUI.Text("TextField", text, maxLength); }
 		public static string TextArea(string text, params GUILayoutOption[] options) { return IMGUI.Text("TextArea", text, -1); }
 

@@ -1,25 +1,15 @@
-// Stand-in for Unity's GUIStyle, GUIStyleState, GUISkin and GUIContent (UnityEngine): plain holders; a style named by a string comes from GUI.skin.
+// Stand-in for Unity's GUIStyle, GUISkin and GUIContent (UnityEngine): plain holders; a style named by a string comes from GUI.skin.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	[Serializable]
-	public sealed class GUIStyleState
-	{
-		public Color textColor { get; set; } = Color.black;
-	}
-
-	[Serializable]
 	public sealed class GUIStyle
 	{
 		public string name { get; set; } = "";
-		public int fontSize { get; set; }
-		public GUIStyleState normal { get; set; } = new GUIStyleState();
 
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { name = other.name; fontSize = other.fontSize; normal = new GUIStyleState { textColor = other.normal.textColor }; }
-		public static GUIStyle none { get { return new GUIStyle { name = "none" }; } }
 		public static implicit operator GUIStyle(string str) { return GUI.skin.GetStyle(str); }
 		public override string ToString() { return name; }
 	}
@@ -57,8 +47,6 @@ namespace UnityEngine
 		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
 		public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-		public GUIContent(GUIContent src) { text = src.text; tooltip = src.tooltip; }
-		public static GUIContent none { get { return new GUIContent(""); } }
 		internal static GUIContent[] Temp(string[] texts)
 		{
 			GUIContent[] r = new GUIContent[texts == null ? 0 : texts.Length];

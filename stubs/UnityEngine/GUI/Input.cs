@@ -101,9 +101,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return In(down, key); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(ByName(name)); }
 		public static bool GetKeyUp(KeyCode key) { return In(up, key); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(ByName(name)); }
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }

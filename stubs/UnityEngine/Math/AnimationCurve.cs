@@ -18,8 +18,6 @@ namespace UnityEngine
 			m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
 		}
 		public Keyframe[] keys { get { return m_Keys.ToArray(); } set { SetKeys(value ?? new Keyframe[0]); } }
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-		public int length { get { return m_Keys.Count; } }
 
 		public float Evaluate(float time)
 		{
@@ -39,52 +37,10 @@ namespace UnityEngine
 			return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * m1;
 		}
 
-		int Insert(Keyframe key)
-		{
-			for (int i = 0; i < m_Keys.Count; i++) if (m_Keys[i].time == key.time) return -1;
-			int idx = 0;
-			while (idx < m_Keys.Count && m_Keys[idx].time < key.time) idx++;
-			m_Keys.Insert(idx, key);
-			return idx;
-		}
-		public int AddKey(float time, float value)
-		{
-			int idx = Insert(new Keyframe(time, value));
-			if (idx >= 0) SmoothTangents(idx, 0f);
-			return idx;
-		}
-		public int AddKey(Keyframe key) { return Insert(key); }
-		public int MoveKey(int index, Keyframe key)
-		{
-			m_Keys.RemoveAt(index);
-			int idx = Insert(key);
-			if (idx < 0) { m_Keys.Insert(index, key); return index; }
-			return idx;
-		}
-		public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-		public void SmoothTangents(int index, float weight)
-		{
-			Keyframe k = m_Keys[index];
-			float tangent = 0f;
-			if (index > 0 && index < m_Keys.Count - 1)
-			{
-				Keyframe p = m_Keys[index - 1], nx = m_Keys[index + 1];
-				float dx = nx.time - p.time;
-				if (dx != 0f) tangent = (nx.value - p.value) / dx;
-			}
-			k.inTangent = tangent;
-			k.outTangent = tangent;
-			m_Keys[index] = k;
-		}
-
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			float tangent = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 	}
 }

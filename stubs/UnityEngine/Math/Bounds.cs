@@ -1,4 +1,4 @@
-// Stand-in for Unity's Bounds (UnityEngine): axis-aligned bounding box (center/extents) with containment, encapsulation and ray slab test.
+// Stand-in for Unity's Bounds (UnityEngine): axis-aligned bounding box (center/extents) with encapsulation, intersection and closest point.
 using System;
 
 namespace UnityEngine
@@ -28,21 +28,10 @@ namespace UnityEngine
 			Encapsulate(bounds.center - bounds.extents);
 			Encapsulate(bounds.center + bounds.extents);
 		}
-		public void Expand(float amount)
-		{
-			amount *= 0.5f;
-			m_Extents += new Vector3(amount, amount, amount);
-		}
-		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
 		public bool Intersects(Bounds bounds)
 		{
 			Vector3 a0 = min, a1 = max, b0 = bounds.min, b1 = bounds.max;
 			return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
-		}
-		public bool Contains(Vector3 point)
-		{
-			Vector3 a0 = min, a1 = max;
-			return point.x >= a0.x && point.x <= a1.x && point.y >= a0.y && point.y <= a1.y && point.z >= a0.z && point.z <= a1.z;
 		}
 		public Vector3 ClosestPoint(Vector3 point)
 		{
@@ -50,38 +39,7 @@ namespace UnityEngine
 			return new Vector3(Mathf.Clamp(point.x, a0.x, a1.x), Mathf.Clamp(point.y, a0.y, a1.y), Mathf.Clamp(point.z, a0.z, a1.z));
 		}
 		public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
-		public bool IntersectRay(Ray ray)
-		{
-			float d;
-			return IntersectRay(ray, out d);
-		}
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			Vector3 o = ray.origin, dir = ray.direction, a0 = min, a1 = max;
-			for (int i = 0; i < 3; i++)
-			{
-				if (Mathf.Abs(dir[i]) < 1E-12f)
-				{
-					if (o[i] < a0[i] || o[i] > a1[i]) { distance = 0f; return false; }
-				}
-				else
-				{
-					float inv = 1f / dir[i];
-					float t1 = (a0[i] - o[i]) * inv, t2 = (a1[i] - o[i]) * inv;
-					if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-					if (t1 > tmin) tmin = t1;
-					if (t2 < tmax) tmax = t2;
-					if (tmin > tmax) { distance = 0f; return false; }
-				}
-			}
-			if (tmax < 0f) { distance = 0f; return false; }
-			distance = tmin;
-			return true;
-		}
 
-		public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
-		public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
 		public override bool Equals(object other)
 		{
 			if (!(other is Bounds)) return false;
@@ -90,6 +48,5 @@ namespace UnityEngine
 		}
 		public override int GetHashCode() { return center.GetHashCode() ^ extents.GetHashCode() << 2; }
 		public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
-		public string ToString(string format) { return string.Format("Center: {0}, Extents: {1}", m_Center.ToString(format), m_Extents.ToString(format)); }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Ray (UnityEngine): origin + normalized direction, with GetPoint.
+// Stand-in for Unity's Ray (UnityEngine): origin + normalized direction.
 using System;
 
 namespace UnityEngine
@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
 		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction); }
-		public string ToString(string format) { return string.Format("Origin: {0}, Dir: {1}", m_Origin.ToString(format), m_Direction.ToString(format)); }
 	}
 }

@@ -7,13 +7,9 @@ namespace UnityEngine
 		public float radius = 0.5f, height = 2f;
 		public Vector3 center = Vector3.zero;
 		Vector3 m_Velocity;
-		bool m_Grounded;
-		float m_Fall;
 		CollisionFlags m_Flags;
 
 		public Vector3 velocity { get { return m_Velocity; } }
-		public bool isGrounded { get { return m_Grounded; } }
-		public CollisionFlags collisionFlags { get { return m_Flags; } }
 
 		internal override bool GetShape(out Shape s)
 		{
@@ -29,7 +25,6 @@ namespace UnityEngine
 			if (!InScene) return CollisionFlags.None;
 			Vector3 start = transform.position, pos = start + new Vector3(motion.x, 0f, motion.z);
 			m_Flags = CollisionFlags.None;
-			m_Grounded = false;
 			pos.y += motion.y;
 			if (motion.y <= 0f)
 			{
@@ -44,21 +39,11 @@ namespace UnityEngine
 				{
 					pos.y = start.y + Skin - best;
 					m_Flags = CollisionFlags.Below;
-					m_Grounded = true;
 				}
 			}
 			transform.position = pos;
 			m_Velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
 			return m_Flags;
-		}
-
-		// Horizontal speed per second; the vertical part is ignored and gravity is applied.
-		public bool SimpleMove(Vector3 speed)
-		{
-			float dt = Time.deltaTime;
-			m_Fall = (m_Grounded ? 0f : m_Fall) + Physics.gravity.y * dt;
-			Move(new Vector3(speed.x, m_Fall, speed.z) * dt);
-			return m_Grounded;
 		}
 	}
 }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public struct ClothSkinningCoefficient
 	{
-		public float maxDistance, maxDistanceBias, collisionSphereRadius, collisionSphereDistance;
 	}
 
 	public class Cloth : Component

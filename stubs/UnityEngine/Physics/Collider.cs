@@ -19,15 +19,6 @@ namespace UnityEngine
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
 
 		public PhysicMaterial sharedMaterial { get { return m_Material; } set { m_Material = value; } }
-		public PhysicMaterial material
-		{
-			get
-			{
-				if (m_Material != null && m_Material.name.EndsWith(" (Instance)")) return m_Material;
-				return m_Material = new PhysicMaterial((m_Material != null ? m_Material.name : "Default") + " (Instance)");
-			}
-			set { m_Material = value; }
-		}
 
 		public Rigidbody attachedRigidbody
 		{
@@ -51,12 +42,6 @@ namespace UnityEngine
 			}
 		}
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = new RaycastHit();
-			return InScene && Cast(ray.origin, ray.direction, 0f, distance, out hitInfo);
-		}
 
 		internal bool InScene { get { return enabled && !destroyed && !gameObject.isAsset && gameObject.activeInHierarchy; } }
 		internal virtual bool GetShape(out Shape s) { s = new Shape(); return false; }

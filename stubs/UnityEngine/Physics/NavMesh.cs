@@ -59,19 +59,16 @@ namespace UnityEngine
 
 	public struct OffMeshLinkData
 	{
-		bool m_Valid, m_Activated;
 		OffMeshLinkType m_LinkType;
 		Vector3 m_StartPos, m_EndPos;
 		OffMeshLink m_Link;
 
 		internal OffMeshLinkData(OffMeshLink link, Vector3 startPos, Vector3 endPos)
 		{
-			m_Valid = true; m_Activated = link.activated; m_LinkType = OffMeshLinkType.LinkTypeManual;
+			m_LinkType = OffMeshLinkType.LinkTypeManual;
 			m_StartPos = startPos; m_EndPos = endPos; m_Link = link;
 		}
 
-		public bool valid { get { return m_Valid; } }
-		public bool activated { get { return m_Activated; } }
 		public OffMeshLinkType linkType { get { return m_LinkType; } }
 		public Vector3 startPos { get { return m_StartPos; } }
 		public Vector3 endPos { get { return m_EndPos; } }

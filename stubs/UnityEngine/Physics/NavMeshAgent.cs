@@ -37,11 +37,9 @@ namespace UnityEngine
 			m_Seen = transform.position;
 		}
 
-		public Vector3 destination { get { return m_HasPath ? m_Destination : Position; } set { SetDestination(value); } }
 		public bool hasPath { get { return m_HasPath; } }
 		public bool pathPending { get { return false; } }
 		public float remainingDistance { get { return m_HasPath ? Vector3.Distance(Position, m_Destination) : 0f; } }
-		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 		public Vector3 desiredVelocity
 		{
 			get
@@ -79,11 +77,9 @@ namespace UnityEngine
 		}
 		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) { return NavMesh.CalculatePath(Position, targetPosition, walkableMask, path); }
 		public void ResetPath() { m_HasPath = false; m_Velocity = Vector3.zero; }
-		public void Stop() { Stop(false); }
 		public void Stop(bool stopUpdates) { m_Stopped = true; m_Velocity = Vector3.zero; }
 		public void Resume() { m_Stopped = false; }
 		public void Move(Vector3 offset) { Place((updatePosition ? Position : transform.position) + offset, true); }
-		public bool Warp(Vector3 newPosition) { m_OnLink = false; Place(newPosition, true); return true; }
 		public void CompleteOffMeshLink()
 		{
 			if (!m_OnLink) return;

@@ -36,7 +36,6 @@ namespace UnityEngine
 
 		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_ThisCollider; } }
 		public Collider otherCollider { get { return m_OtherCollider; } }
 	}
 
@@ -50,7 +49,6 @@ namespace UnityEngine
 
 		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 		public Rigidbody rigidbody { get { return m_Rigidbody; } }
-		public Collider collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Rigidbody != null ? m_Rigidbody.transform : m_Collider != null ? m_Collider.transform : null; } }
 		public GameObject gameObject { get { return m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider != null ? m_Collider.gameObject : null; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
@@ -60,7 +58,6 @@ namespace UnityEngine
 	public class PhysicMaterial : Object
 	{
 		public PhysicMaterial() { }
-		public PhysicMaterial(string name) { this.name = name; }
 	}
 
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }

@@ -12,17 +12,9 @@ namespace UnityEngine
 
 		public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; RecalculateBounds(); } }
 		public Vector3[] normals { get { return (Vector3[])_normals.Clone(); } set { _normals = value != null ? (Vector3[])value.Clone() : new Vector3[0]; } }
-		public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { _uv = value != null ? (Vector2[])value.Clone() : new Vector2[0]; } }
 		public int[] triangles { get { return (int[])_triangles.Clone(); } set { _triangles = value != null ? (int[])value.Clone() : new int[0]; } }
-		public int vertexCount { get { return _vertices.Length; } }
 		public Bounds bounds { get { return _bounds; } set { _bounds = value; } }
 
-		internal Mesh Copy()
-		{
-			Mesh m = new Mesh { name = name + " Instance", _vertices = _vertices, _normals = _normals, _uv = _uv, _triangles = _triangles, _bounds = _bounds };
-			return m;
-		}
-		public void Clear() { _vertices = new Vector3[0]; _normals = new Vector3[0]; _uv = new Vector2[0]; _triangles = new int[0]; _bounds = new Bounds(); }
 		public void RecalculateBounds()
 		{
 			if (_vertices.Length == 0) { _bounds = new Bounds(); return; }
@@ -30,8 +22,6 @@ namespace UnityEngine
 			foreach (Vector3 v in _vertices) b.Encapsulate(v);
 			_bounds = b;
 		}
-		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
 		{
 			List<Vector3> verts = new List<Vector3>(), norms = new List<Vector3>();
@@ -56,25 +46,13 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh;
-		public int subMeshIndex;
 		public Matrix4x4 transform;
 	}
 
 	public sealed class MeshFilter : Component
 	{
 		Mesh _sharedMesh;
-		[System.NonSerialized] bool _instanced;
 
-		public Mesh sharedMesh { get { return _sharedMesh; } set { _sharedMesh = value; _instanced = false; } }
-		public Mesh mesh
-		{
-			get
-			{
-				if (_sharedMesh == null) { _sharedMesh = new Mesh(); _instanced = true; }
-				if (!_instanced) { _sharedMesh = _sharedMesh.Copy(); _instanced = true; }
-				return _sharedMesh;
-			}
-			set { _sharedMesh = value; _instanced = true; }
-		}
+		public Mesh sharedMesh { get { return _sharedMesh; } set { _sharedMesh = value; } }
 	}
 }

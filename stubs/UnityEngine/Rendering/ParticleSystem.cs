@@ -7,7 +7,7 @@ namespace UnityEngine
 	public sealed class ParticleSystem : Component
 	{
 		bool _playOnAwake = true, _loop = true, _enableEmission = true;
-		float _duration = 5f, _emissionRate = 10f, _startLifetime = 5f, _startSize = 1f;
+		float _duration = 5f, _emissionRate = 10f, _startLifetime = 5f;
 		int _maxParticles = 1000;
 		[NonSerialized] bool _playing, _awoken;
 		[NonSerialized] float _time, _emitCarry;
@@ -19,8 +19,6 @@ namespace UnityEngine
 		public bool enableEmission { get { return _enableEmission; } set { _enableEmission = value; } }
 		public float emissionRate { get { return _emissionRate; } set { _emissionRate = value; } }
 		public float startLifetime { get { return _startLifetime; } set { _startLifetime = value; } }
-		public float startSize { get { return _startSize; } set { _startSize = value; } }
-		public int maxParticles { get { return _maxParticles; } set { _maxParticles = value; } }
 		public bool isPlaying { get { return _playing; } }
 		public int particleCount { get { return _particles != null ? _particles.Count : 0; } }
 
@@ -41,9 +39,6 @@ namespace UnityEngine
 				p._playing = true;
 			}
 		}
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p._playing = false; }
-		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) if (p._particles != null) p._particles.Clear(); }
 		public void Emit(int count)
 		{

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public bool receiveShadows { get { return _receiveShadows; } set { _receiveShadows = value; } }
 		public bool useLightProbes { get { return _useLightProbes; } set { _useLightProbes = value; } }
 		public Transform lightProbeAnchor { get { return _lightProbeAnchor; } set { _lightProbeAnchor = value; } }
-		public bool isVisible { get { return _enabled && gameObject.activeInHierarchy; } }
 
 		public Material sharedMaterial
 		{
@@ -33,11 +32,6 @@ namespace UnityEngine
 		{
 			get { return _materials.Length > 0 ? Instance(0) : null; }
 			set { sharedMaterial = value; Own(value); }
-		}
-		public Material[] materials
-		{
-			get { for (int i = 0; i < _materials.Length; i++) Instance(i); return (Material[])_materials.Clone(); }
-			set { sharedMaterials = value; if (value != null) foreach (Material m in value) Own(m); }
 		}
 
 		void Own(Material m) { if (m != null) (_instances ?? (_instances = new HashSet<Material>())).Add(m); }

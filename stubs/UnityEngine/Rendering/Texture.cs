@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		public virtual int width { get { return 0; } set { } }
-		public virtual int height { get { return 0; } set { } }
 	}
 
 	public sealed class Texture2D : Texture
@@ -17,9 +15,6 @@ namespace UnityEngine
 		Color[] _pixels;
 
 		public Texture2D(int width, int height) { _width = Math.Max(1, width); _height = Math.Max(1, height); }
-
-		public override int width { get { return _width; } set { } }
-		public override int height { get { return _height; } set { } }
 
 		Color[] Pixels
 		{
@@ -36,26 +31,6 @@ namespace UnityEngine
 		}
 
 		public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, _height - 1) * _width + Mathf.Clamp(x, 0, _width - 1)]; }
-		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < _width && y < _height) Pixels[y * _width + x] = color; }
-		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] r = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = GetPixel(x + i, y + j);
-			return r;
-		}
-		public void SetPixels(Color[] colors)
-		{
-			if (colors == null || colors.Length != _width * _height) throw new ArgumentException("Array size must be at least width*height");
-			_pixels = (Color[])colors.Clone();
-		}
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-		}
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public bool Resize(int width, int height)
 		{
 			if (width <= 0 || height <= 0) return false;
@@ -64,7 +39,6 @@ namespace UnityEngine
 		}
 
 		public Rect[] PackTextures(Texture2D[] textures, int padding) { return PackTextures(textures, padding, 2048, false); }
-		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize) { return PackTextures(textures, padding, maximumAtlasSize, false); }
 		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize, bool makeNoLongerReadable)
 		{
 			int n = textures.Length;

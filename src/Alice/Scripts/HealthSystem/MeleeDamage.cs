@@ -4,14 +4,9 @@ using UnityEngine;
  * 頭への殴打 (AliceHealthManager.MeleeDamageApply)
  */
 [System.Serializable]
-public class MeleeDamage
+public class MeleeDamage : DamageData
 {
-	public float Damage;
-	public Vector3 fromPosition;
-
-	public MeleeDamage(float damage, Vector3 from)
+	public MeleeDamage(float damage, Vector3 from) : base(damage, 0, from, DamageType.Melee, null)
 	{
-		Damage = damage;
-		fromPosition = from;
 	}
 }
