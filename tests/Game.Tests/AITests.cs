@@ -213,6 +213,23 @@ public class AITests : GameTest
 		NoErrors();
 	}
 
+	[Fact]
+	public void SoldierDropsDownALedgeOnItsWay()
+	{
+		FPSRoleManager a = null;
+		Load(() =>
+		{
+			((BoxCollider)At("Ledge", new Vector3(0, 1.5f, 0), typeof(BoxCollider)).collider).size = new Vector3(10, 3, 10);
+			a = Spawn("A", new Vector3(0, 3, 0));
+		});
+		Mover(a).MoveOrder(new Vector3(0, 0, 12), 0.5f);
+		Until(() => Mover(a).nowAnimStat == AIAnimState.Fall);
+		Assert.InRange(a.transform.position.z, 4.5f, 5.1f);
+		Until(() => Heard("A:Reached"));
+		Assert.InRange(a.transform.position.y, -0.01f, 0.01f);
+		NoErrors();
+	}
+
 	// D2
 	[Fact]
 	public void BodyHoldsARifleAimsReloadsDejamsStrikesAndDropsItWhenKilled()

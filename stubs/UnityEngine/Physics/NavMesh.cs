@@ -1,6 +1,9 @@
 // Stand-in for Unity's navigation data (UnityEngine): the walkable surface is the top of the solid, non-moving colliders (a baked navmesh
-// covers the floors); a sample is the floor point under the point, a path its two ends when both are on the floor, nothing blocks a ray;
+// covers the floors, with a drop-down link over a ledge); a sample is the floor point under the point, a path its two ends when both are
+// on the floor, nothing blocks a ray;
 // NavMeshPath, NavMeshHit, OffMeshLink and its data, NavMeshObstacle, OcclusionPortal and the navigation enums.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static class NavMesh
@@ -9,14 +12,29 @@ namespace UnityEngine
 		{
 			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, mask = allowedMask };
 			float best = Mathf.Infinity;
-			foreach (RaycastHit h in Physics.RaycastAll(sourcePosition + Vector3.up * maxDistance, Vector3.down, maxDistance * 2f))
+			foreach (RaycastHit h in Floors(sourcePosition + Vector3.up * maxDistance, maxDistance * 2f))
 			{
-				Collider c = h.collider;
-				if (c.isTrigger || c is CharacterController || c.attachedRigidbody && !c.attachedRigidbody.isKinematic || c.GetComponentInParent(typeof(NavMeshAgent))) continue;
 				float d = Vector3.Distance(h.point, sourcePosition);
 				if (d < best) { best = d; hit.position = h.point; hit.normal = h.normal; hit.distance = d; hit.hit = true; }
 			}
 			return hit.hit;
+		}
+		static IEnumerable<RaycastHit> Floors(Vector3 from, float distance)
+		{
+			foreach (RaycastHit h in Physics.RaycastAll(from, Vector3.down, distance))
+			{
+				Collider c = h.collider;
+				if (!(c.isTrigger || c is CharacterController || c.attachedRigidbody && !c.attachedRigidbody.isKinematic || c.GetComponentInParent(typeof(NavMeshAgent)))) yield return h;
+			}
+		}
+		// The floor point under p, up to a step's height above it, as a baked navmesh gives a drop-down link at a ledge.
+		internal static bool FloorBelow(Vector3 p, out Vector3 floor)
+		{
+			floor = p;
+			bool found = false;
+			foreach (RaycastHit h in Floors(p + Vector3.up * 0.5f, 100f))
+				if (!found || h.point.y > floor.y) { floor = h.point; found = true; }
+			return found;
 		}
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int passableMask, NavMeshPath path)
 		{
@@ -63,9 +81,9 @@ namespace UnityEngine
 		Vector3 m_StartPos, m_EndPos;
 		OffMeshLink m_Link;
 
-		internal OffMeshLinkData(OffMeshLink link, Vector3 startPos, Vector3 endPos)
+		internal OffMeshLinkData(OffMeshLink link, Vector3 startPos, Vector3 endPos, OffMeshLinkType type)
 		{
-			m_LinkType = OffMeshLinkType.LinkTypeManual;
+			m_LinkType = type;
 			m_StartPos = startPos; m_EndPos = endPos; m_Link = link;
 		}
 

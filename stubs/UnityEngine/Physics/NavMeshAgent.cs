@@ -1,5 +1,6 @@
 // Stand-in for Unity 4's NavMeshAgent (UnityEngine): goes straight to its destination at its speed each frame and stops at the start of an
-// activated OffMeshLink on its way until CompleteOffMeshLink (or crosses by itself with autoTraverseOffMeshLink).
+// activated OffMeshLink on its way, or at a ledge over a lower floor (a drop-down link), until CompleteOffMeshLink (or crosses by itself
+// with autoTraverseOffMeshLink).
 // The agent keeps its own position: with updatePosition it carries the transform along; a transform moved by someone else carries the
 // agent (Unity 4); Move, Warp and CompleteOffMeshLink move both.
 using System.Collections.Generic;
@@ -45,7 +46,8 @@ namespace UnityEngine
 			get
 			{
 				if (!m_HasPath || m_OnLink) return Vector3.zero;
-				Vector3 d = m_Destination - Position;
+				Vector3 d = m_Destination - Position, floor;
+				if (NavMesh.FloorBelow(Position, out floor)) d.y = 0f;
 				float dist = d.magnitude;
 				return dist > Mathf.Max(stoppingDistance, 1E-04f) ? d / dist * speed : Vector3.zero;
 			}
@@ -79,7 +81,21 @@ namespace UnityEngine
 		public void ResetPath() { m_HasPath = false; m_Velocity = Vector3.zero; }
 		public void Stop(bool stopUpdates) { m_Stopped = true; m_Velocity = Vector3.zero; }
 		public void Resume() { m_Stopped = false; }
-		public void Move(Vector3 offset) { Place((updatePosition ? Position : transform.position) + offset, true); }
+		public void Move(Vector3 offset)
+		{
+			Vector3 p = updatePosition ? Position : transform.position;
+			Place(m_OnLink ? p : Walk(p, p + offset), true);
+		}
+		// A step on the floor: it follows the floor's height, and stops at a ledge over a lower floor as on a drop-down link.
+		Vector3 Walk(Vector3 p, Vector3 next)
+		{
+			Vector3 here, there;
+			if (!NavMesh.FloorBelow(p, out here) || !NavMesh.FloorBelow(next, out there)) return next;
+			if (there.y >= here.y - 0.5f) return there;
+			m_Link = new OffMeshLinkData(null, p, there, OffMeshLinkType.LinkTypeDropDown);
+			m_OnLink = true;
+			return p;
+		}
 		public void CompleteOffMeshLink()
 		{
 			if (!m_OnLink) return;
@@ -108,13 +124,15 @@ namespace UnityEngine
 			}
 			else if (m_HasPath && !m_Stopped)
 			{
-				Vector3 to = m_Destination - p;
+				Vector3 to = m_Destination - p, floor;
+				if (NavMesh.FloorBelow(p, out floor)) to.y = 0f;
 				float dist = to.magnitude;
 				step = Mathf.Min(step, Mathf.Max(0f, dist - stoppingDistance));
 				if (step > 0f)
 				{
 					Vector3 next = p + to / dist * step;
 					if (LinkOnTheWay(p, next, out m_Link)) { m_OnLink = true; next = m_Link.startPos; }
+					else next = Walk(p, next);
 					p = next;
 				}
 			}
@@ -143,7 +161,7 @@ namespace UnityEngine
 					float u = seg.sqrMagnitude > 0f ? Mathf.Clamp01(Vector3.Dot(s - from, seg) / seg.sqrMagnitude) : 0f;
 					if ((from + seg * u - s).magnitude > reach || u >= best) continue;
 					best = u;
-					data = new OffMeshLinkData(link, s, e);
+					data = new OffMeshLinkData(link, s, e, OffMeshLinkType.LinkTypeManual);
 				}
 			}
 			return !float.IsInfinity(best);
