@@ -9,7 +9,7 @@ public static class Program
 		Scenes.Register();
 		Driver.Load(Scenes.Title);
 		Driver.Frames(2);
-		Console.WriteLine("Commands: show, click TEXT, type FIELD-TEXT NEW-TEXT, key KEYCODE, frames N, quit");
+		Console.WriteLine("Commands: show, click TEXT, nth N TEXT, type FIELD-TEXT NEW-TEXT, key KEYCODE, frames N, quit");
 		string line;
 		while (!Driver.QuitRequested)
 		{
@@ -23,6 +23,12 @@ public static class Program
 					break;
 				case "click":
 					if (!Driver.Click(rest)) Console.WriteLine("No enabled control \"" + rest + "\" on the screen.");
+					Driver.Frames(2);
+					break;
+				case "nth":
+					string[] nth = rest.Split(new[] { ' ' }, 2);
+					int which;
+					if (nth.Length < 2 || !int.TryParse(nth[0], out which) || !Driver.Click(nth[1], which)) Console.WriteLine("No enabled control number " + nth[0] + " \"" + (nth.Length > 1 ? nth[1] : "") + "\" on the screen.");
 					Driver.Frames(2);
 					break;
 				case "type":
@@ -45,7 +51,7 @@ public static class Program
 				case "":
 					break;
 				default:
-					Console.WriteLine("Commands: show, click TEXT, type FIELD-TEXT NEW-TEXT, key KEYCODE, frames N, quit");
+					Console.WriteLine("Commands: show, click TEXT, nth N TEXT, type FIELD-TEXT NEW-TEXT, key KEYCODE, frames N, quit");
 					break;
 			}
 		}

@@ -27,6 +27,7 @@ namespace UnityEngine
 		public static void Release(KeyCode key) { Input.Release(key); }
 		public static void SetAxis(string name, float value) { Input.SetAxis(name, value); }
 		public static bool Click(string text) { return IMGUI.Queue(text, null, false); }
+		public static bool Click(string text, int occurrence) { return IMGUI.Queue(text, null, false, occurrence); }
 		public static bool Type(string fieldTextOrName, string newText) { return IMGUI.Queue(fieldTextOrName, newText, true); }
 		public static IReadOnlyList<GUIControl> Controls { get { return IMGUI.last; } }
 	}

@@ -75,15 +75,17 @@ namespace UnityEngine
 		}
 
 		// The driver: finds the control on the last frame (by text, then by name; sliders also by value) and queues the input for the next frame.
-		internal static bool Queue(string key, string newText, bool input)
+		internal static bool Queue(string key, string newText, bool input) { return Queue(key, newText, input, 1); }
+		internal static bool Queue(string key, string newText, bool input, int occurrence)
 		{
 			for (int mode = 0; mode < (input ? 3 : 2); mode++)
 			{
 				List<GUIControl> found = new List<GUIControl>();
 				foreach (GUIControl c in last) if (Fits(c, mode, key, input)) found.Add(c);
 				if (found.Count == 0) continue;
-				int i = found.FindIndex(c => c.Enabled);
-				if (i < 0) return false;
+				int i = -1;
+				for (int n = 0; n < occurrence; n++)
+					if ((i = i + 1 < found.Count ? found.FindIndex(i + 1, c => c.Enabled) : -1) < 0) return false;
 				queued.Add(new Pending { mode = mode, key = key, newText = newText, input = input, ordinal = i });
 				return true;
 			}
