@@ -36,9 +36,12 @@ public class ProfileMissionSaveTests : GameTest, IDisposable
 	{
 		builds++;
 		new GameObject("Options").AddComponent<VellatiaInput>().defaultkeyDatas = Scenes.DefaultKeyBinds();
-		FieldManager field = new GameObject("FieldMaster").AddComponent<FieldManager>();
+		GameObject master = new GameObject("FieldMaster", typeof(ObjectManager), typeof(DynamicFieldManager));
+		master.tag = "SectorMaster";
+		master.GetComponent<ObjectManager>().objDatas = new[] { new ObjData { prefab = Driver.Prefab("Item") } };
+		master.GetComponent<DynamicFieldManager>().AddObject(new InfieldObject());
+		FieldManager field = master.AddComponent<FieldManager>();
 		field.Soldiers = new[] { new Soldier { ingameName = "Bravo" } };
-		field.Objects = new[] { new InfieldObject() };
 		GameObject point = new GameObject("SavePoint", typeof(BoxCollider));
 		point.collider.isTrigger = true;
 		point.AddComponent<SavePoint>().fieldManager = field;

@@ -166,7 +166,7 @@ public class WorldTests : GameTest, IDisposable
 		});
 		Weapon gun = Find<Grabber>().grabbed;
 		Assert.Equal("Gun(Clone)", gun.name);
-		Assert.Same(gun.gameObject, Find<FieldManager>().Objects.Single().gameObj);
+		Assert.Same(gun.gameObject, Find<FieldManager>().SaveAll().Objects.Single().gameObj);
 	}
 
 	static DoorManager door;
