@@ -9,7 +9,7 @@ public static class Program
 		Scenes.Register();
 		Driver.Load(Scenes.Title);
 		Driver.Frames(2);
-		Console.WriteLine("Commands: show, click TEXT, nth N TEXT, type FIELD-TEXT NEW-TEXT, key KEYCODE, frames N, quit");
+		Console.WriteLine("Commands: show, click TEXT, nth N TEXT, type FIELD-TEXT NEW-TEXT, key KEYCODE, hold KEYCODE, release KEYCODE, frames N, quit");
 		string line;
 		while (!Driver.QuitRequested)
 		{
@@ -37,9 +37,12 @@ public static class Program
 					Driver.Frames(2);
 					break;
 				case "key":
+				case "hold":
+				case "release":
 					KeyCode key;
-					if (Enum.TryParse(rest, true, out key)) { Driver.Press(key); Driver.Frames(2); }
-					else Console.WriteLine("No key \"" + rest + "\".");
+					if (!Enum.TryParse(rest, true, out key)) { Console.WriteLine("No key \"" + rest + "\"."); break; }
+					if (words[0] == "key") Driver.Press(key); else if (words[0] == "hold") Driver.Hold(key); else Driver.Release(key);
+					Driver.Frames(2);
 					break;
 				case "frames":
 					int n;
@@ -51,7 +54,7 @@ public static class Program
 				case "":
 					break;
 				default:
-					Console.WriteLine("Commands: show, click TEXT, nth N TEXT, type FIELD-TEXT NEW-TEXT, key KEYCODE, frames N, quit");
+					Console.WriteLine("Commands: show, click TEXT, nth N TEXT, type FIELD-TEXT NEW-TEXT, key KEYCODE, hold KEYCODE, release KEYCODE, frames N, quit");
 					break;
 			}
 		}

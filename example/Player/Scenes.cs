@@ -39,54 +39,224 @@ public static class Scenes
 	}
 	static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name); }
 
-	// The random dungeon (the title's ChallengeLevel): Map_Generator builds it from GameManager.MapSeed with blank tiles and places the player;
-	// the field master spawns the items that the tiles' FieldObjects register.
+	// The random dungeon (the title's ChallengeLevel): Map_Generator builds it from GameManager.MapSeed with blank tiles (each with its floor)
+	// and places the player; the field master spawns the items that the tiles' FieldObjects register: beside the start, a loaded rifle and magazines.
 	static void BuildDungeon()
 	{
-		GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener));
+		GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener), typeof(MotionBlur));
 		camera.tag = "MainCamera";
-
-		GameObject player = new GameObject("Player", typeof(FPSRoleManager), typeof(MoveScript), typeof(CapsuleCollider), typeof(Rigidbody));
-		player.tag = "Player";
-		player.rigidbody.useGravity = false;
+		new GameObject("Options").AddComponent<VellatiaInput>().defaultkeyDatas = DefaultKeyBinds();
+		BuildEffects();
 
 		GameObject master = new GameObject("FieldMaster");
 		master.tag = "SectorMaster";
 		FieldManager field = master.AddComponent<FieldManager>();
+
+		GameObject prefab = PlayerPrefab();
+		CharacterController body = prefab.AddComponent<CharacterController>();
+		body.radius = 0.3f;
+		body.height = 1.8f;
+		body.center = new Vector3(0f, 0.9f, 0f);
+		GameObject player = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		player.name = "Player";
+		FPSRoleManager role = player.GetComponent<FPSRoleManager>();
+		role.soldier.gameObject = player;
+		role.fieldManager = field;
+		field.Soldiers = new[] { role.soldier };
+		ThirdPersonController controller = player.GetComponent<ThirdPersonController>();
+		player.GetComponent<AliceHealthManager>().Stamina = 1000;
+		HealthManagerGUI gui = player.AddComponent<HealthManagerGUI>();
+		gui.healthManager = player.GetComponent<AliceHealthManager>();
+		gui._thirdPersonController = controller;
+		gui.tiredVisibleSim = camera.GetComponent<MotionBlur>();
+		gui.healthColor = new Gradient();
+		gui.healthColor.SetKeys(new[] { new GradientColorKey(Color.red, 0f), new GradientColorKey(Color.green, 1f) }, new[] { new GradientAlphaKey(1f, 0f) });
+		MouseOrbit orbit = camera.AddComponent<MouseOrbit>();
+		orbit.target = player.transform;
+		orbit.targetWhenFreeLook = player.transform.Find("Head");
+		orbit._thirdPersonController = controller;
+		orbit._deathRagdoll = player.GetComponent<death_ragdoll>();
+		orbit.meleeManager = player.GetComponent<MeleeManager>();
+		camera.AddComponent<CameraUpWhenFire>().tpsc = controller;
+
 		GameObject magazine = Driver.Prefab("Magazine", typeof(BoxCollider), typeof(Rigidbody), typeof(Magazine), typeof(ItemRotate));
+		magazine.GetComponent<Magazine>().typeName = "556";
 		magazine.GetComponent<ItemRotate>().speed = 90;
-		master.AddComponent<ObjectManager>().objDatas = new[] { new ObjData { prefab = magazine, GUIIcon = "Magazine.png" } };
+		GameObject rifle = RiflePrefab(magazine);
+		Magazine loaded = Child(rifle, "Magazine", typeof(BoxCollider), typeof(Rigidbody), typeof(Magazine)).GetComponent<Magazine>();
+		loaded.typeName = "556";
+		loaded.objectData = new InfieldObject { exist = existType.isInObject };
+		loaded.collider.enabled = false;
+		loaded.rigidbody.isKinematic = true;
+		rifle.GetComponent<FireGun>().currentMag = loaded;
+		master.AddComponent<ObjectManager>().objDatas = new[] { new ObjData { prefab = magazine, GUIIcon = "Magazine.png" }, new ObjData { prefab = rifle, GUIIcon = "Rifle.png" } };
 		master.AddComponent<DynamicFieldManager>().player = player;
 
 		Map_Generator map = new GameObject("Map").AddComponent<Map_Generator>();
-		map.stop = Driver.Prefab("stop");
-		map.straight = Driver.Prefab("straight");
-		map.curve = Driver.Prefab("curve");
-		map.threeWay = Driver.Prefab("threeWay");
-		map.fourWay = Driver.Prefab("fourWay");
-		map.StiarUp = Driver.Prefab("StiarUp");
-		map.StiarDown = Driver.Prefab("StiarDown");
-		map.smallRoom = Driver.Prefab("smallRoom");
-		map.start = Driver.Prefab("start", typeof(FieldObjects));
+		map.stop = Tile("stop");
+		map.straight = Tile("straight");
+		map.curve = Tile("curve");
+		map.threeWay = Tile("threeWay");
+		map.fourWay = Tile("fourWay");
+		map.StiarUp = Tile("StiarUp");
+		map.StiarDown = Tile("StiarDown");
+		map.smallRoom = Tile("smallRoom");
+		map.start = Tile("start", typeof(FieldObjects));
 		map.start.GetComponent<FieldObjects>().thisField = new[] {
 			new InfieldObject { type = 0, position = new Vector3S(new Vector3(2, 0.5f, 3)), Ammo = 12 },
-			new InfieldObject { type = 0, position = new Vector3S(new Vector3(-2, 0.5f, 3)), rotation = new Vector3S(new Vector3(0, 45, 0)) } };
-		map.savePoint = Driver.Prefab("savePoint", typeof(BoxCollider), typeof(SavePoint));
-		map.savePoint.collider.isTrigger = true;
+			new InfieldObject { type = 0, position = new Vector3S(new Vector3(-2, 0.5f, 3)), rotation = new Vector3S(new Vector3(0, 45, 0)) },
+			new InfieldObject { type = 1, position = new Vector3S(new Vector3(0, 0.5f, 1)) } };
+		map.savePoint = Tile("savePoint", typeof(BoxCollider), typeof(SavePoint));
+		map.savePoint.GetComponents<BoxCollider>()[1].isTrigger = true;
 		map.savePoint.GetComponent<SavePoint>().fieldManager = field;
 		map.savePoint.GetComponent<SavePoint>().customSkin = new GUISkin();
-		map.goal = Driver.Prefab("goal");
-		map.BigRoom = Driver.Prefab("BigRoom");
+		map.goal = Tile("goal");
+		map.BigRoom = Tile("BigRoom");
 		map.BigRoomWall = Driver.Prefab("BigRoomWall");
 		map.BigRoomDoor = Driver.Prefab("BigRoomDoor");
-		map.HugeRoomFloor = Driver.Prefab("HugeRoomFloor");
+		map.HugeRoomFloor = Tile("HugeRoomFloor");
 		map.HugeRoomRoof = Driver.Prefab("HugeRoomRoof");
-		map.HugeRoomBridge = Driver.Prefab("HugeRoomBridge");
-		map.HugeRoomCatWalk = Driver.Prefab("HugeRoomCatWalk");
+		map.HugeRoomBridge = Tile("HugeRoomBridge");
+		map.HugeRoomCatWalk = Tile("HugeRoomCatWalk");
 		map.HugeRoomWall = Driver.Prefab("HugeRoomWall");
 		map.HugeRoomDoor = Driver.Prefab("HugeRoomDoor");
 		map.FloorContainer = Driver.Prefab("Floor");
 		map.player = player;
+	}
+
+	// A blank tile: its floor is a box whose top is the tile's ground.
+	static GameObject Tile(string name, params Type[] components)
+	{
+		GameObject tile = Driver.Prefab(name, new[] { typeof(BoxCollider) }.Concat(components).ToArray());
+		BoxCollider floor = tile.GetComponent<BoxCollider>();
+		floor.size = new Vector3(15f, 0.2f, 15f);
+		floor.center = new Vector3(0f, -0.1f, 0f);
+		return tile;
+	}
+
+	public static GameObject Child(GameObject parent, string name, params Type[] types)
+	{
+		GameObject c = Driver.Prefab(name, types);
+		c.transform.parent = parent.transform;
+		return c;
+	}
+
+	// The effect pools a level holds (EffectManager): hit effects and shells.
+	public static EffectManager BuildEffects()
+	{
+		GameObject hit = Driver.Prefab("HitEffect", typeof(EffectSwitcher), typeof(HitEffectManager), typeof(EffectActvateManager));
+		HitEffectData d = hit.GetComponent<HitEffectManager>().thisObject;
+		d.frontSideParticle = Child(hit, "Front", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		d.backSideParticle = Child(hit, "Back", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		d.SoundObject = Child(hit, "Sound", typeof(AudioSource), typeof(AudioVolumer)).GetComponent<AudioSource>();
+		d.playClip = new AudioClip();
+		hit.GetComponent<EffectSwitcher>().Effects = new[] { new EffectData { name = "Default", @object = Child(hit, "Default") } };
+		EffectManager effects = new GameObject("Effects").AddComponent<EffectManager>();
+		effects.ShellObject = Driver.Prefab("Shell", typeof(Rigidbody), typeof(EffectSwitcher), typeof(EffectActvateManager));
+		effects.ShellObject.GetComponent<EffectSwitcher>().Effects = new[] { new EffectData { name = "Default", @object = Child(effects.ShellObject, "Default") } };
+		effects.HitEffectObject = hit;
+		effects.shellMaxCount = effects.HitEffectMaxCount = 3;
+		return effects;
+	}
+
+	static readonly string[] partNames = { "Head", "BodyUp", "BodyDown", "ArmLeft", "ArmRight", "LegLeft", "LegRight" };
+	static readonly DamageParts[] partTargets = { DamageParts.Head, DamageParts.UpBody, DamageParts.DownBody, DamageParts.LeftArm, DamageParts.RightArm, DamageParts.LeftLeg, DamageParts.RightLeg };
+	public static readonly Vector3[] partSpots = { new Vector3(0, 1.7f, 0), new Vector3(0, 1.3f, 0), new Vector3(0, 0.9f, 0), new Vector3(-0.4f, 1.3f, 0), new Vector3(0.4f, 1.3f, 0), new Vector3(-0.15f, 0.4f, 0), new Vector3(0.15f, 0.4f, 0) };
+
+	// A character prefab: the root with its health manager and ragdoll, its animated model, one child per body part with a collider and a BulletDamage.
+	public static GameObject Character<T>(AITeam side, AIEntireHealthData body, Type damage) where T : HealthManager
+	{
+		GameObject root = Driver.Prefab(typeof(T).Name, typeof(FPSRoleManager), typeof(death_ragdoll), typeof(T));
+		root.GetComponent<FPSRoleManager>().soldier = new Soldier { side = side };
+		death_ragdoll ragdoll = root.GetComponent<death_ragdoll>();
+		ragdoll.animComp = Child(root, "Model", typeof(Animation)).animation;
+		ragdoll.animationRoot = root.transform;
+		ragdoll.recoverAnimationsUp = ragdoll.recoverAnimationsDown = new AnimationClip { name = "Recover" };
+		HealthManager hm = root.GetComponent<T>();
+		if (hm is AliceHealthManager) { ((AliceHealthManager)hm).entireHealthData = (EntireHealthData)body; ((AliceHealthManager)hm).ragdoller = ragdoll; }
+		else { ((AdvancedHealthManager)hm).entireHealthData = body; ((AdvancedHealthManager)hm).ragdoller = ragdoll; }
+		System.Collections.Generic.List<Rigidbody> rigids = new System.Collections.Generic.List<Rigidbody>();
+		PartHelthData[] parts = new[] { body.Head, body.BodyUp, body.BodyDown, body.ArmLeft, body.ArmRight, body.LegLeft, body.LegRight };
+		for (int i = 0; i < partNames.Length; i++)
+		{
+			GameObject c = Child(root, partNames[i], typeof(BoxCollider), typeof(Rigidbody), damage);
+			c.rigidbody.useGravity = false;
+			rigids.Add(c.rigidbody);
+			c.transform.localPosition = partSpots[i];
+			((BoxCollider)c.collider).size = Vector3.one * 0.25f;
+			c.GetComponent<BulletDamage>().thisPart = partTargets[i];
+			parts[i].cols = new[] { c.collider };
+			parts[i].bleed = new BleedEffectData { from = c.transform, fwd = Vector3.forward };
+			parts[i].bleedWhenBroke = new BleedEffectData { from = c.transform, fwd = Vector3.up };
+			parts[i].maxBleeding = 1;
+			parts[i].timeBloodLossMin = parts[i].timeBloodLossMax = 0.3f;
+		}
+		ragdoll.rigids = rigids.ToArray();
+		ragdoll.rootRigid = rigids[1];
+		return root;
+	}
+
+	// The player as a level holds it: the character that the keys control (ThirdPersonController; a level adds the CharacterController it walks
+	// with), its melee and ears; on its model the gun hand and WeaponController, which takes the events of the blank reload and de-jam clips.
+	public static GameObject PlayerPrefab()
+	{
+		GameObject root = Character<AliceHealthManager>(AITeam.Blufor, new EntireHealthData(), typeof(BulletDamage));
+		root.tag = "Player";
+		FPSRoleManager role = root.GetComponent<FPSRoleManager>();
+		role.isPlayer = true;
+		role.soldier.ingameName = "Alicia";
+		ThirdPersonController controller = root.AddComponent<ThirdPersonController>();
+		GameObject model = root.transform.Find("Model").gameObject;
+		model.AddComponent<WeaponController>();
+		controller.weaponHanging = Child(model, "Hand").transform;
+		controller.weaponHanging.localPosition = new Vector3(0f, 1.3f, 0.3f);
+		Animation animation = model.animation;
+		controller.motions.SwapReloadAnimation = Clip(animation, "SwapReload", 2f, "CatchMag", "FullAutoReload", "SetMag", "MagazineTap");
+		controller.motions.EmptyReloadAnimation = Clip(animation, "EmptyReload", 2f, "CatchMag", "FullAutoReload", "SetMag");
+		controller.motions.deJamAnimation = Clip(animation, "DeJam", 1f, "BoltAction");
+		controller.motions.StandingUpFromDownToStand = Clip(animation, "StandUp", 1f);
+		AliceHealthManager hm = root.GetComponent<AliceHealthManager>();
+		hm._thirdPersonController = controller;
+		hm.bleedEffect = hm.mediumBleedEffect = hm.heavyBleedEffect = hm.DeadlyBleedEffect = Driver.Prefab("Blood");
+		hm.partBrokeEffect = Driver.Prefab("Gore");
+		hm.earSim = root.AddComponent<EarSim>();
+		hm.earSim.buzzingAudio = root.AddComponent<AudioVolumer>();
+		hm.closeBulletEffect = root.AddComponent<CloseBulletEffect>();
+		hm.closeBulletEffect.soundEffects = new[] { new audioData { clip = new AudioClip { name = "Whizz" } } };
+		hm.closeBulletEffect._player = root.AddComponent<AudioSource>();
+		root.AddComponent<MeleeManager>().fpsRoleManager = role;
+		return root;
+	}
+
+	// The rifle as its prefab holds it (Weapon, FireGun and its bullet, sounds, flash, smoke and laser), taking magazines of the given kind.
+	public static GameObject RiflePrefab(GameObject magazine)
+	{
+		GameObject g = Driver.Prefab("Rifle", typeof(Weapon), typeof(FireGun));
+		Weapon w = g.GetComponent<Weapon>();
+		FireGun f = g.GetComponent<FireGun>();
+		w.MainFire = f; w.inGameName = "Rifle"; w.gripType = GripMode.Rifle; w.fireMode = FireMode.Semi; w.enableSemiAuto = w.enableFullAuto = true;
+		w.standRecoil = 0.02f; w.crouchRecoil = 0.01f; w.FireStamina = 2;
+		w.centerTransform = Child(g, "Body", typeof(BoxCollider), typeof(Rigidbody)).transform;
+		((BoxCollider)w.centerTransform.collider).size = new Vector3(0.1f, 0.2f, 0.9f);
+		w.thisMagazine = new[] { Child(g, "MagModel", typeof(MeshRenderer)) };
+		w.ClipOutSound = Driver.Prefab("ClipOut"); w.ClipInSound = Driver.Prefab("ClipIn"); w.MagazineTapSound = Driver.Prefab("Tap");
+		f.WeaponScript = w;
+		f.availableMagazine = new[] { magazine.GetComponent<Magazine>() };
+		Bullet b = Driver.Prefab("Bullet556", typeof(Bullet)).GetComponent<Bullet>();
+		b.wallCollider = b.SuppressCollider = -1;
+		b.HitEffects = new[] { new HitEffectClass { ricochetRarelty = 0, EffectName = "Default" } };
+		f.BulletModel = b.gameObject;
+		f.SoundObject = Driver.Prefab("ShotSound", typeof(AudioSource), typeof(AISound));
+		f.SoundObject.audio.clip = new AudioClip { name = "Shot", length = 0.5f };
+		f.SoundObject.audio.minDistance = 5; f.SoundObject.audio.maxDistance = 200;
+		f.LaserEffect = Child(g, "Laser", typeof(Laser)).GetComponent<Laser>();
+		f.FireEffect = Child(g, "Flash", typeof(MuzzleFireEffect), typeof(Light), typeof(MeshRenderer)).GetComponent<MuzzleFireEffect>();
+		f.FireEffect._light = f.FireEffect.light; f.FireEffect.Model = f.FireEffect.renderer;
+		f.FireSmokeEffect = Child(g, "Smoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		f.MuzzleVector = Vector3.forward; f.MuzzlePort = new Vector3(0, 0, 0.5f); f.EjectionConstantVector = Vector3.right * 2;
+		f.canReload = true; f.shellObjName = "Default";
+		f.triggerPullSound = Driver.Prefab("Click");
+		return g;
 	}
 
 	static void BuildTitle()
@@ -160,9 +330,11 @@ public static class Scenes
 		gui.levelLoader = loader;
 	}
 
-	static AnimationClip Clip(Animation animation, string name, float length)
+	// A blank clip; its events come one after another over its length.
+	static AnimationClip Clip(Animation animation, string name, float length, params string[] events)
 	{
 		AnimationClip clip = new AnimationClip { name = name, length = length };
+		for (int i = 0; i < events.Length; i++) clip.AddEvent(new AnimationEvent { time = length * (i + 1) / (events.Length + 1), functionName = events[i] });
 		animation.AddClip(clip, name);
 		return clip;
 	}

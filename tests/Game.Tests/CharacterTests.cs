@@ -295,12 +295,16 @@ public class CharacterTests : GameTest, IDisposable
 		Transform cam = orbit.transform, head = orbit.targetWhenFreeLook, hips = model.transform.Find("Hips");
 		orbit.useFreeLook = true;
 		orbit.freeLookPos = new Vector3(0.3f, 0, -1);
-		orbit._thirdPersonController.characterState = CharacterState.FreeLooking;
+		Driver.Hold(KeyCode.LeftAlt);
 		Driver.Frames(60);
 		Assert.Equal(0f, Vector3.Distance(cam.position, head.position + orbit.freeLookPos), 2);
 		Hold(KeyCode.Keypad6, 30);
 		Assert.Equal(75f, cam.eulerAngles.y, 2);
-		orbit._thirdPersonController.characterState = CharacterState.Idle;
+		Driver.Release(KeyCode.LeftAlt);
+		Driver.Hold(KeyCode.LeftControl);
+		Driver.Frames(60);
+		Assert.Equal(orbit.crouchDistance, Vector3.Distance(cam.position, model.transform.position + Vector3.up * orbit.crouchHeightOffset), 2);
+		Driver.Release(KeyCode.LeftControl);
 
 		MeleeManager enemy = new GameObject("Enemy", typeof(FPSRoleManager), typeof(MeleeManager)).GetComponent<MeleeManager>();
 		enemy.fpsRoleManager = enemy.GetComponent<FPSRoleManager>();

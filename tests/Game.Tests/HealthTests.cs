@@ -11,9 +11,6 @@ public class HealthTests : GameTest, IDisposable
 {
 	const string Field = "HealthField";
 	static Action extra;
-	static readonly string[] names = { "Head", "BodyUp", "BodyDown", "ArmLeft", "ArmRight", "LegLeft", "LegRight" };
-	static readonly DamageParts[] targets = { DamageParts.Head, DamageParts.UpBody, DamageParts.DownBody, DamageParts.LeftArm, DamageParts.RightArm, DamageParts.LeftLeg, DamageParts.RightLeg };
-	static readonly Vector3[] spots = { new Vector3(0, 1.7f, 0), new Vector3(0, 1.3f, 0), new Vector3(0, 0.9f, 0), new Vector3(-0.4f, 1.3f, 0), new Vector3(0.4f, 1.3f, 0), new Vector3(-0.15f, 0.4f, 0), new Vector3(0.15f, 0.4f, 0) };
 
 	// The scene's SectorMaster (its message board) and the player's part owners of area E.
 	class Board : MonoBehaviour { public List<string> infos = new List<string>(); void AddInfo(InformMessage m) { infos.Add(m.Text); } }
@@ -38,82 +35,23 @@ public class HealthTests : GameTest, IDisposable
 	internal static FieldManager field;
 	internal static void BuildField()
 	{
+		new GameObject("Options").AddComponent<VellatiaInput>().defaultkeyDatas = Scenes.DefaultKeyBinds();
 		field = new GameObject("FieldMaster").AddComponent<FieldManager>();
 		new GameObject("SectorMaster", typeof(Board)).tag = "SectorMaster";
 		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
-		GameObject hit = Driver.Prefab("HitEffect", typeof(EffectSwitcher), typeof(HitEffectManager), typeof(EffectActvateManager));
-		HitEffectData d = hit.GetComponent<HitEffectManager>().thisObject;
-		d.frontSideParticle = Child(hit, "Front", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-		d.backSideParticle = Child(hit, "Back", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-		d.SoundObject = Child(hit, "Sound", typeof(AudioSource), typeof(AudioVolumer)).GetComponent<AudioSource>();
-		d.playClip = new AudioClip();
-		hit.GetComponent<EffectSwitcher>().Effects = new[] { new EffectData { name = "Default", @object = Child(hit, "Default") } };
-		EffectManager effects = new GameObject("Effects").AddComponent<EffectManager>();
-		effects.ShellObject = Driver.Prefab("Shell");
-		effects.HitEffectObject = hit;
-		effects.shellMaxCount = effects.HitEffectMaxCount = 3;
-	}
-
-	internal static GameObject Child(GameObject parent, string name, params Type[] types)
-	{
-		GameObject c = Driver.Prefab(name, types);
-		c.transform.parent = parent.transform;
-		return c;
-	}
-
-	// A character prefab: the root with its health manager and ragdoll, one child per body part with a collider and a BulletDamage.
-	static GameObject Character<T>(AITeam side, AIEntireHealthData body, Type damage) where T : HealthManager
-	{
-		GameObject root = Driver.Prefab(typeof(T).Name, typeof(Animation), typeof(FPSRoleManager), typeof(death_ragdoll), typeof(T));
-		root.GetComponent<FPSRoleManager>().soldier = new Soldier { side = side };
-		death_ragdoll ragdoll = root.GetComponent<death_ragdoll>();
-		ragdoll.animComp = root.animation;
-		ragdoll.animationRoot = root.transform;
-		ragdoll.recoverAnimationsUp = ragdoll.recoverAnimationsDown = new AnimationClip { name = "Recover" };
-		HealthManager hm = root.GetComponent<T>();
-		if (hm is AliceHealthManager) { ((AliceHealthManager)hm).entireHealthData = (EntireHealthData)body; ((AliceHealthManager)hm).ragdoller = ragdoll; }
-		else { ((AdvancedHealthManager)hm).entireHealthData = body; ((AdvancedHealthManager)hm).ragdoller = ragdoll; }
-		List<Rigidbody> rigids = new List<Rigidbody>();
-		PartHelthData[] parts = new[] { body.Head, body.BodyUp, body.BodyDown, body.ArmLeft, body.ArmRight, body.LegLeft, body.LegRight };
-		for (int i = 0; i < names.Length; i++)
-		{
-			GameObject c = Child(root, names[i], typeof(BoxCollider), typeof(Rigidbody), damage);
-			c.rigidbody.useGravity = false;
-			rigids.Add(c.rigidbody);
-			c.transform.localPosition = spots[i];
-			((BoxCollider)c.collider).size = Vector3.one * 0.25f;
-			c.GetComponent<BulletDamage>().thisPart = targets[i];
-			parts[i].cols = new[] { c.collider };
-			parts[i].bleed = new BleedEffectData { from = c.transform, fwd = Vector3.forward };
-			parts[i].bleedWhenBroke = new BleedEffectData { from = c.transform, fwd = Vector3.up };
-			parts[i].maxBleeding = 1;
-			parts[i].timeBloodLossMin = parts[i].timeBloodLossMax = 0.3f;
-		}
-		ragdoll.rigids = rigids.ToArray();
-		ragdoll.rootRigid = rigids[1];
-		return root;
+		Scenes.BuildEffects();
 	}
 
 	internal static GameObject PlayerPrefab()
 	{
-		GameObject root = Character<AliceHealthManager>(AITeam.Blufor, new EntireHealthData(), typeof(BulletDamage));
-		AliceHealthManager hm = root.GetComponent<AliceHealthManager>();
-		root.AddComponent<ThirdPersonController>();
+		GameObject root = Scenes.PlayerPrefab();
 		root.AddComponent<Body>();
-		hm._thirdPersonController = root.GetComponent<ThirdPersonController>();
-		hm.bleedEffect = hm.mediumBleedEffect = hm.heavyBleedEffect = hm.DeadlyBleedEffect = Driver.Prefab("Blood");
-		hm.partBrokeEffect = Driver.Prefab("Gore");
-		hm.earSim = root.AddComponent<EarSim>();
-		hm.earSim.buzzingAudio = root.AddComponent<AudioVolumer>();
-		hm.closeBulletEffect = root.AddComponent<CloseBulletEffect>();
-		hm.closeBulletEffect.soundEffects = new[] { new audioData { clip = new AudioClip { name = "Whizz" } } };
-		hm.closeBulletEffect._player = root.AddComponent<AudioSource>();
 		return root;
 	}
 
 	internal static GameObject AIPrefab(HealthSimMode mode)
 	{
-		GameObject root = Character<AdvancedHealthManager>(AITeam.Opfor, new AIEntireHealthData(), typeof(AdvancedBulletDamage));
+		GameObject root = Scenes.Character<AdvancedHealthManager>(AITeam.Opfor, new AIEntireHealthData(), typeof(AdvancedBulletDamage));
 		root.GetComponent<AdvancedHealthManager>().simMode = mode;
 		return root;
 	}
@@ -258,13 +196,15 @@ public class HealthTests : GameTest, IDisposable
 			Driver.Press(KeyCode.KeypadMinus);
 			Driver.Frames(1);
 			Driver.Release(KeyCode.LeftShift);
-			Assert.True(player.concussion && player.ragdoller.ragdolling);
+			Assert.True(player.concussion && player.ragdoller.ragdolling && !player._thirdPersonController.enabled);
 			Assert.False(player.hasConsciouns());
 			Assert.Equal(3.5f, player.HowLooksAlive());
 			Assert.Equal(1, player.bloodLossStrength);
 			Driver.Frames(90);
 			Assert.False(player.concussion || player.ragdoller.ragdolling);
 			Assert.True(player.hasConsciouns());
+			Driver.Frames(120);
+			Assert.True(player._thirdPersonController.enabled && player._thirdPersonController.characterState == CharacterState.Downed);
 		}
 		finally { GameManager.debugMode = false; }
 	}

@@ -11,14 +11,6 @@ public class ProfileMissionSaveTests : GameTest, IDisposable
 	static readonly FieldData[] shipped = Scenes.Missions;
 	static int builds;
 
-	// A player's interaction: it sends ActionNow to what it stands in.
-	class Interactor : MonoBehaviour
-	{
-		GameObject near;
-		void OnTriggerEnter(Collider c) { near = c.gameObject; }
-		void Update() { if (near) near.SendMessage("ActionNow"); }
-	}
-
 	public ProfileMissionSaveTests()
 	{
 		Scenes.Missions = shipped.Concat(new[] { new FieldData(Field, "Night Raid", "Take the bridge.") { Soldiers = new[] { new Soldier { ingameName = "Bravo" } } } }).ToArray();
@@ -45,7 +37,7 @@ public class ProfileMissionSaveTests : GameTest, IDisposable
 		GameObject point = new GameObject("SavePoint", typeof(BoxCollider));
 		point.collider.isTrigger = true;
 		point.AddComponent<SavePoint>().fieldManager = field;
-		GameObject player = new GameObject("Player", typeof(BoxCollider), typeof(Rigidbody), typeof(Interactor));
+		GameObject player = new GameObject("Player", typeof(BoxCollider), typeof(Rigidbody), typeof(ThirdPersonController));
 		player.tag = "Player";
 		player.rigidbody.useGravity = false;
 		new GameObject("Menu", typeof(EscMenu), typeof(TakeScreenShots), typeof(SystemMessage));

@@ -13,13 +13,6 @@ public class WeaponTests : GameTest, IDisposable
 	static Weapon gun;
 	static Magazine magA, magB, magC;
 
-	// Stands in for MeshMoveAnimator: puts the gun in the hand and counts the shots it is told of.
-	class Hand : MonoBehaviour
-	{
-		public int fired;
-		void GrabWeapon(Weapon w) { w.transform.parent = transform; w.transform.localPosition = new Vector3(0, 1.3f, 0.3f); w.transform.localRotation = Quaternion.identity; }
-		void FiredBullet() { fired++; }
-	}
 	class Stopped : MonoBehaviour { public bool faceUp; void OnStoppedRagdoll(bool up) { faceUp = up; } }
 
 	public WeaponTests()
@@ -36,16 +29,12 @@ public class WeaponTests : GameTest, IDisposable
 		base.Dispose();
 	}
 
-	static GameObject Child(GameObject p, string name, params Type[] types) { return HealthTests.Child(p, name, types); }
+	static GameObject Child(GameObject p, string name, params Type[] types) { return Scenes.Child(p, name, types); }
 
 	static GameObject PlayerPrefab()
 	{
 		GameObject root = HealthTests.PlayerPrefab();
-		root.GetComponent<FPSRoleManager>().isPlayer = true;
-		root.AddComponent<WeaponController>();
-		root.AddComponent<Hand>();
-		MeleeManager mm = root.AddComponent<MeleeManager>();
-		mm.fpsRoleManager = root.GetComponent<FPSRoleManager>();
+		MeleeManager mm = root.GetComponent<MeleeManager>();
 		mm.meleeCollider = new[] { Melee(root, mm, "NormalMelee", new Vector3(1.5f, 0.5f, 0.6f)), Melee(root, mm, "TackleMelee", new Vector3(1, 2, 0.6f)) };
 		mm.meleeCollider[1].isTackeCollider = true;
 		return root;
@@ -85,31 +74,11 @@ public class WeaponTests : GameTest, IDisposable
 
 	static GameObject GunPrefab(GameObject mag)
 	{
-		GameObject g = Driver.Prefab("Rifle", typeof(Weapon), typeof(FireGun));
+		GameObject g = Scenes.RiflePrefab(mag);
 		Weapon w = g.GetComponent<Weapon>();
-		FireGun f = g.GetComponent<FireGun>();
 		w.objectData = new InfieldObject { id = 100 };
-		w.MainFire = f; w.inGameName = "Rifle"; w.fireMode = FireMode.Semi; w.enableSemiAuto = w.enableFullAuto = true;
-		w.centerTransform = Child(g, "Body", typeof(BoxCollider), typeof(Rigidbody)).transform;
 		w.centerTransform.rigidbody.useGravity = false;
-		w.thisMagazine = new[] { Child(g, "MagModel", typeof(MeshRenderer)) };
-		w.ClipOutSound = Driver.Prefab("ClipOut"); w.ClipInSound = Driver.Prefab("ClipIn"); w.MagazineTapSound = Driver.Prefab("Tap");
-		f.WeaponScript = w;
-		f.availableMagazine = new[] { mag.GetComponent<Magazine>() };
-		Bullet b = Driver.Prefab("Bullet556", typeof(Bullet)).GetComponent<Bullet>();
-		b.wallCollider = b.SuppressCollider = -1;
-		b.HitEffects = new[] { new HitEffectClass { ricochetRarelty = 0, EffectName = "Default" } };
-		f.BulletModel = b.gameObject;
-		f.SoundObject = Driver.Prefab("ShotSound", typeof(AudioSource), typeof(AISound));
-		f.SoundObject.audio.clip = new AudioClip { name = "Shot", length = 0.5f };
-		f.SoundObject.audio.minDistance = 5; f.SoundObject.audio.maxDistance = 200;
-		f.LaserEffect = Child(g, "Laser", typeof(Laser)).GetComponent<Laser>();
-		f.FireEffect = Child(g, "Flash", typeof(MuzzleFireEffect), typeof(Light), typeof(MeshRenderer)).GetComponent<MuzzleFireEffect>();
-		f.FireEffect._light = f.FireEffect.light; f.FireEffect.Model = f.FireEffect.renderer;
-		f.FireSmokeEffect = Child(g, "Smoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-		f.MuzzleVector = Vector3.forward; f.MuzzlePort = new Vector3(0, 0, 0.5f); f.EjectionConstantVector = Vector3.right * 2;
-		f.jamRate = 0; f.muzzleSpread = 0; f.canReload = true; f.shellObjName = "Default";
-		f.triggerPullSound = Driver.Prefab("Click");
+		w.MainFire.jamRate = 0; w.MainFire.muzzleSpread = 0;
 		return g;
 	}
 
@@ -122,9 +91,6 @@ public class WeaponTests : GameTest, IDisposable
 		CameraShake shake = cam.AddComponent<CameraShake>();
 		shake.shakeAnim = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
 		shake.shakeTime = 0.5f;
-		GameObject shell = Driver.Prefab("Shell", typeof(Rigidbody), typeof(EffectSwitcher), typeof(EffectActvateManager));
-		shell.GetComponent<EffectSwitcher>().Effects = new[] { new EffectData { name = "Default", @object = Child(shell, "Default") } };
-		GameObject.Find("Effects").GetComponent<EffectManager>().ShellObject = shell;
 		player = Spawn(PlayerPrefab(), Vector3.zero);
 		enemy = Spawn(AIPrefab(AITeam.Opfor), new Vector3(0, 0, 10));
 		friend = Spawn(AIPrefab(AITeam.Blufor), new Vector3(30, 0, 0));
@@ -168,7 +134,9 @@ public class WeaponTests : GameTest, IDisposable
 	}
 
 	static FireGun fg { get { return gun.MainFire; } }
-	static Hand hand { get { return player.GetComponent<Hand>(); } }
+	static ThirdPersonController controller { get { return player.GetComponent<ThirdPersonController>(); } }
+	// The shots the player's body was told of: each adds the gun's recoil.
+	static int fired { get { return Mathf.RoundToInt(controller.recoilPower / gun.standRecoil); } }
 	static float Hp(FPSRoleManager r) { return r.GetComponent<AdvancedHealthManager>().entireHealthData.GetAllParts().Sum(p => p.health); }
 	static T Find<T>() where T : Object { return (T)Object.FindObjectOfType(typeof(T)); }
 
@@ -178,9 +146,9 @@ public class WeaponTests : GameTest, IDisposable
 	{
 		Arm();
 		float hp = Hp(enemy);
-		gun.PulledFirstTrigger(-1);
+		Driver.Press(KeyCode.Mouse0);
 		Driver.Frames(1);
-		Assert.True(hand.fired == 1 && fg.ChamberNow == 0 && fg.FireSmokeEffect.particleCount == 1);
+		Assert.True(fired == 1 && fg.ChamberNow == 0 && fg.FireSmokeEffect.particleCount == 1);
 		Assert.True(gun.GetCurrentNoise(50) > 0 && gun.GetCurrentNoise(500) == 0);
 		Assert.Single(Object.FindObjectsOfType(typeof(Rigidbody)).Cast<Rigidbody>(), r => r.name == "Shell(Clone)" && r.velocity.x > 1);
 		Driver.Frames(10);
@@ -191,9 +159,10 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.True(gun.IsJummed() && !gun.CanFire());
 		gun.PulledFirstTrigger(-1);
 		Driver.Frames(10);
-		Assert.Equal(2, hand.fired);
+		Assert.Equal(2, fired);
 		fg.jamRate = 0;
-		player.GetComponent<WeaponController>().BoltAction();
+		Driver.Press(KeyCode.T);
+		Driver.Frames(70);
 		Assert.True(!gun.IsJummed() && gun.CanFire() && magA.shellCount == 26);
 	}
 
@@ -209,14 +178,14 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.Equal(FireMode.Burst, gun.fireMode);
 		gun.PulledFirstTrigger(-1);
 		Driver.Frames(60);
-		Assert.Equal(3, hand.fired);
+		Assert.Equal(3, fired);
 		gun.SwitchFireMode();
 		gun.PullingTrigger(-1);
 		Driver.Frames(10);
-		Assert.Equal(3, hand.fired);
+		Assert.Equal(3, fired);
 		gun.SwitchFireMode();
 		for (int i = 0; i < 30; i++) { gun.PullingTrigger(-1); Driver.Frames(1); }
-		Assert.InRange(hand.fired, 7, 8);
+		Assert.InRange(fired, 7, 8);
 	}
 
 	// C1 rule: the muzzle cone reaches a body ahead, widens with the spread, and the gun's effect falls with range.
@@ -232,17 +201,14 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.Equal(new[] { 0.5f, 0 }, new[] { gun.GetWeaponEffectivity(50), gun.GetWeaponEffectivity(200) });
 	}
 
+	// The reload key: the player's reload clip hides the magazine, swaps it and shows it again, and ends the reload.
 	static void Reload()
 	{
-		AnimationClip clip = new AnimationClip { name = "Reload", length = 1.2f };
-		string[] events = { "CatchMag", "SetMag", "FullAutoReload", "MagazineTap" };
-		for (int i = 0; i < events.Length; i++) clip.AddEvent(new AnimationEvent { time = 0.2f + 0.25f * i, functionName = events[i] });
-		player.animation.AddClip(clip, "Reload");
-		player.animation.Play("Reload");
-		Driver.Frames(16);
-		Assert.False(gun.thisMagazine[0].renderer.enabled);
-		Driver.Frames(60);
-		Assert.True(gun.thisMagazine[0].renderer.enabled);
+		Driver.Press(KeyCode.R);
+		Driver.Frames(40);
+		Assert.True(controller.IsReloading() && !gun.thisMagazine[0].renderer.enabled);
+		Driver.Frames(120);
+		Assert.True(!controller.IsReloading() && gun.thisMagazine[0].renderer.enabled);
 	}
 
 	// C2 (and C1's harmless mistake: an empty gun clicks and does not fire)
@@ -256,7 +222,7 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.Equal("Rifle(2)", gun.GetObjNameShort());
 		Assert.True(GameObject.Find("ClipOut(Clone)") && GameObject.Find("Tap(Clone)"));
 		for (int i = 0; i < 3; i++) { gun.PulledFirstTrigger(-1); Driver.Frames(10); }
-		Assert.True(hand.fired == 2 && fg.GetWeaponState() == WeaponState.Empty && GameObject.Find("Click(Clone)"));
+		Assert.True(fired == 2 && fg.GetWeaponState() == WeaponState.Empty && GameObject.Find("Click(Clone)"));
 		Reload();
 		Assert.Same(magA, fg.currentMag);
 		Assert.Equal("Rifle(29)", gun.GetObjNameShort());
@@ -303,18 +269,23 @@ public class WeaponTests : GameTest, IDisposable
 		Load();
 		Assert.Null(gun.PickItem(magA.objectData));
 		Assert.True(magA.objectData.exist == existType.isInObject && !magA.centerTransform.collider.enabled);
-		gun.SendMessage("ActionNow", player.gameObject);
+		gun.transform.position = new Vector3(1, 0, 0);
+		Driver.Press(KeyCode.E);
+		Driver.Frames(1);
 		Assert.Equal(existType.isInCharacterPocket, gun.objectData.exist);
 		Assert.True(!gun.enabled && gun.centerTransform.rigidbody.isKinematic && !gun.centerTransform.collider.enabled);
-		player.BroadcastMessage("GrabWeapon", gun);
+		Driver.Press(KeyCode.Alpha1);
+		Driver.Frames(1);
 		Assert.True(player.handItem == gun.objectData && player.pocketItems.Length == 0 && gun.objectData.exist == existType.isInPlayerHand);
+		Assert.Equal(new Vector3(0, 1.3f, 0.3f), gun.transform.position);
 		Assert.True(fg.enabled && fg.LaserEffect.gameObject.activeSelf);
 		Assert.Equal(new[] { "Rifle(30)", "Rifle\n(30)" }, new[] { gun.GetObjNameShort(), gun.GetObjNameLong() });
 		magA.shellCount = 20;
 		Assert.True(gun.HasDnDFunction(magC));
 		gun.DoDnDFunction(magC);
 		Assert.True(magA.shellCount == 30 && magC.shellCount == 20);
-		player.DropCurrentWeapon();
+		Driver.Press(KeyCode.G);
+		Driver.Frames(1);
 		Assert.True(player.handItem == null && gun.objectData.exist == existType.isInField && gun.transform.parent == null);
 		Assert.True(gun.centerTransform.collider.enabled && !gun.centerTransform.rigidbody.isKinematic);
 		Assert.False(fg.enabled || fg.LaserEffect.gameObject.activeSelf);
@@ -484,17 +455,16 @@ public class WeaponTests : GameTest, IDisposable
 	public void FlashRecoilNightVisionScopeAndDetachedRigid()
 	{
 		Arm();
+		GameObject.Find("Camera").AddComponent<CameraUpWhenFire>().tpsc = controller;
+		Driver.Frames(1);
 		gun.PulledFirstTrigger(-1);
 		Assert.True(fg.FireEffect.flashing && fg.FireEffect._light.enabled && gun.GetCurrentStealth() == 2);
 		Driver.Frames(2);
 		Assert.True(!fg.FireEffect._light.enabled && !fg.FireEffect.Model.enabled && gun.GetCurrentStealth() == 1);
-		GameObject.Find("Camera").AddComponent<CameraUpWhenFire>().tpsc = player.GetComponent<ThirdPersonController>();
+		Assert.Equal(357.7f, GameObject.Find("Camera").transform.localEulerAngles.x, 1);
 		Make<Transform>(Driver.Prefab("Spark", typeof(FlashOneFrame)), Vector3.zero);
 		Driver.Frames(1);
 		Assert.Null(GameObject.Find("Spark(Clone)"));
-		player.GetComponent<ThirdPersonController>().recoilPower = 0.05f;
-		Driver.Frames(1);
-		Assert.InRange(GameObject.Find("Camera").transform.localEulerAngles.x, 340, 355);
 		GameObject nv = new GameObject("NV", typeof(NightVisionToggle), typeof(NightVisionEffect), typeof(Light));
 		nv.GetComponent<NightVisionToggle>().activeWhenOn = nv.GetComponent<NightVisionEffect>();
 		nv.GetComponent<NightVisionToggle>().activeWhenOff = nv.light;

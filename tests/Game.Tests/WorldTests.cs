@@ -10,8 +10,7 @@ public class WorldTests : GameTest, IDisposable
 	const string World = "World";
 	static Action build;
 
-	// A soldier that takes what he is handed; the ears' owner relaying a blast as AliceHealthManager.HearBlastSound does.
-	class Grabber : MoveScript { public Weapon grabbed; public override bool GrabWeapon(Weapon weapon) { grabbed = weapon; return true; } }
+	// The ears' owner relaying a blast as AliceHealthManager.HearBlastSound does.
 	class Ears : MonoBehaviour { void HearBlastSound(float level) { GetComponent<EarSim>().StartBuzzing(level); } }
 
 	public WorldTests() { Driver.Register(World, () => build()); }
@@ -62,7 +61,11 @@ public class WorldTests : GameTest, IDisposable
 		Assert.All(floors, f => Assert.Equal(25, f.childCount));
 		Transform start = Named("start(Clone)").Single();
 		Assert.Equal("Floor0", start.parent.name);
-		Near(start.position + Vector3.up * 0.5f, GameObject.FindWithTag("Player").transform.position);
+		Transform player = GameObject.FindWithTag("Player").transform;
+		Near(start.position + Vector3.up * 0.5f, player.position + Vector3.up * (start.position.y + 0.5f - player.position.y));
+		Driver.Frames(60);
+		Near(start.position, player.position);
+		Assert.Equal(180, player.eulerAngles.y);
 		Assert.Equal(new[] { "Floor9" }, Floors("goal(Clone)"));
 		Assert.Equal(FloorNames(0, 9), Floors("StiarUp(Clone)"));
 		Assert.All(Named("StiarUp(Clone)"), up => Assert.Contains(Named("StiarDown(Clone)"), down => down.position == up.position + Vector3.up * 10));
@@ -145,11 +148,67 @@ public class WorldTests : GameTest, IDisposable
 		Assert.Equal(new[] { 12, 30 }, mags.Select(m => m.shellCount));
 		Assert.Equal(45, Mathf.DeltaAngle(mags[0].transform.eulerAngles.y, mags[1].transform.eulerAngles.y), 2);
 		InfieldObject[] saved = Find<FieldManager>().SaveAll().Objects;
-		Assert.Equal(new[] { 12, -1 }, saved.Select(o => o.Ammo));
-		Assert.Equal(mags.Select(m => m.gameObject), saved.Select(o => o.gameObj));
+		Assert.Equal(new[] { 12, -1, -1 }, saved.Select(o => o.Ammo));
+		Assert.Equal(mags.Select(m => m.gameObject).Concat(new[] { Find<Weapon>().gameObject }), saved.Select(o => o.gameObj));
 		Near(start.position + start.rotation * new Vector3(2, 0.5f, 3), saved[0].Position);
 		Near(start.position + start.rotation * new Vector3(-2, 0.5f, 3), saved[1].Position);
 		for (int i = 0; i < 2; i++) Near(saved[i].Position, mags[i].transform.position + Vector3.up * (saved[i].Position.y - mags[i].transform.position.y));
+	}
+
+	// The player's controls (ThirdPersonController) on the dungeon's floor: walking, running and crouching where the camera looks, at the
+	// pace the stamina allows; moving is an effort, and the states are the camera's.
+	[Fact]
+	public void PlayerWalksRunsAndCrouchesWhereTheCameraLooks()
+	{
+		Dungeon(7);
+		Driver.Frames(60);
+		ThirdPersonController body = Find<ThirdPersonController>();
+		Vector3 from = body.transform.position;
+		Driver.Hold(KeyCode.W);
+		Driver.Frames(60);
+		Assert.True(body.characterState == CharacterState.Walking && body.torque == 2 && body.speedRate == 1);
+		Near(from + Vector3.forward * 2, body.transform.position);
+		Assert.Equal(0, body.transform.eulerAngles.y);
+		Driver.Hold(KeyCode.LeftShift);
+		Driver.Frames(30);
+		Assert.True(body.characterState == CharacterState.Running && body.torque == 4);
+		Driver.Release(KeyCode.LeftShift);
+		Driver.Press(KeyCode.C);
+		Driver.Frames(2);
+		Assert.True(body.characterState == CharacterState.Crawling && body.torque == 1 && body.Crouching());
+		Driver.Release(KeyCode.W);
+		Driver.Frames(2);
+		Assert.True(body.characterState == CharacterState.Crouching && body.torque == 0);
+		Assert.InRange(body.transform.position.z - from.z, 4f, 4.05f);
+	}
+
+	// B5 falls through the player's body: a jump costs stamina and lands softly, a long fall lands hard and hurts; a downed player stands up
+	// when he moves again.
+	[Fact]
+	public void JumpCostsStaminaAHardLandingHurtsAndTheDownedStandUp()
+	{
+		Dungeon(7);
+		Driver.Frames(60);
+		ThirdPersonController body = Find<ThirdPersonController>();
+		AliceHealthManager health = Find<AliceHealthManager>();
+		float stamina = health.Stamina;
+		Driver.Press(KeyCode.Space);
+		Driver.Frames(1);
+		Assert.True(body.characterState == CharacterState.Jumping && health.Stamina < stamina - 99);
+		Until(() => body.characterState == CharacterState.Landing, 120);
+		Assert.Equal(health.entireHealthData.BodyUp.healthMax, health.entireHealthData.BodyUp.health);
+		body.transform.position += Vector3.up * 9.5f;
+		Until(() => body.characterState == CharacterState.LandingHard, 150);
+		Assert.InRange(health.entireHealthData.BodyUp.health / health.entireHealthData.BodyUp.healthMax, 0.5f, 0.7f);
+		body.Startlying(body.transform.position + body.transform.forward);
+		Driver.Frames(2);
+		Assert.True(body.Downing && body.characterState == CharacterState.Downed);
+		Driver.Hold(KeyCode.W);
+		Driver.Frames(2);
+		Assert.True(!body.Downing && body.characterState == CharacterState.StandingUpFromDown);
+		Driver.Frames(60);
+		Assert.Equal(CharacterState.Walking, body.characterState);
+		Driver.Release(KeyCode.W);
 	}
 
 	// F2 rule: an item kept in the player's hand is spawned and handed to him.
@@ -160,12 +219,14 @@ public class WorldTests : GameTest, IDisposable
 		{
 			GameObject master = Obj("FieldMaster", null, typeof(FieldManager), typeof(ObjectManager));
 			master.tag = "SectorMaster";
-			master.GetComponent<ObjectManager>().objDatas = new[] { new ObjData { prefab = Driver.Prefab("Gun", typeof(BoxCollider), typeof(Weapon)) } };
-			master.AddComponent<DynamicFieldManager>().player = Obj("Player", null, typeof(FPSRoleManager), typeof(Grabber));
+			master.GetComponent<ObjectManager>().objDatas = new[] { new ObjData { prefab = Driver.Prefab("Gun", typeof(BoxCollider), typeof(Rigidbody), typeof(Weapon)) } };
+			master.AddComponent<DynamicFieldManager>().player = Obj("Player", null, typeof(FPSRoleManager), typeof(ThirdPersonController));
+			Find<ThirdPersonController>().weaponHanging = Obj("Hand", Find<ThirdPersonController>().gameObject).transform;
 			Obj("Chunk", null).AddComponent<FieldObjects>().thisField = new[] { new InfieldObject { exist = existType.isInPlayerHand } };
 		});
-		Weapon gun = Find<Grabber>().grabbed;
+		Weapon gun = (Weapon)Find<FPSRoleManager>().handItem.fpsObjManager;
 		Assert.Equal("Gun(Clone)", gun.name);
+		Assert.Equal("Hand", gun.transform.parent.name);
 		Assert.Same(gun.gameObject, Find<FieldManager>().SaveAll().Objects.Single().gameObj);
 	}
 

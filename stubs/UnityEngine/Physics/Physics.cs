@@ -1,5 +1,6 @@
 // Stand-in for Unity's Physics (UnityEngine): settings, ray/line/sphere casts and overlaps against the scene's enabled colliders in world space
-// with layer masks, and the pass after each fixed step that moves bodies and sends trigger and collision messages. No solver: bodies pass through.
+// with layer masks, the ground under a falling body, and the pass after each fixed step that moves bodies and sends trigger and collision
+// messages. No solver: bodies pass through one another.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -113,6 +114,27 @@ namespace UnityEngine
 				any = true;
 			}
 			return any;
+		}
+
+		// The ground of a falling body: the highest top of a static solid collider under its box, at most drop below its bottom
+		// (or just under it, where it landed); gap is its bottom's height over that top.
+		internal const float Rest = 0.001f;
+		internal static bool Ground(Rigidbody body, float drop, out float gap)
+		{
+			gap = float.PositiveInfinity;
+			List<Collider> own = new List<Collider>(), others = new List<Collider>();
+			foreach (Collider c in Colliders()) (c.attachedRigidbody == body ? own : others).Add(c);
+			if (own.Count == 0) return false;
+			Bounds mine = own[0].bounds;
+			foreach (Collider c in own) mine.Encapsulate(c.bounds);
+			foreach (Collider c in others)
+			{
+				if (c.isTrigger || c.attachedRigidbody != null) continue;
+				Bounds b = c.bounds;
+				float g = mine.min.y - b.max.y;
+				if (g >= -2f * Rest && g <= drop && b.min.x < mine.max.x && b.max.x > mine.min.x && b.min.z < mine.max.z && b.max.z > mine.min.z) gap = Mathf.Min(gap, g);
+			}
+			return gap < float.PositiveInfinity;
 		}
 
 		// ---------------------------------------------------------------- geometry

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Rigidbody (UnityEngine): velocity, forces and gravity integrated each fixed step into the transform; no collision response.
+// Stand-in for Unity's Rigidbody (UnityEngine): velocity, forces and gravity integrated each fixed step into the transform; a falling body stops on a solid collider below it (no bounce, no rolling); no other collision response.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
@@ -85,7 +85,15 @@ namespace UnityEngine
 			Quaternion rot = transform.rotation;
 			float w = m_AngularVelocity.magnitude;
 			if (w > 0f) rot = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, m_AngularVelocity / w) * rot;
-			Physics.QueueMove(this, transform.position + m_Velocity * dt, rot);
+			// A falling body stops on the ground below it: it lands just into it (so the contact is sent), then rests.
+			Vector3 step = m_Velocity * dt;
+			float gap;
+			if (step.y < 0f && Physics.Ground(this, -step.y, out gap))
+			{
+				if (gap <= Physics.Rest) { Sleep(); return; }
+				step *= (gap + Physics.Rest * 0.5f) / -step.y;
+			}
+			Physics.QueueMove(this, transform.position + step, rot);
 		}
 	}
 }
