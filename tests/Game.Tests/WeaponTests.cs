@@ -172,7 +172,8 @@ public class WeaponTests : GameTest, IDisposable
 	{
 		Arm();
 		gun.enableBurstAuto = true;
-		gun.SwitchFireMode();
+		Driver.Press(KeyCode.B);
+		Driver.Frames(1);
 		Assert.Equal(FireMode.Full, gun.fireMode);
 		gun.SwitchFireMode();
 		Assert.Equal(FireMode.Burst, gun.fireMode);
@@ -253,8 +254,9 @@ public class WeaponTests : GameTest, IDisposable
 		GameObject wall = new GameObject("Wall", typeof(BoxCollider));
 		wall.transform.position = new Vector3(0, 1.3f, 40);
 		((BoxCollider)wall.collider).size = new Vector3(10, 10, 1);
-		Assert.True(gun.FireAltGun());
-		Assert.False(gun.FireAltGun());
+		Driver.Press(KeyCode.Mouse1);
+		Driver.Frames(1);
+		Assert.True(fired == 1 && !gun.FireAltGun());
 		FlyGrenade flying = Find<FlyGrenade>();
 		Assert.Equal(50, flying.rigidbody.velocity.z, 1);
 		Driver.Frames(60);

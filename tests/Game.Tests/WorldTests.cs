@@ -237,7 +237,10 @@ public class WorldTests : GameTest, IDisposable
 		Load(() =>
 		{
 			door = Obj("Door", null, typeof(OffMeshLink), typeof(OcclusionPortal)).AddComponent<DoorManager>();
-			door.meshdata = Obj("Leaf", door.gameObject, typeof(BoxCollider), typeof(Door));
+			door.meshdata = Obj("Leaf", door.gameObject, typeof(BoxCollider), typeof(Rigidbody), typeof(Door));
+			door.meshdata.rigidbody.isKinematic = true;
+			Obj("Options", null).AddComponent<VellatiaInput>().defaultkeyDatas = Scenes.DefaultKeyBinds();
+			Obj("Player", null, typeof(ThirdPersonController)).transform.position = new Vector3(0, 0, -1.2f);
 			door.meshdata.transform.rotation = Quaternion.Euler(0, closedY, 0);
 			door.isLocked = locked;
 			door.offMeshLink = door.GetComponent<OffMeshLink>();
@@ -254,12 +257,13 @@ public class WorldTests : GameTest, IDisposable
 		});
 	}
 
-	// F3 (closed at 300°, it opens across north to 30° and comes to rest)
+	// F3 (closed at 300°, it opens across north to 30° and comes to rest): the player's action key reaches the door beside him
 	[Fact]
 	public void DoorOpensAndClosesOnActionWithItsSounds()
 	{
 		LoadDoor(300);
-		door.ActionNow();
+		Driver.Press(KeyCode.E);
+		Driver.Frames(1);
 		Assert.Equal("open", Sound());
 		Assert.True(door.DoorIsOpening() && door.occuluder.open);
 		Driver.Frames(2);
