@@ -40,15 +40,17 @@ public static class Scenes
 	static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name); }
 
 	// The random dungeon (the title's ChallengeLevel): Map_Generator builds it from GameManager.MapSeed with blank tiles (each with its floor)
-	// and places the player; the field master spawns the items that the tiles' FieldObjects register: beside the start, a loaded rifle and magazines.
+	// and places the player; the field master spawns the items that the tiles' FieldObjects register (beside the start, a loaded rifle and
+	// magazines) and shows the level's messages; the options, the pause menu, the cursor lock, screenshots and the play time as a level holds them.
 	static void BuildDungeon()
 	{
 		GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener), typeof(MotionBlur));
 		camera.tag = "MainCamera";
-		new GameObject("Options").AddComponent<VellatiaInput>().defaultkeyDatas = DefaultKeyBinds();
+		BuildOptions();
+		new GameObject("Menu", typeof(EscMenu), typeof(MouseLock), typeof(TakeScreenShots), typeof(PlayTimeCounter)).GetComponent<EscMenu>().customSkin = new GUISkin();
 		BuildEffects();
 
-		GameObject master = new GameObject("FieldMaster");
+		GameObject master = new GameObject("FieldMaster", typeof(VellatiaMessage));
 		master.tag = "SectorMaster";
 		FieldManager field = master.AddComponent<FieldManager>();
 
@@ -266,12 +268,7 @@ public static class Scenes
 
 		AddGameManager();
 
-		GameObject options = new GameObject("Options");
-		options.AddComponent<VellatiaInput>().defaultkeyDatas = DefaultKeyBinds();
-		options.AddComponent<FPS>().customSkin = new GUISkin();
-		OptionManager optionManager = options.AddComponent<OptionManager>();
-		optionManager.customSkin = new GUISkin();
-		optionManager.enabled = false;
+		BuildOptions();
 
 		GameObject loader = SetUpLevelLoader(Driver.Prefab("LevelLoader", typeof(LevelLoader)));
 
@@ -283,6 +280,17 @@ public static class Scenes
 		title.titleOfGame = "Alicia";
 		title.levelLoadObject = loader;
 		title.singleMissions = Missions.Select(MissionFile).ToArray();
+	}
+
+	// The "Options" object of the title and the levels: key bindings, the FPS counter and the options window.
+	static void BuildOptions()
+	{
+		GameObject options = new GameObject("Options");
+		options.AddComponent<VellatiaInput>().defaultkeyDatas = DefaultKeyBinds();
+		options.AddComponent<FPS>().customSkin = new GUISkin();
+		OptionManager optionManager = options.AddComponent<OptionManager>();
+		optionManager.customSkin = new GUISkin();
+		optionManager.enabled = false;
 	}
 
 	static GameManager AddGameManager()

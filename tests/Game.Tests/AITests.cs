@@ -27,7 +27,6 @@ public class AITests : GameTest
 		void WeaponAutoReload(Magazine m) { Note("AutoReload"); }
 		void ChargeBoltByHand() { Note("Bolt"); }
 	}
-	class Board : MonoBehaviour { public List<InformMessage> lines = new List<InformMessage>(); void AddSubtitle(InformMessage m) { lines.Add(m); } }
 
 	public AITests()
 	{
@@ -48,7 +47,7 @@ public class AITests : GameTest
 	static void Floor()
 	{
 		((BoxCollider)At("Floor", new Vector3(0, -0.5f, 0), typeof(BoxCollider)).collider).size = new Vector3(100, 1, 100);
-		At("SectorMaster", Vector3.zero, typeof(Board)).tag = "SectorMaster";
+		At("SectorMaster", Vector3.zero, typeof(VellatiaMessage)).tag = "SectorMaster";
 		At("Listener", new Vector3(0, 2, -5), typeof(AudioListener));
 	}
 
@@ -470,13 +469,15 @@ public class AITests : GameTest
 			Child(player.gameObject, "Mouth", Vector3.zero, typeof(AudioSource), typeof(PlayerVoice));
 			player = ((GameObject)UnityEngine.Object.Instantiate(player.gameObject, new Vector3(-2, 0, 22), Quaternion.identity)).GetComponent<FPSRoleManager>();
 		});
-		Board board = GameObject.FindWithTag("SectorMaster").GetComponent<Board>();
+		VellatiaMessage board = GameObject.FindWithTag("SectorMaster").GetComponent<VellatiaMessage>();
 		AIVoices voice = a.GetComponentInChildren<AIVoices>();
 		voice.SayFind();
-		Assert.Equal("A :Contact front!", board.lines.Single().Text);
-		Assert.Equal(Time.time + 2 + 5, board.lines[0].Duration, 3);
+		Assert.Equal("A :Contact front!", board.subtitles.Single().Text);
+		Assert.Equal(Time.time + 2 + 5, board.subtitles[0].Duration, 3);
 		voice.SayReloading(); // still talking: not over itself
-		Assert.Single(board.lines);
+		Assert.Single(board.subtitles);
+		Driver.Frames(2);
+		Assert.Contains(Driver.Controls, c => c.Text == "A :Contact front!");
 		Assert.True(b.soldier.aiScript.CanListenTarget(new EnemyList(a, Time.time)) > 0);
 
 		PlayerVoice pv = player.GetComponentInChildren<PlayerVoice>();
@@ -501,6 +502,7 @@ public class AITests : GameTest
 		Assert.Equal("run", feet.sounder.clip.name);
 		float running = feet.GetCurrentNoise(12);
 		Assert.True(running > walking && walking > 0);
+		Assert.DoesNotContain(Driver.Controls, c => c.Text == "A :Contact front!");
 		NoErrors();
 	}
 }

@@ -12,10 +12,8 @@ public class HealthTests : GameTest, IDisposable
 	const string Field = "HealthField";
 	static Action extra;
 
-	// The scene's SectorMaster (its message board) and the player's part owners of area E.
-	class Board : MonoBehaviour { public List<string> infos = new List<string>(); void AddInfo(InformMessage m) { infos.Add(m.Text); } }
+	// The player's part owners of area E.
 	class Body : MonoBehaviour { public int textures, breaks, kills; void UpdateAllDamageTexture() { textures++; } void BreakSomePart() { breaks++; } void YouAreKilled() { kills++; } }
-	class Hud : MonoBehaviour { public HealthManagerGUI gui; void OnGUI() { gui.DrawHud(); gui.GetHealthStateList(new GUIStyle()); } }
 
 	public HealthTests()
 	{
@@ -37,7 +35,7 @@ public class HealthTests : GameTest, IDisposable
 	{
 		new GameObject("Options").AddComponent<VellatiaInput>().defaultkeyDatas = Scenes.DefaultKeyBinds();
 		field = new GameObject("FieldMaster").AddComponent<FieldManager>();
-		new GameObject("SectorMaster", typeof(Board)).tag = "SectorMaster";
+		new GameObject("SectorMaster", typeof(VellatiaMessage)).tag = "SectorMaster";
 		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
 		Scenes.BuildEffects();
 	}
@@ -92,7 +90,8 @@ public class HealthTests : GameTest, IDisposable
 		who.ApplyPartDamage(new PartDamage(part, damage, 1, who.transform.position + Vector3.forward * 5, type, false));
 	}
 
-	static Board board { get { return GameObject.FindWithTag("SectorMaster").GetComponent<Board>(); } }
+	// The information lines the level's messages hold.
+	static string[] infos { get { return GameObject.FindWithTag("SectorMaster").GetComponent<VellatiaMessage>().infos.Select(m => m.Text).ToArray(); } }
 	static Body body { get { return player.GetComponent<Body>(); } }
 	static void Difficulty(Difficultys d) { GameManager.currentSingleMission.difficulty = d; }
 	static void LoadPlayer(Action<AliceHealthManager> setup = null) { Load(() => player = Spawn(PlayerPrefab(), Vector3.zero, setup)); }
@@ -108,11 +107,15 @@ public class HealthTests : GameTest, IDisposable
 		Assert.Equal(0.12f, arm.nowBleeding, 3);
 		Assert.True(arm.longAcheTarget > 0 && arm.rapidAche > 0);
 		Assert.Equal(100, player.entireHealthData.ArmRight.health);
-		Assert.Equal(new[] { "Left Arm was shot." }, board.infos);
+		Assert.Equal(new[] { "Left Arm was shot." }, infos);
+		Driver.Frames(1);
+		Assert.Contains(Driver.Controls, c => c.Text == "Left Arm was shot.");
 		Assert.Equal(1, body.textures);
 		Hit(DamageParts.LeftArm, 40);
 		Assert.Equal(PartBodyStat.Unfunctional, arm.state);
 		Assert.False(player.LeftHandAlive());
+		Driver.Frames(10 * 60 + 2);
+		Assert.Empty(infos);
 	}
 
 	// B1: shock and death from blood loss
@@ -124,7 +127,7 @@ public class HealthTests : GameTest, IDisposable
 		Hit(DamageParts.LeftArm, 250);
 		Assert.Equal(PartBodyStat.Broken, player.entireHealthData.ArmLeft.state);
 		Assert.Equal(1, body.breaks);
-		Assert.Empty(board.infos);
+		Assert.Empty(infos);
 		for (int i = 0; i < 30 && !player.hemorrhagicShock; i++) Driver.Frames(60);
 		Assert.True(player.hemorrhagicShock);
 		Assert.True(player.bloodAmount < 1 && player.bloodLossStrength == 1);
@@ -158,7 +161,7 @@ public class HealthTests : GameTest, IDisposable
 		Hit(DamageParts.UpBody, 20);
 		Assert.Equal(InnerHits.Chest | InnerHits.Heart, player.entireHealthData.innerHits);
 		Assert.True(player.entireHealthData.Heart.health < 100 && player.entireHealthData.Brain.health == 100);
-		Assert.Equal(new[] { "Chest was shot. Organs hit: Lungs, Heart." }, board.infos);
+		Assert.Equal(new[] { "Chest was shot. Organs hit: Lungs, Heart." }, infos);
 	}
 
 	// B1 rule: losing the lower body takes both legs with it, and she falls.
@@ -259,12 +262,12 @@ public class HealthTests : GameTest, IDisposable
 	{
 		HealthManagerGUI gui = null;
 		LoadPlayer(h => h.entireHealthData.BodyUp.HeartHitRarity = 1);
-		gui = new GameObject("HUD").AddComponent<HealthManagerGUI>();
+		gui = player.gameObject.AddComponent<HealthManagerGUI>();
 		gui.healthManager = player;
+		gui._thirdPersonController = player._thirdPersonController;
 		gui.tiredVisibleSim = GameObject.Find("Camera").AddComponent<MotionBlur>();
 		gui.healthColor = new Gradient();
 		gui.healthColor.SetKeys(new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(Color.green, 1) }, new[] { new GradientAlphaKey(1, 0) });
-		new GameObject("Hud").AddComponent<Hud>().gui = gui;
 		Driver.Frames(2);
 		Assert.True(gui.tiredVisibleSim.enabled);
 		Assert.Equal(player.currentBlurAmount, gui.tiredVisibleSim.blurAmount);
@@ -273,7 +276,7 @@ public class HealthTests : GameTest, IDisposable
 		Hit(DamageParts.UpBody, 120);
 		Driver.Frames(2);
 		string[] labels = Driver.Controls.Where(c => c.Kind == "Label").Select(c => c.Text).ToArray();
-		Assert.Equal(" <color=red>Cardiac arrest</color>", labels[0]);
+		Assert.Equal("Head", labels[Array.IndexOf(labels, " <color=red>Cardiac arrest</color>") + 1]);
 		int arm = Array.IndexOf(labels, "Left Arm");
 		Assert.Equal(new[] { " <color=yellow>Disabled</color>", " Light bleeding" }, labels.Skip(arm + 1).Take(2));
 		Assert.Equal(" <color=green>No injuries</color>", labels[Array.IndexOf(labels, "Right Leg") + 1]);
@@ -292,7 +295,7 @@ public class HealthTests : GameTest, IDisposable
 		Fire(enemy, new Vector3(0, 1.7f, -10), Vector3.forward);
 		Assert.True(player.entireHealthData.Head.health < 91);
 		Assert.Equal(100, player.entireHealthData.BodyUp.health);
-		Assert.Equal(new[] { "Head was shot." }, board.infos);
+		Assert.Equal(new[] { "Head was shot." }, infos);
 		Assert.Same(enemy, player.lastAttacker);
 	}
 

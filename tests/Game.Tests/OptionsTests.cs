@@ -6,8 +6,6 @@ using Xunit;
 // The options screen (video, input, audio, game) from the title, the input layer in play, and the pause menu in a level.
 public class OptionsTests : GameTest
 {
-	const string Level = "OptionsTestLevel";
-
 	static void OpenOptions(string page)
 	{
 		TitleWithProfile("Tester");
@@ -233,27 +231,12 @@ public class OptionsTests : GameTest
 		}
 	}
 
-	// ---------------------------------------------------------------- A10 pause menu
-	static void BuildLevel()
-	{
-		GameObject camera = new GameObject("Main Camera", typeof(Camera));
-		camera.tag = "MainCamera";
-		GameObject options = new GameObject("Options");
-		options.AddComponent<VellatiaInput>().defaultkeyDatas = Scenes.DefaultKeyBinds();
-		options.AddComponent<FPS>().customSkin = new GUISkin();
-		OptionManager optionManager = options.AddComponent<OptionManager>();
-		optionManager.customSkin = new GUISkin();
-		optionManager.enabled = false;
-		GameObject menu = new GameObject("EscMenu");
-		menu.AddComponent<EscMenu>().customSkin = new GUISkin();
-		menu.AddComponent<MouseLock>();
-	}
-
+	// ---------------------------------------------------------------- A10 pause menu, in the dungeon: the player's keys wait while it is paused
 	[Fact]
 	public void ThePauseMenuPausesResumesOpensOptionsRestartsReturnsAndQuits()
 	{
-		Driver.Register(Level, BuildLevel);
-		Driver.Load(Level);
+		GameManager.currentSingleMission = new FieldSaveData(Scenes.Dungeon, "Dungeon Patrol", "");
+		Driver.Load(Scenes.Dungeon);
 		Driver.Frames(2);
 		Assert.True(Screen.lockCursor);
 		Driver.Press(KeyCode.Escape);
@@ -261,6 +244,11 @@ public class OptionsTests : GameTest
 		Assert.True(EscMenu.gamePause);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.False(Screen.lockCursor);
+		Transform player = GameObject.FindWithTag("Player").transform;
+		Vector3 at = player.position;
+		Driver.Press(KeyCode.Space);
+		Driver.Frames(2);
+		Assert.Equal(at, player.position);
 		Click("BackGame");
 		Assert.False(EscMenu.gamePause);
 		Assert.Equal(1f, Time.timeScale);
@@ -276,7 +264,7 @@ public class OptionsTests : GameTest
 		Assert.False(OptionManager.showOption);
 		EscMenu before = Object.FindObjectOfType<EscMenu>();
 		Click("Restart");
-		Assert.Equal(Level, Application.loadedLevelName);
+		Assert.Equal(Scenes.Dungeon, Application.loadedLevelName);
 		Assert.NotSame(before, Object.FindObjectOfType<EscMenu>());
 		Assert.False(EscMenu.gamePause);
 		Assert.True(Screen.lockCursor);
@@ -285,10 +273,11 @@ public class OptionsTests : GameTest
 		Driver.Frames(2);
 		Click("QuitButton");
 		Assert.True(Driver.QuitRequested);
-		Driver.Load(Level);
+		Driver.Load(Scenes.Dungeon);
 		Driver.Press(KeyCode.Escape);
 		Driver.Frames(2);
 		Click("ReturnToTitle");
 		Assert.Equal(Scenes.Title, Application.loadedLevelName);
+		GameManager.currentSingleMission = null;
 	}
 }

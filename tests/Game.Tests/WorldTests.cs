@@ -10,9 +10,6 @@ public class WorldTests : GameTest, IDisposable
 	const string World = "World";
 	static Action build;
 
-	// The ears' owner relaying a blast as AliceHealthManager.HearBlastSound does.
-	class Ears : MonoBehaviour { void HearBlastSound(float level) { GetComponent<EarSim>().StartBuzzing(level); } }
-
 	public WorldTests() { Driver.Register(World, () => build()); }
 
 	public new void Dispose()
@@ -396,8 +393,10 @@ public class WorldTests : GameTest, IDisposable
 		OptionManager.SEVolume = 0.5f;
 		Load(() =>
 		{
-			GameObject head = Obj("Camera", null, typeof(Camera), typeof(SphereCollider), typeof(AudioSource), typeof(AudioVolumer), typeof(EarSim), typeof(Ears), typeof(CameraShake));
+			GameObject head = Obj("Camera", null, typeof(Camera), typeof(SphereCollider), typeof(AudioSource), typeof(AudioVolumer), typeof(EarSim), typeof(AliceHealthManager), typeof(CameraShake));
 			head.tag = "MainCamera";
+			head.GetComponent<AliceHealthManager>().enabled = false;
+			head.GetComponent<AliceHealthManager>().earSim = head.GetComponent<EarSim>();
 			head.audio.playOnAwake = false;
 			head.audio.loop = true;
 			head.audio.clip = Clip("ringing", 1);

@@ -308,6 +308,27 @@ public class HealthManagerGUI : MonoBehaviour
         tiredVisibleSim.enabled = !(tiredVisibleSim.blurAmount == 0);
     }
 
+    // The player's HUD while the game runs: the body and heart, the list of the parts' states, and the item in hand (its short name with
+    // the ammo, and the state of its alt weapon).
+    public virtual void OnGUI()
+    {
+        if (EscMenu.gamePause)
+            return;
+        DrawHud();
+        GUI.color = Color.white;
+        GUILayout.BeginArea(new Rect(Screen.width / 100, Screen.height / 100, Screen.width / 4, Screen.height * 3 / 4));
+        GetHealthStateList(GUI.skin.label);
+        GUILayout.EndArea();
+        InfieldObject hand = _thirdPersonController.fpsRoler.handItem;
+        if (hand != null)
+        {
+            GUI.Label(new Rect(Screen.width * 3 / 4, Screen.height - Screen.height / 8, Screen.width / 4, Screen.height / 16), hand.fpsObjManager.GetObjNameShort());
+            GUI.color = hand.fpsObjManager.GetAltStatColor();
+            if (hand.fpsObjManager.GetAltStatString() != string.Empty)
+                GUI.Label(new Rect(Screen.width * 3 / 4, Screen.height - Screen.height / 16, Screen.width / 4, Screen.height / 16), hand.fpsObjManager.GetAltStatString());
+        }
+    }
+
     public virtual void DrawHud()
     {
         GUI.color = Color.white;
