@@ -120,27 +120,27 @@ public class CharactorCustomize : MonoBehaviour
     public virtual SkinnedMeshRenderer[] GetDefaultBrokenPart(AliceHealthManager hm)
     {
         var defPart = new SkinnedMeshRenderer[0];
-        if (hm.entireHealthData.Head.state == PartBodyStat.Broken)
+        if (hm.entireHealthData.Head.IsBroken())
         {
             defPart = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), defPart, defaultBrokenPart.head));
         }
-        if (hm.entireHealthData.ArmRight.state == PartBodyStat.Broken)
+        if (hm.entireHealthData.ArmRight.IsBroken())
         {
             defPart = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), defPart, defaultBrokenPart.rightArm));
         }
-        if (hm.entireHealthData.ArmLeft.state == PartBodyStat.Broken)
+        if (hm.entireHealthData.ArmLeft.IsBroken())
         {
             defPart = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), defPart, defaultBrokenPart.leftArm));
         }
-        if (hm.entireHealthData.BodyDown.state == PartBodyStat.Broken)
+        if (hm.entireHealthData.BodyDown.IsBroken())
         {
             defPart = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), defPart, defaultBrokenPart.downBody));
         }
-        if (hm.entireHealthData.LegLeft.state == PartBodyStat.Broken)
+        if (hm.entireHealthData.LegLeft.IsBroken())
         {
             defPart = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), defPart, defaultBrokenPart.leftLeg));
         }
-        if (hm.entireHealthData.LegRight.state == PartBodyStat.Broken)
+        if (hm.entireHealthData.LegRight.IsBroken())
         {
             defPart = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), defPart, defaultBrokenPart.rightLeg));
         }
@@ -555,6 +555,8 @@ public class CharactorCustomize : MonoBehaviour
         if (Face[playerAvater.face].targetMaterialsInstance != null)
         {
             FaceMatInstance = Face[playerAvater.face].targetMaterialsInstance;
+            foreach (var faceRenderer in Face[playerAvater.face].objects)
+                faceRenderer.SendMessage("OnBecameVisible", SendMessageOptions.DontRequireReceiver);
         }
         if (initialized)
         {

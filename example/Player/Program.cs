@@ -16,6 +16,7 @@ public static class Program
 			if ((line = Console.ReadLine()) == null) { Driver.Quit(); return; }
 			string[] words = line.Trim().Split(new[] { ' ' }, 2);
 			string rest = words.Length > 1 ? words[1] : "";
+			if (words[0] == "click" || words[0] == "nth") rest = rest.Replace("\\n", "\n");
 			switch (words[0])
 			{
 				case "show":

@@ -271,6 +271,7 @@ public class AISquad
         public virtual bool AddEnemyList( EnemyList newEnemy )
         {
         	int i = 0;
+        	this.tmpBool = false;
         	foreach ( EnemyList e in this.TargetEnemy )
 	    	{
 	    		if ( e == null ) break;

@@ -167,6 +167,7 @@ public class AITests : GameTest
 			door.offMeshLink = link;
 			door.occuluder = d.GetComponent<OcclusionPortal>();
 			door.occuluder.open = false;
+			((BoxCollider)At("Platform", new Vector3(6, 0.5f, 12), typeof(BoxCollider)).collider).size = new Vector3(2, 1, 2);
 		});
 		Mover(a).MoveOrder(new MoveOrderData(new Vector3(0, 0, 12), 0.5f));
 		Driver.Frames(30);
@@ -188,7 +189,20 @@ public class AITests : GameTest
 		Driver.Frames(30);
 		Assert.False(Mover(a).moving);
 		Assert.InRange(a.transform.position.z, 11.4f, 12);
+		Mover(a).MoveOrder(new Vector3(6, 1, 12), 0.5f); // a platform higher than a step, with no link up
+		Assert.Equal(2, heard.Count(h => h == "A:CantReach"));
 		NoErrors();
+	}
+
+	// D2 rule: a move past the agent (a tackle's) goes the world's way it is given whatever the body faces, and stops where the floor ends.
+	[Fact]
+	public void ADirectMoveGoesItsWayAndStopsAtTheFloorsEdge()
+	{
+		FPSRoleManager a = null;
+		Load(() => a = Spawn("A", new Vector3(0, 0, -48), 90));
+		for (int i = 0; i < 120; i++) { Mover(a).IgnoreObstaclesThisFlame(); Mover(a).InputRawDirection(Vector3.back); Driver.Frames(1); }
+		Assert.Equal(0, a.transform.position.x, 2);
+		Assert.InRange(a.transform.position.z, -50.01f, -49.7f);
 	}
 
 	// D1 rule: the speed limit follows the stance: running only with the weapon down, crouching slowest.
@@ -286,6 +300,21 @@ public class AITests : GameTest
 		Assert.True(rifle.transform.parent == null && rifle.collider.enabled && !rifle.rigidbody.isKinematic);
 		Assert.True(w.objectData.exist == existType.isInField && a.handItem == null && !body.enabled);
 		NoErrors();
+	}
+
+	// D2 rule: a soldier ragdolled while raising its rifle raises it once up again.
+	[Fact]
+	public void RagdollWhileRaisingTheRifleDoesNotStopItRisingAgain()
+	{
+		FPSRoleManager a = null;
+		Load(() => a = Spawn("A", Vector3.zero));
+		MeshMoveAnimator body = Body(a);
+		body.StartCoroutine(body.SetWeapon(true));
+		Driver.Frames(5);
+		a.BroadcastMessage("OnStartingRagdoll");
+		a.BroadcastMessage("OnStoppedRagdoll", true);
+		body.StartCoroutine(body.SetWeapon(true));
+		Until(() => body.weaponRised, 300);
 	}
 
 	// D2 rule: a hit from the front knocks it over backwards (tumble), from behind face down; either way it halts and gets up.
@@ -447,6 +476,13 @@ public class AITests : GameTest
 		Assert.True(squad.TargetEnemyCount == 1 && squad.GetUnknownTarget() == second);
 		Assert.True(squad.DeleteEnemyList(first));
 		Assert.True(squad.TargetEnemy[0] == second && squad.TargetEnemy[1] == null);
+
+		AISquad full = new AISquad(a.soldier); // a full list takes no new enemy and reports none
+		full.InitiateEnemyList(1);
+		EnemyList seen = new EnemyList(e1, Time.time), other = new EnemyList(e2, Time.time);
+		seen.IncreaseKnown(1); other.IncreaseKnown(1);
+		Assert.True(full.AddEnemyList(seen));
+		Assert.False(full.AddEnemyList(other));
 
 		Mover(e2).MoveOrder(new Vector3(5, 0, 40), 0.5f);
 		Driver.Frames(120);

@@ -152,6 +152,11 @@ public class CharacterTests : GameTest, IDisposable
 		model.BroadcastMessage("BreakSomePart");
 		Driver.Frames(2);
 		Assert.Equal(new[] { 9, 9, 3, 3, 3 }, new[] { Verts("Tops"), Verts("Pants"), Verts("Shoes"), Verts("Socks"), Verts("Skin") });
+		health.LoadSaveData(health.GetSaveData()); // a loaded lost leg is Destroyed: the same stump
+		model.BroadcastMessage("BreakSomePart");
+		Driver.Frames(2);
+		Assert.Equal(PartBodyStat.Destroyed, health.entireHealthData.LegLeft.state);
+		Assert.Equal(new[] { 9, 9, 3, 3, 3 }, new[] { Verts("Tops"), Verts("Pants"), Verts("Shoes"), Verts("Socks"), Verts("Skin") });
 		NoErrors();
 	}
 
@@ -163,6 +168,7 @@ public class CharacterTests : GameTest, IDisposable
 		LoadField();
 		Facial_Motion face = model.GetComponent<Facial_Motion>();
 		Face_Data data = face.faceData;
+		Assert.Same(model.Face[model.playerAvater.face].objects[0].GetComponent<Face_Data>(), data); // the chosen face drives them
 		Material mat = data.targetMaterial;
 		face.SetTarget(new GameObject("Friend").transform);
 		face.sightTarget.position = data.headTransform.position + new Vector3(1, 0, 1);
@@ -193,6 +199,12 @@ public class CharacterTests : GameTest, IDisposable
 		health.bloodAmount = 0.3f;
 		Driver.Frames(600);
 		Assert.Equal(new[] { 0.23f, 0.42f }, new[] { mat.GetColor("_cheekColor").a, mat.GetColor("_complexionColor").a }, new Near());
+		health.bloodAmount = 1;
+		health._face = model.GetComponent<Facial_Motion>();
+		health.enabled = true;
+		health.YouAreKilled(); // the dead do not blush
+		Driver.Frames(600);
+		Assert.InRange(mat.GetColor("_cheekColor").a, 0f, 0.1f);
 	}
 
 	class Near : System.Collections.Generic.IEqualityComparer<float>
@@ -314,6 +326,7 @@ public class CharacterTests : GameTest, IDisposable
 		orbit.meleeManager.mountState = MountState.Mounted;
 		orbit.useMounted = true;
 		orbit.MountedPos = new Vector3(0, 0.3f, -0.6f);
+		model.transform.rotation = Quaternion.Euler(0, 90, 0);
 		Driver.Frames(60);
 		Assert.InRange(Vector3.Dot(cam.forward, (enemy.transform.position - cam.position).normalized), 0.9f, 1f);
 

@@ -38,6 +38,25 @@ public abstract class GameTest : IDisposable
 		Driver.Frames(2);
 	}
 
+	// Runs the game itself (example/Player) on this data folder with typed commands, and returns what it printed.
+	protected string Play(string commands)
+	{
+		var start = new System.Diagnostics.ProcessStartInfo("dotnet", "Player.dll")
+		{
+			WorkingDirectory = System.AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
+		};
+		start.Environment[Application.DataPathVariable] = dataPath;
+		start.Environment["LANG"] = "C";
+		using (var game = System.Diagnostics.Process.Start(start))
+		{
+			game.StandardInput.Write(commands);
+			game.StandardInput.Close();
+			string screen = game.StandardOutput.ReadToEnd();
+			game.WaitForExit();
+			return screen;
+		}
+	}
+
 	// Opens the title with a profile of this name already made.
 	protected static void TitleWithProfile(string name)
 	{

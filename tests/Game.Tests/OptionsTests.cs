@@ -207,28 +207,22 @@ public class OptionsTests : GameTest
 		Assert.Equal("オプション", Control("OptionButton").Text);
 	}
 
-	// Trang reads the user dictionary when the game starts, so this runs the game itself as a person starts it.
+	// Trang reads the user dictionary when the game starts, so this runs the game itself as a person starts it; a saved "User" whose
+	// dictionary is gone falls back to English.
 	[Fact]
 	public void AUserDictionaryAddsTheUserLanguageAtTheNextStart()
 	{
 		Directory.CreateDirectory(dataPath);
 		File.WriteAllText(Path.Combine(dataPath, "UserDictionary.txt"), "# mine\nOption=Settings!\n");
-		var start = new System.Diagnostics.ProcessStartInfo("dotnet", "Player.dll")
-		{
-			WorkingDirectory = System.AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
-		};
-		start.Environment[Application.DataPathVariable] = dataPath;
-		start.Environment["LANG"] = "C";
-		using (var game = System.Diagnostics.Process.Start(start))
-		{
-			game.StandardInput.Write("type Alicia Tester\nclick OK\nclick Back\nclick Options\nclick Game\nclick >\nshow\nclick Apply\nclick Back\nshow\nquit\n");
-			game.StandardInput.Close();
-			string screen = game.StandardOutput.ReadToEnd();
-			game.WaitForExit();
-			Assert.Contains("Label \"User\"", screen);
-			Assert.Contains("Button \"Settings!\" #OptionButton", screen);
-			Assert.Contains("Button \"Single Mission\" #SingleMission", screen);
-		}
+		string screen = Play("type Alicia Tester\nclick OK\nclick Back\nclick Options\nclick Game\nclick >\nshow\nclick Apply\nclick Back\nshow\nquit\n");
+		Assert.Contains("Label \"User\"", screen);
+		Assert.Contains("Button \"Settings!\" #OptionButton", screen);
+		Assert.Contains("Button \"Single Mission\" #SingleMission", screen);
+		File.Delete(Path.Combine(dataPath, "UserDictionary.txt"));
+		screen = Play("click Options\nclick Game\nshow\nquit\n");
+		Assert.Contains("Label \"English\"", screen);
+		Assert.Contains("#ApplyButton", screen);
+		Assert.DoesNotContain("Exception", screen);
 	}
 
 	// ---------------------------------------------------------------- A10 pause menu, in the dungeon: the player's keys wait while it is paused

@@ -118,6 +118,12 @@ public class ProfileMissionSaveTests : GameTest, IDisposable
 		Assert.Equal(Difficultys.Hell, GameManager.currentSingleMission.difficulty);
 		Assert.Equal(42, GameManager.MapSeed);
 		Assert.Equal("Delta", GameManager.currentSingleMission.Soldiers[0].ingameName);
+
+		// played from typed commands: "\n" in a clicked text is the label's line break
+		save = new FieldSaveData(Scenes.Dungeon, "Dungeon Patrol", "") { difficulty = Difficultys.Hard, mapSeed = 3 };
+		GameManager.SaveMissionData(save, "Dungeon Patrol_0.powSav");
+		string screen = Play("click Single Mission\nclick Dungeon Patrol\nclick Load\nclick " + save.GetDataLabel().Replace("\n", "\\n") + "\nframes 5\nkey Space\nquit\n");
+		Assert.Contains("Map Seed is 3", screen);
 	}
 
 	[Fact]

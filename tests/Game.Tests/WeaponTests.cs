@@ -337,6 +337,19 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.Equal(RigidbodyConstraints.None, him.MountPositionRoot.rigidbody.constraints);
 	}
 
+	// C4 rule: death ends being held: the holder lets go of a captive who dies.
+	[Fact]
+	public void AHeldEnemyWhoDiesIsLetGo()
+	{
+		Load();
+		Melee("TackleMelee");
+		MeleeManager me = player.GetComponent<MeleeManager>(), him = enemy.GetComponent<MeleeManager>();
+		Assert.True((bool)me.IsMounting());
+		enemy.BroadcastMessage("YouAreKilled");
+		Driver.Frames(1);
+		Assert.False((bool)me.IsMounting() || (bool)him.IsMounted());
+	}
+
 	// C5
 	[Fact]
 	public void ThrownGrenadeBlastsAfterItsFuseByDistance()

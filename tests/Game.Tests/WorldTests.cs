@@ -135,21 +135,26 @@ public class WorldTests : GameTest, IDisposable
 		}
 	}
 
-	// F2
+	// F2 (and A11: a save holds the items as they are now: ammo, place, position)
 	[Fact]
-	public void FieldItemsSpawnOnTheirTileWithTheirAmmoAndAreSavedBack()
+	public void FieldItemsSpawnOnTheirTileWithTheirAmmoAndAreSavedAsTheyAre()
 	{
 		Dungeon(7);
 		Transform start = Named("start(Clone)").Single();
 		Magazine[] mags = UnityEngine.Object.FindObjectsOfType<Magazine>().Where(m => m.name == "Magazine(Clone)").OrderBy(m => m.shellCount).ToArray();
 		Assert.Equal(new[] { 12, 30 }, mags.Select(m => m.shellCount));
 		Assert.Equal(45, Mathf.DeltaAngle(mags[0].transform.eulerAngles.y, mags[1].transform.eulerAngles.y), 2);
+		Vector3[] at = { new Vector3(2, 0.5f, 3), new Vector3(-2, 0.5f, 3) };
+		for (int i = 0; i < 2; i++) Near(start.position + start.rotation * at[i], mags[i].transform.position + Vector3.up * (start.position.y + 0.5f - mags[i].transform.position.y));
+		Find<FPSRoleManager>().PickItem(mags[0].objectData);
+		mags[1].shellCount = 5;
+		Driver.Frames(60);
 		InfieldObject[] saved = Find<FieldManager>().SaveAll().Objects;
-		Assert.Equal(new[] { 12, -1, -1 }, saved.Select(o => o.Ammo));
 		Assert.Equal(mags.Select(m => m.gameObject).Concat(new[] { Find<Weapon>().gameObject }), saved.Select(o => o.gameObj));
-		Near(start.position + start.rotation * new Vector3(2, 0.5f, 3), saved[0].Position);
-		Near(start.position + start.rotation * new Vector3(-2, 0.5f, 3), saved[1].Position);
-		for (int i = 0; i < 2; i++) Near(saved[i].Position, mags[i].transform.position + Vector3.up * (saved[i].Position.y - mags[i].transform.position.y));
+		Assert.Equal(new[] { 12, 5, 0 }, saved.Select(o => o.Ammo));
+		Assert.Equal(new[] { existType.isInCharacterPocket, existType.isInField, existType.isInField }, saved.Select(o => o.exist));
+		Near(mags[1].transform.position, saved[1].Position);
+		Assert.Equal(start.position.y + 0.5f, mags[1].transform.position.y, 2);
 	}
 
 	// The player's controls (ThirdPersonController) on the dungeon's floor: walking, running and crouching where the camera looks, at the

@@ -50,7 +50,8 @@ public class Facial_Motion : MonoBehaviour
     public virtual void Update()
     {
         if(healthManager){
-            cheekTarget = healthManager.GetFaceCheekStrength();
+            if(!healthManager.isDead)
+                cheekTarget = healthManager.GetFaceCheekStrength();
             complexionTarget = healthManager.GetFaceBlueStrength();
         }
         if(!faceData)return;

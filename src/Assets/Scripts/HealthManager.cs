@@ -14,11 +14,7 @@ public class HealthManager : MonoBehaviour
 	public virtual void OnDrawGizmosSelected() {}
 	public virtual void Awake() {}
 
-	public virtual void Start()
-	{
-		if (isDead)
-			BroadcastMessage("YouAreKilled");
-	}
+	public virtual void Start() {}
 
 	public virtual void OnGUI() {}
 	public virtual void Update() {}
@@ -28,10 +24,7 @@ public class HealthManager : MonoBehaviour
 
 	public virtual void MeleeDamageApply(MeleeDamage meleeDamage) {}
 
-	public virtual void ApplyPartDamage(PartDamage a)
-	{
-		lastAttacker = a.shooter;
-	}
+	public virtual void ApplyPartDamage(PartDamage a) {}
 
 	public virtual void UseStamina(float a) {}
 	public virtual void CheckAlive() {}
@@ -39,10 +32,7 @@ public class HealthManager : MonoBehaviour
 	public virtual void HeatBeatNow() {}
 	public virtual void CalcVitals() {}
 
-	public virtual void YouAreKilled()
-	{
-		isDead = true;
-	}
+	public virtual void YouAreKilled() {}
 
 	public virtual void StopHeartBeat() {}
 
@@ -62,28 +52,28 @@ public class HealthManager : MonoBehaviour
 	public virtual float GetVisibleValue() { return 0; }
 	public virtual bool hasConsciouns() { return !isDead; }
 	public virtual bool LOCOnlyPain() { return isDead; }
-	public virtual string GetHealthString() { return isDead ? "0.0" : "1.0"; }
+	public virtual string GetHealthString() { return null; }
 	public virtual void SetInitialize(string initMessage) {}
 
-	public virtual bool RightHandAlive() { return !isDead; }
-	public virtual bool LeftHandAlive() { return !isDead; }
-	public virtual bool LeftLegAlive() { return !isDead; }
-	public virtual bool RightLegAlive() { return !isDead; }
-	public virtual bool InternalAlive() { return !isDead; }
+	public virtual bool RightHandAlive() { return false; }
+	public virtual bool LeftHandAlive() { return false; }
+	public virtual bool LeftLegAlive() { return false; }
+	public virtual bool RightLegAlive() { return false; }
+	public virtual bool InternalAlive() { return false; }
 	public virtual bool RightHandAche() { return false; }
 	public virtual bool LeftHandAche() { return false; }
 	public virtual bool LeftLegAche() { return false; }
 	public virtual bool RightLegAche() { return false; }
 	public virtual bool InternalAche() { return false; }
-	public virtual bool BothHandAlive() { return RightHandAlive() && LeftHandAlive(); }
-	public virtual bool OneHandAlive() { return RightHandAlive() || LeftHandAlive(); }
-	public virtual bool BothLegAlive() { return LeftLegAlive() && RightLegAlive(); }
-	public virtual bool OneLegAlive() { return LeftLegAlive() || RightLegAlive(); }
-	public virtual bool HasUnderBody() { return true; }
+	public virtual bool BothHandAlive() { return false; }
+	public virtual bool OneHandAlive() { return false; }
+	public virtual bool BothLegAlive() { return false; }
+	public virtual bool OneLegAlive() { return false; }
+	public virtual bool HasUnderBody() { return false; }
 
 	public virtual void HearBlastSound(float level) {}
-	public virtual bool CanStand() { return OneLegAlive(); }
-	public virtual bool CanFreeLook() { return CanStand(); }
+	public virtual bool CanStand() { return false; }
+	public virtual bool CanFreeLook() { return false; }
 	public virtual bool DeadlyPain() { return false; }
 	public virtual void StartConcussion() {}
 	public virtual void RecoverConsciousness() {}
@@ -91,23 +81,14 @@ public class HealthManager : MonoBehaviour
 	/**
 	 * AIから見てどれだけ死んでいるように見えるか (0:死んでいる 1:ふつう 2:倒れかけ)
 	 */
-	public virtual float HowLooksDead()
-	{
-		return isDead ? 0f : 1f;
-	}
+	public virtual float HowLooksDead() { return 0; }
 
 	/**
 	 * AIから見てどれだけ生きているように見えるか
 	 */
-	public virtual float HowLooksAlive()
-	{
-		return isDead ? 1f : 0.5f;
-	}
+	public virtual float HowLooksAlive() { return 0; }
 
-	public virtual FPSSaveData GetSaveData()
-	{
-		return new FPSSaveData();
-	}
+	public virtual FPSSaveData GetSaveData() { return null; }
 
 	public virtual void LoadSaveData(FPSSaveData dat) {}
 }

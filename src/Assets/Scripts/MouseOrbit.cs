@@ -146,7 +146,7 @@ public class MouseOrbit : UnityEngine.MonoBehaviour
             }
             if (RuntimeServices.ToBool(this.meleeManager.IsMounted()) && this.useMounted && !this._deathRagdoll.ragdolling)
             {
-                this.rotation = this.target.rotation;
+                this.rotation = UnityEngine.Quaternion.identity;
                 if (this._thirdPersonController.Downing)
                 { this.rotation = this.rotation * UnityEngine.Quaternion.Euler(0f, 180f, 0f); }
                 this.rotation = this.rotation * UnityEngine.Quaternion.LookRotation(this.meleeManager.pairOfMount.fpsRoleManager.GetWorldEyePosition() - (this.newStartPos + this.newOffset));

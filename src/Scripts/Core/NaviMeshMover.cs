@@ -205,7 +205,7 @@ public class NaviMeshMover : MonoBehaviour {
                 if(WillHitWallWithIn(moveDirection,moveDirection.magnitude * Time.deltaTime)){
                     transform.position = navHit.position;
                 }else{
-                    transform.Translate(moveDirection * Time.deltaTime);
+                    transform.Translate(moveDirection * Time.deltaTime, Space.World);
                 }
             }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's navigation data (UnityEngine): the walkable surface is the top of the solid, non-moving colliders (a baked navmesh
-// covers the floors, with a drop-down link over a ledge); a sample is the floor point under the point, a path its two ends when both are
-// on the floor, nothing blocks a ray;
+// covers the floors, with a drop-down link over a ledge); a sample is the floor point under the point, a path the straight way over the
+// floors (down a ledge, not up a rise higher than a step) or one through an activated link, a ray ends where it leaves the floor;
 // NavMeshPath, NavMeshHit, OffMeshLink and its data, NavMeshObstacle, OcclusionPortal and the navigation enums.
 using System.Collections.Generic;
 
@@ -36,18 +36,52 @@ namespace UnityEngine
 				if (!found || h.point.y > floor.y) { floor = h.point; found = true; }
 			return found;
 		}
+		const float Step = 0.5f, Height = 2f;
+		// Walks the line from a to b over the floors and stops where it leaves them: where there is no floor, where the floor ahead is more
+		// than a step higher (a rise within an agent's height) or, unless drops are allowed (drop-down links), more than a step lower.
+		static bool Walk(Vector3 a, Vector3 b, bool drops, out Vector3 last)
+		{
+			if (!FloorBelow(a, out last)) return false;
+			int steps = Mathf.Max(1, (int)System.Math.Ceiling(Vector3.Distance(a, b) / 0.25f));
+			for (int i = 1; i <= steps; i++)
+			{
+				Vector3 p = Vector3.Lerp(a, b, (float)i / steps), floor = p;
+				bool found = false;
+				foreach (RaycastHit h in Floors(new Vector3(p.x, last.y + Height, p.z), 100f))
+					if (!found || h.point.y > floor.y) { floor = h.point; found = true; }
+				if (!found || floor.y > last.y + Step || !drops && floor.y < last.y - Step) return false;
+				last = floor;
+			}
+			return true;
+		}
+		// The straight way over the floors, or one through an activated link whose start it reaches and whose end reaches the target.
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int passableMask, NavMeshPath path)
 		{
 			NavMeshHit from, to;
+			Vector3 end;
 			path.ClearCorners();
 			if (!SamplePosition(sourcePosition, out from, 2f, passableMask) || !SamplePosition(targetPosition, out to, 2f, passableMask)) return false;
-			path.Set(from.position, to.position);
-			return true;
+			if (Walk(from.position, to.position, true, out end)) { path.Set(from.position, to.position); return true; }
+			foreach (Object o in Object.FindObjectsOfType(typeof(OffMeshLink)))
+			{
+				OffMeshLink link = (OffMeshLink)o;
+				if (!link.activated || link.startTransform == null || link.endTransform == null) continue;
+				for (int dir = 0; dir < (link.biDirectional ? 2 : 1); dir++)
+				{
+					Vector3 s = (dir == 0 ? link.startTransform : link.endTransform).position, e = (dir == 0 ? link.endTransform : link.startTransform).position;
+					if (Walk(from.position, s, true, out end) && Walk(e, to.position, true, out end)) { path.Set(from.position, s, e, to.position); return true; }
+				}
+			}
+			return false;
 		}
+		// A hit where the line leaves the floor, at the last floor point.
 		public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int passableMask)
 		{
+			Vector3 last;
 			hit = new NavMeshHit { position = targetPosition, distance = Vector3.Distance(sourcePosition, targetPosition), mask = passableMask };
-			return false;
+			if (Walk(sourcePosition, targetPosition, false, out last)) return false;
+			hit = new NavMeshHit { position = last, normal = Vector3.up, distance = Vector3.Distance(sourcePosition, last), mask = passableMask, hit = true };
+			return true;
 		}
 	}
 
@@ -63,7 +97,7 @@ namespace UnityEngine
 		public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
 		public NavMeshPathStatus status { get { return m_Status; } }
 		public void ClearCorners() { m_Corners = new Vector3[0]; m_Status = NavMeshPathStatus.PathInvalid; }
-		internal void Set(Vector3 from, Vector3 to) { m_Corners = new[] { from, to }; m_Status = NavMeshPathStatus.PathComplete; }
+		internal void Set(params Vector3[] corners) { m_Corners = corners; m_Status = NavMeshPathStatus.PathComplete; }
 	}
 
 	public struct NavMeshHit

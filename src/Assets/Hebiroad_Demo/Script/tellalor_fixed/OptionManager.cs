@@ -795,6 +795,7 @@ public class OptionManager : MonoBehaviour {
                 def = 1;
             }
         }
+        if (def == (int) Language.User && !Trang.isLoadedUserDic) def = (int) Language.English;
         Trang.selectedLanguage = (Language) def;
     }
 

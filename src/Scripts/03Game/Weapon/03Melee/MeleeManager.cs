@@ -187,6 +187,7 @@ public class MeleeManager : MonoBehaviour {
 	//キル報告
 	public void YouAreKilled () {
 		if ((bool)IsMounting ()) FinishMounting (); //終了
+		if ((bool)IsMounted ()) FinishMounted (); //捕まっていても終了
 
 		FinishMelee (); //終了
 		youDead = true; //死亡、以後捕まえ不能

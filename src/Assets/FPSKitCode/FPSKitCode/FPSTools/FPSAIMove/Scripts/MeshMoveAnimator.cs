@@ -206,6 +206,9 @@ public class MeshMoveAnimator : MoveScript {
 		OnFPSVisible();
 		enabled=false;
 		StopAllCoroutines();
+		isChangingRising=isChangingbodyState=false;
+		risingWeapon=weaponRised;
+		readyingBodyStat=canRiseWeapon;
 		nowWeapon=null;
 		nowWeaponScript=null;
 		fpsRoler.DropCurrentWeapon();
