@@ -199,7 +199,8 @@ public static class Scenes
 	}
 
 	// The player as a level holds it: the character that the keys control (ThirdPersonController; a level adds the CharacterController it walks
-	// with), its melee and ears; on its model the gun hand and WeaponController, which takes the events of the blank reload and de-jam clips.
+	// with), its melee and ears; its model is the avatar of the profile (its face looking at the main camera), with the gun hand, WeaponController,
+	// which takes the events of the blank reload and de-jam clips, and the damage textures of its body.
 	public static GameObject PlayerPrefab()
 	{
 		GameObject root = Character<AliceHealthManager>(AITeam.Blufor, new EntireHealthData(), typeof(BulletDamage));
@@ -210,6 +211,17 @@ public static class Scenes
 		ThirdPersonController controller = root.AddComponent<ThirdPersonController>();
 		GameObject model = root.transform.Find("Model").gameObject;
 		model.AddComponent<WeaponController>();
+		AliceHealthManager hm = root.GetComponent<AliceHealthManager>();
+		CharactorCustomize avatar = BuildAvatar(model.name, Camera.main.transform, model);
+		avatar.healthManager = hm;
+		hm._face = avatar.GetComponent<Facial_Motion>();
+		hm._face.healthManager = hm;
+		ApplyDamageTexture damage = model.AddComponent<ApplyDamageTexture>();
+		damage._healthManager = hm;
+		damage.charaCustom = avatar;
+		damage.DamageMaterials = avatar.allMat;
+		foreach (Material mat in damage.DamageMaterials)
+			foreach (string part in new[] { "_HeadProg", "_UpBodyProg", "_DownBodyProg", "_RightArmProg", "_LeftArmProg", "_RightLegProg", "_LeftLegProg" }) mat.SetFloat(part, 1f);
 		controller.weaponHanging = Child(model, "Hand").transform;
 		controller.weaponHanging.localPosition = new Vector3(0f, 1.3f, 0.3f);
 		Animation animation = model.animation;
@@ -217,7 +229,6 @@ public static class Scenes
 		controller.motions.EmptyReloadAnimation = Clip(animation, "EmptyReload", 2f, "CatchMag", "FullAutoReload", "SetMag");
 		controller.motions.deJamAnimation = Clip(animation, "DeJam", 1f, "BoltAction");
 		controller.motions.StandingUpFromDownToStand = Clip(animation, "StandUp", 1f);
-		AliceHealthManager hm = root.GetComponent<AliceHealthManager>();
 		hm._thirdPersonController = controller;
 		hm.bleedEffect = hm.mediumBleedEffect = hm.heavyBleedEffect = hm.DeadlyBleedEffect = Driver.Prefab("Blood");
 		hm.partBrokeEffect = Driver.Prefab("Gore");
@@ -349,10 +360,11 @@ public static class Scenes
 
 	// The player's model as its prefab holds it: bones, a few blank parts in each slot (hidden until CharactorCustomize shows the chosen ones),
 	// the stumps shown when a limb breaks, the materials CharactorCustomize instances per character, and the face (Face_Data on each face,
-	// Facial_Motion on the model looking at sightTarget). The editor and the in-game player add their own components to it.
-	public static CharactorCustomize BuildAvatar(string name, Transform sightTarget)
+	// Facial_Motion on the model looking at sightTarget), on the given model object or a new one. The editor and the in-game player add their own
+	// components to it.
+	public static CharactorCustomize BuildAvatar(string name, Transform sightTarget, GameObject model = null)
 	{
-		GameObject root = new GameObject(name);
+		GameObject root = model ?? new GameObject(name);
 		Transform hips = Bone("Hips", root.transform, new Vector3(0f, 1f, 0f));
 		Transform spine = Bone("Spine", hips, new Vector3(0f, 0.2f, 0f));
 		Transform head = Bone("Head", spine, new Vector3(0f, 0.4f, 0f));

@@ -18,6 +18,7 @@ public class CharacterTests : GameTest, IDisposable
 		Driver.Release(KeyCode.Mouse1);
 		Driver.SetAxis("MouseX", 0);
 		Screen.lockCursor = false;
+		GameManager.currentSingleMission = null;
 		base.Dispose();
 	}
 
@@ -67,7 +68,7 @@ public class CharacterTests : GameTest, IDisposable
 		return r ? r.sharedMesh.vertices.Length : 0;
 	}
 
-	static void NoErrors() { Assert.DoesNotContain(Driver.Log, l => l.Contains("Exception")); }
+	static void NoErrors() { Assert.DoesNotContain(Driver.Log, l => l.Contains("Exception") || l.Contains("has no receiver")); }
 
 	// ---- E1 ----
 
@@ -132,7 +133,7 @@ public class CharacterTests : GameTest, IDisposable
 		NoErrors();
 	}
 
-	// ---- E2 ----
+	// ---- E2 (and B8: the damage textures on the model) ----
 
 	[Fact]
 	public void PlayerModelIsBuiltFromTheSavedAvatarAndShowsStumpsWhenALegBreaks()
@@ -144,14 +145,18 @@ public class CharacterTests : GameTest, IDisposable
 		Type("TopMainRed", "0.2");
 		Click("OK");
 		Driver.Frames(5);
-		LoadField();
+		WorldTests.Dungeon(0);
+		model = UnityEngine.Object.FindObjectOfType<CharactorCustomize>();
+		health = model.healthManager;
+		GameManager.currentSingleMission.difficulty = Difficultys.Real;
 		Assert.Equal(1, model.playerAvater.top.type);
 		Assert.Equal(0.2f, model.combinedRenderer.First(r => r.sharedMaterials[0].name == "Tops").sharedMaterials[0].GetColor("_rColor").r, 3);
 		Assert.Equal(new[] { 9, 6, 6, 0 }, new[] { Verts("Tops"), Verts("Shoes"), Verts("Socks"), Verts("Skin") });
-		health.entireHealthData.BreakChildren(health.entireHealthData.LegLeft);
-		model.BroadcastMessage("BreakSomePart");
+		health.ApplyPartDamage(new PartDamage(DamageParts.LeftLeg, 250, 1, health.transform.position + Vector3.forward * 5, DamageType.Bullet, false));
 		Driver.Frames(2);
+		Assert.Equal(PartBodyStat.Broken, health.entireHealthData.LegLeft.state);
 		Assert.Equal(new[] { 9, 9, 3, 3, 3 }, new[] { Verts("Tops"), Verts("Pants"), Verts("Shoes"), Verts("Socks"), Verts("Skin") });
+		Assert.Equal(new[] { 0.01f, 1f }, model.matsInstance.Where(m => m.name == "Pants").Select(m => new[] { m.GetFloat("_LeftLegProg"), m.GetFloat("_RightLegProg") }).Single());
 		health.LoadSaveData(health.GetSaveData()); // a loaded lost leg is Destroyed: the same stump
 		model.BroadcastMessage("BreakSomePart");
 		Driver.Frames(2);

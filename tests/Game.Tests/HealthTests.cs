@@ -390,7 +390,7 @@ public class HealthTests : GameTest, IDisposable
 #pragma warning restore SYSLIB0011
 	}
 
-	// B8 (ApplyDamageTexture, the damage texture on the model, is area E's and still out of the build)
+	// B8 (the damage textures on the model: CharacterTests, E2)
 	[Fact]
 	public void BloodLossEffectPulsesAndFadesAway()
 	{

@@ -36,7 +36,7 @@ public class WorldTests : GameTest, IDisposable
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.001f, expected + " != " + actual); }
 	static void Until(Func<bool> done, int frames = 600) { for (int i = 0; i < frames && !done(); i++) Driver.Frames(1); Assert.True(done()); }
 
-	static Map_Generator Dungeon(int seed)
+	internal static Map_Generator Dungeon(int seed)
 	{
 		GameManager.currentSingleMission = new FieldSaveData(Scenes.Dungeon, "Dungeon Patrol", "") { mapSeed = seed };
 		GameManager.MapSeed = seed;
@@ -211,6 +211,28 @@ public class WorldTests : GameTest, IDisposable
 		Driver.Frames(60);
 		Assert.Equal(CharacterState.Walking, body.characterState);
 		Driver.Release(KeyCode.W);
+	}
+
+	// C3 and C7 in the dungeon through the keys: the rifle beside the start, taken and put in the hand, kicks the camera up by its recoil when
+	// fired, falls to the floor when dropped and is taken again.
+	[Fact]
+	public void RifleKicksTheCameraUpFallsToTheFloorWhenDroppedAndIsTakenAgain()
+	{
+		Dungeon(7);
+		Driver.Frames(60);
+		Weapon rifle = Find<Weapon>();
+		float floor = Find<FPSRoleManager>().transform.position.y;
+		Quaternion rest = Camera.main.transform.rotation;
+		foreach (KeyCode key in new[] { KeyCode.E, KeyCode.Alpha1, KeyCode.Mouse0 }) { Driver.Press(key); Driver.Frames(1); }
+		Assert.Equal(2.3f, Quaternion.Angle(rest, Camera.main.transform.rotation), 1);
+		Driver.Press(KeyCode.G);
+		Driver.Frames(1);
+		Assert.Equal(existType.isInField, rifle.objectData.exist);
+		Driver.Frames(60);
+		Assert.InRange(rifle.centerTransform.position.y - floor, 0f, 0.15f);
+		Driver.Press(KeyCode.E);
+		Driver.Frames(1);
+		Assert.Equal(existType.isInCharacterPocket, rifle.objectData.exist);
 	}
 
 	// F2 rule: an item kept in the player's hand is spawned and handed to him.

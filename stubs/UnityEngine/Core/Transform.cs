@@ -1,4 +1,4 @@
-// Stand-in for Unity's Transform (UnityEngine): the hierarchy with local and world position, rotation and scale.
+// Stand-in for Unity's Transform (UnityEngine): the hierarchy with local and world position, rotation (kept unit length) and scale.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -9,8 +9,9 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform _parent;
 		public Vector3 localPosition = Vector3.zero;
-		public Quaternion localRotation = Quaternion.identity;
+		Quaternion m_LocalRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
+		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = Quaternion.Normalized(value); } }
 
 		public Transform parent
 		{

@@ -109,7 +109,7 @@ namespace UnityEngine
 			return Normalized(q);
 		}
 
-		static Quaternion Normalized(Quaternion q)
+		internal static Quaternion Normalized(Quaternion q)
 		{
 			float m = Mathf.Sqrt(Dot(q, q));
 			if (m < 1E-10f) return identity;

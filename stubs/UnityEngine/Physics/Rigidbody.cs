@@ -4,15 +4,17 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		Vector3 m_Velocity, m_AngularVelocity;
-		bool m_Sleeping;
+		bool m_Sleeping, m_IsKinematic;
 		RigidbodyConstraints m_Constraints;
 		const float AngularDrag = 0.05f, MaxAngularVelocity = 7f;
 		public float mass = 1f, drag;
-		public bool useGravity = true, isKinematic, detectCollisions = true;
+		public bool useGravity = true, detectCollisions = true;
 		public Vector3 centerOfMass = Vector3.zero;
 
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; m_Sleeping = false; } }
 		public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; m_Sleeping = false; } }
+		// A body given back to physics is simulated again, though it slept before.
+		public bool isKinematic { get { return m_IsKinematic; } set { if (m_IsKinematic && !value) m_Sleeping = false; m_IsKinematic = value; } }
 		public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
 		public bool freezeRotation
 		{
