@@ -114,6 +114,12 @@ public class HealthTests : GameTest, IDisposable
 		Hit(DamageParts.LeftArm, 40);
 		Assert.Equal(PartBodyStat.Unfunctional, arm.state);
 		Assert.False(player.LeftHandAlive());
+		Assert.Equal(0.4f * player.Stamina / player.StaminaMax, player.GetHealthyParam(), 3);
+		// A limb that stops working aches more, at random.
+		PartHelth[] limbs = Enumerable.Range(0, 10).Select(i => new PartHelth()).ToArray();
+		foreach (PartHelth p in limbs) p.BecomeUnfunctional();
+		Assert.Contains(limbs, p => p.longAcheTarget == 1);
+		Assert.Contains(limbs, p => p.longAcheTarget == 0);
 		Driver.Frames(10 * 60 + 2);
 		Assert.Empty(infos);
 	}
@@ -123,9 +129,11 @@ public class HealthTests : GameTest, IDisposable
 	public void BrokenLimbBleedsIntoShockAndDeath()
 	{
 		Difficulty(Difficultys.Real);
-		LoadPlayer(h => { h.noO2BrainDamage = 100; h.o2IdleUsage = 1; h.StaminaGenerater = 0; h.deadWithoutO2Time = 5; });
+		LoadPlayer(h => { h.noO2BrainDamage = 100; h.o2IdleUsage = 1; h.StaminaGenerater = 0; h.deadWithoutO2Time = 5; h.entireHealthData.ArmLeft.bleed.from = null; });
 		Hit(DamageParts.LeftArm, 250);
 		Assert.Equal(PartBodyStat.Broken, player.entireHealthData.ArmLeft.state);
+		Transform stump = player.entireHealthData.ArmLeft.bleedWhenBroke.from;
+		Assert.Equal(0, Vector3.Angle(stump.Find("Gore(Clone)").forward, stump.up), 1);
 		Assert.Equal(1, body.breaks);
 		Assert.Empty(infos);
 		for (int i = 0; i < 30 && !player.hemorrhagicShock; i++) Driver.Frames(60);
@@ -191,6 +199,7 @@ public class HealthTests : GameTest, IDisposable
 		Driver.Frames(60 * 10);
 		Assert.True(player.Stamina > 50 && !player.isTired);
 		Assert.True(player.breathSpeed > 1 && player.bloodO2Rate == 1 && player.heartBeat > 0);
+		Assert.Equal(player.Stamina / player.StaminaMax, player.GetHealthyParam(), 3);
 		Assert.Equal(1, player.GetFaceCheekStrength());
 		GameManager.debugMode = true;
 		try
@@ -318,9 +327,10 @@ public class HealthTests : GameTest, IDisposable
 		GameObject crate = new GameObject("Crate", typeof(BoxCollider), typeof(Rigidbody), typeof(FreeFallDamager));
 		crate.transform.position = new Vector3(5, 3, 0);
 		crate.rigidbody.mass = 10;
+		crate.rigidbody.useGravity = false;
 		crate.rigidbody.velocity = Vector3.down * 5;
 		Driver.Frames(30);
-		Assert.True(player.entireHealthData.Head.health < 100);
+		Assert.Equal(50, player.entireHealthData.Head.health, 1);
 	}
 
 	// B6
@@ -372,6 +382,9 @@ public class HealthTests : GameTest, IDisposable
 		Assert.Equal(PartBodyStat.Unfunctional, player.entireHealthData.ArmLeft.state);
 		Assert.Equal(hurt.entireHealthData.LegLeft.longAcheTarget, player.entireHealthData.LegLeft.longAcheTarget);
 		Assert.Equal(1, body.breaks);
+		player.SetInitialize("leftArmHP=20,rightArmHP=-60");
+		Assert.Equal(-60, player.entireHealthData.ArmRight.health);
+		Assert.Equal(PartBodyStat.Unrecoverable, player.entireHealthData.ArmRight.state);
 		ai = Spawn<AdvancedHealthManager>(AIPrefab(HealthSimMode.Real), Vector3.zero);
 		Hit(DamageParts.Head, 40, DamageType.Bullet, ai);
 		AdvancedHealthSaveData aiSaved = (AdvancedHealthSaveData)RoundTrip(ai.GetSaveData());

@@ -133,7 +133,7 @@ public class HealthManagerGUI : MonoBehaviour
     {
         while (true)
         {
-            yield return new WaitForSeconds( UnityEngine.Random.Range(1, 2) );
+            yield return new WaitForSeconds( UnityEngine.Random.Range(1f, 2f) );
             targetBLE = UnityEngine.Random.Range(0.17f, 0.25f) + UnityEngine.Random.Range(0.17f, 0.25f);
         }
     }

@@ -129,12 +129,13 @@ public class Bullet : MonoBehaviour
                     }
                     if (HitEffects[HitEffectNum].ricochetRarelty > 0 && UnityEngine.Random.value <= HitEffects[HitEffectNum].ricochetRarelty && Vector3.Angle(bulletData.fwd, hit.normal) > RicochetSoftAngle)
                     {
-                        bulletData.range -= hit.distance;
+                        bulletData.range -= Vector3.Distance(originPosition, hit.point);
                         bulletData.range *= Mathf.Sin(Vector3.Angle(bulletData.fwd, hit.normal) * Mathf.PI / 180);
                         bulletData.hitPower *= Mathf.Sin(Vector3.Angle(bulletData.fwd, hit.normal) * Mathf.PI / 180);
                         bulletData.hitPenetrate *= Mathf.Sin(Vector3.Angle(bulletData.fwd, hit.normal) * Mathf.PI / 180);
                         bulletData.ricochet++;
                         bulletData.pos = hit.point;
+                        originPosition = hit.point;
                         bulletData.fwd = Vector3.Reflect(bulletData.fwd, hit.normal);
                         bulletData.fwd = Quaternion.Euler(UnityEngine.Random.insideUnitSphere * 45) * bulletData.fwd;
                         bulletData.fwd *= Mathf.Sin(Vector3.Angle(bulletData.fwd, hit.normal) * Mathf.PI / 180);
@@ -174,7 +175,7 @@ public class Bullet : MonoBehaviour
             {
                 bulletHitter.HitBullet(bulletData.GetDamageData(bulletFirstSpeed));
             }
-            yield return typeof(WaitForFixedUpdate);
+            yield return new WaitForFixedUpdate();
             if (hit.rigidbody)
             {
                 hit.rigidbody.AddForceAtPosition((bulletData.fwd * bulletData.fwd.magnitude * bulletWeight * 0.5f), bulletData.pos, ForceMode.Force);

@@ -51,7 +51,7 @@ using Edelweiss.DecalSystem;
             l_MeshFilter = a_RaycastHit.collider.GetComponent<MeshFilter>();
             if (l_MeshCollider != null || l_MeshFilter != null)
             {
-                while (m_DecalProjectors.Count > nowMax)
+                while (m_DecalProjectors.Count >= nowMax)
                 {
                     l_DecalProjectorForRemoval = m_DecalProjectors[0];
                     m_DecalProjectors.RemoveAt(0);
@@ -98,7 +98,7 @@ using Edelweiss.DecalSystem;
 
         public int LimitWheDecalModeHeavy = 300;
 
-        private List<DecalProjector> m_DecalProjectors = new List<DecalProjector>();
+        private System.Collections.Generic.List<DecalProjector> m_DecalProjectors = new System.Collections.Generic.List<DecalProjector>();
 
         private DecalsMeshCutter m_DecalsMeshCutter;
 

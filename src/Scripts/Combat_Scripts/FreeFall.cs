@@ -8,8 +8,8 @@ public class FreeFallDamager : MonoBehaviour
 		foreach(ContactPoint cP in collision.contacts)
 		{
 			hitNormal += cP.normal;
-			hitNormal /= 2;
 		}
+		hitNormal /= collision.contacts.Length;
 		if(rigidbody.velocity.magnitude > 3)
 		
 		{

@@ -41,7 +41,7 @@ public class BloodLossEffect : MonoBehaviour
 	
 	public virtual IEnumerator StartRandomizer (){
 		while (enableEffect){
-			yield return new WaitForSeconds( Random.Range(1,2) );
+			yield return new WaitForSeconds( Random.Range(1f,2f) );
 		   	nowTarget = Random.value;
 		}
 		

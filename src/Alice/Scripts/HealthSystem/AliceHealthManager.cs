@@ -179,10 +179,9 @@ public class AliceHealthManager : HealthManager
                 if (Input.GetKey("left shift"))
                     concussionRecoverTime = 1;
             }
-            else if (Input.GetKeyDown(KeyCode.KeypadEnter))
+            else if (Input.GetKeyDown(KeyCode.KeypadEnter) && Input.GetKey("left shift"))
             {
-                if (Input.GetKey("left shift"))
-                    noDeath = !noDeath;
+                noDeath = !noDeath;
             }
             else if (Input.GetKeyDown(KeyCode.KeypadEnter) || noDeath)
             {
@@ -441,7 +440,7 @@ public class AliceHealthManager : HealthManager
                             if (_part.bleedWhenBroke.from)
                             {
                                 newObj = (GameObject)Instantiate(partBrokeEffect, _part.bleedWhenBroke.from.TransformPoint(_part.bleedWhenBroke.pos)
-                                    , Quaternion.LookRotation(_part.bleed.from.TransformDirection(_part.bleed.fwd)));
+                                    , Quaternion.LookRotation(_part.bleedWhenBroke.from.TransformDirection(_part.bleedWhenBroke.fwd)));
                                 newObj.transform.parent = _part.bleedWhenBroke.from;
                             }
                             BroadcastMessage("BreakSomePart");
@@ -473,7 +472,7 @@ public class AliceHealthManager : HealthManager
                             if (_part.bleedWhenBroke.from)
                             {
                                 newObj = (GameObject)Instantiate(partBrokeEffect, _part.bleedWhenBroke.from.TransformPoint(_part.bleedWhenBroke.pos)
-                                    , Quaternion.LookRotation(_part.bleed.from.TransformDirection(_part.bleed.fwd)));
+                                    , Quaternion.LookRotation(_part.bleedWhenBroke.from.TransformDirection(_part.bleedWhenBroke.fwd)));
                                 newObj.transform.parent = _part.bleedWhenBroke.from;
                             }
                             entireHealthData.BreakChildren(_part);
@@ -785,9 +784,9 @@ public class AliceHealthManager : HealthManager
         {
             a *= Stamina / StaminaMax;
 
-            if (HasUnderBody())
+            if (!HasUnderBody())
                 a *= 0.5f;
-            if (OneHandAlive())
+            if (OneHandAlive() && !BothHandAlive())
                 a *= 0.4f;
             else if (!BothHandAlive())
                 a *= 0.25f;
@@ -845,6 +844,12 @@ public class AliceHealthManager : HealthManager
                 entireHealthData.ArmLeft.health = UnityBuiltins.parseFloat(_data2[1]);
                 if (entireHealthData.ArmLeft.health <= -entireHealthData.ArmLeft.healthMax / 2)
                     entireHealthData.ArmLeft.state = PartBodyStat.Unrecoverable;
+            }
+            if (_data2[0] == "rightArmHP")
+            {
+                entireHealthData.ArmRight.health = UnityBuiltins.parseFloat(_data2[1]);
+                if (entireHealthData.ArmRight.health <= -entireHealthData.ArmRight.healthMax / 2)
+                    entireHealthData.ArmRight.state = PartBodyStat.Unrecoverable;
             }
             if (_data2[0] == "leftLegHP")
             {

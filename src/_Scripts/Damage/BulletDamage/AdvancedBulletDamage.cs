@@ -19,8 +19,8 @@ public class AdvancedBulletDamage: BulletDamage
             if (contact.otherCollider.attachedRigidbody) contact.otherCollider.attachedRigidbody.AddExplosionForce(collision.relativeVelocity.magnitude/2,
                                                                       contact.point,
                                                                       collision.relativeVelocity.magnitude*2);
-            avrNormal /= 2;
         }
+        avrNormal /= collision.contacts.Length;
         if (!rigidbody.isKinematic&&!collision.rigidbody)
         {
             float dot = Vector3.Dot(avrNormal, collision.relativeVelocity.normalized);

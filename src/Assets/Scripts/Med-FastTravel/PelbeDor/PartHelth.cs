@@ -47,8 +47,8 @@ public class PartHelth
         if ((int)state < (int)PartBodyStat.Unfunctional)
         {
             state = PartBodyStat.Unfunctional;
-            if (UnityEngine.Random.Range(0, 1) == 1) longAcheTarget++;
-            if (UnityEngine.Random.Range(0, 1) == 1) rapidAche++;
+            if (UnityEngine.Random.Range(0, 2) == 1) longAcheTarget++;
+            if (UnityEngine.Random.Range(0, 2) == 1) rapidAche++;
             return true;
         }
         else
@@ -61,8 +61,8 @@ public class PartHelth
         if ((int)state < (int)PartBodyStat.Unrecoverable)
         {
             state = PartBodyStat.Unrecoverable;
-            if (UnityEngine.Random.Range(0, 1) == 1) longAcheTarget++;
-            if (UnityEngine.Random.Range(0, 1) == 1) rapidAche++;
+            if (UnityEngine.Random.Range(0, 2) == 1) longAcheTarget++;
+            if (UnityEngine.Random.Range(0, 2) == 1) rapidAche++;
             return true;
         }
         else
@@ -76,8 +76,8 @@ public class PartHelth
         if ((int)state < (int)PartBodyStat.Broken)
         {
             state = PartBodyStat.Broken;
-            if (UnityEngine.Random.Range(0, 1) == 1) longAcheTarget++;
-            if (UnityEngine.Random.Range(0, 1) == 1) rapidAche++;
+            if (UnityEngine.Random.Range(0, 2) == 1) longAcheTarget++;
+            if (UnityEngine.Random.Range(0, 2) == 1) rapidAche++;
             nowBleeding = maxBleeding;
             return true;
         }
@@ -201,8 +201,8 @@ public class PartHelthData : PartHelth
             }
             state = PartBodyStat.Broken;
 
-            if (UnityEngine.Random.Range(0, 1) == 1) longAcheTarget++;
-            if (UnityEngine.Random.Range(0, 1) == 1) rapidAche++;
+            if (UnityEngine.Random.Range(0, 2) == 1) longAcheTarget++;
+            if (UnityEngine.Random.Range(0, 2) == 1) rapidAche++;
             nowBleeding = maxBleeding;
             return true;
         }
@@ -228,8 +228,8 @@ public class PartHelthData : PartHelth
 
             if ((int)state < (int)PartBodyStat.Broken)
             {
-                if (UnityEngine.Random.Range(0, 1) == 1) longAcheTarget++;
-                if (UnityEngine.Random.Range(0, 1) == 1) rapidAche++;
+                if (UnityEngine.Random.Range(0, 2) == 1) longAcheTarget++;
+                if (UnityEngine.Random.Range(0, 2) == 1) rapidAche++;
                 nowBleeding = maxBleeding;
             }
 
