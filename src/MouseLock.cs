@@ -21,7 +21,7 @@ public class MouseLock : MonoBehaviour {
 	}
 	
 	public virtual void Update (){
-		if(Debug.isDebugBuild && Input.GetKey("left alt")){
+		if(Debug.isDebugBuild && Input.GetKeyDown("left alt")){
 			switchLock();
 		}
 		if(EscMenu.gamePause || Inventory.gearing){

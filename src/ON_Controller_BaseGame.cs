@@ -182,11 +182,6 @@ public class GameManager : MonoBehaviour
 			return string.Empty;
 		}
 
-		if(currentProfile == string.Empty)
-		{
-			return string.Empty;
-		}
-
 		if(!Directory.Exists(Application.persistentDataPath + "/" + n))
 		{
 			return string.Empty;
@@ -263,7 +258,7 @@ public class GameManager : MonoBehaviour
 
 			PlayerPrefs.SetString(
 				"ProfileData",
-				System.Convert.ToBase64String(profileStream.GetBuffer())
+				System.Convert.ToBase64String(profileStream.ToArray())
 			);
 		}
 		else {
@@ -397,8 +392,8 @@ public class GameManager : MonoBehaviour
 		}
 		finally
 		{
-			cs.Close();
-			file.Close();
+			if(cs != null) cs.Close();
+			if(file != null) file.Close();
 		}
 	}
 
@@ -437,8 +432,8 @@ public class GameManager : MonoBehaviour
 		}
 		finally
 		{
-			cs.Close();
-			file.Close();
+			if(cs != null) cs.Close();
+			if(file != null) file.Close();
 		}
 	}
 

@@ -12,7 +12,6 @@ public class PlayTimeCounter : MonoBehaviour
 	public virtual void SaveAll(int slotnum)
 	{
 		string slot = slotnum.ToString();
-		GameManager.PlayTime += Time.timeSinceLevelLoad;
-		PlayerPrefs.SetFloat("Slot" + slot + "_" + "PlayTime", GameManager.PlayTime);
+		PlayerPrefs.SetFloat("Slot" + slot + "_" + "PlayTime", GameManager.PlayTime + Time.timeSinceLevelLoad);
 	}
 }

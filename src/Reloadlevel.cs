@@ -6,7 +6,7 @@ public class Reloadlevel : MonoBehaviour
 {
 	public virtual void Update()
 	{
-		if (Input.GetKey("2")){
+		if (Input.GetKeyDown("2")){
 			Application.LoadLevel(Application.loadedLevelName);
 		}
 	}

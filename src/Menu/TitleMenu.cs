@@ -109,7 +109,7 @@ public class TitleMenu : MonoBehaviour{
 			UpdateChecker.IgnoreUpdate();
 		}
 		
-		GUI.enabled = newProfName != String.Empty;
+		GUI.enabled = true;
 		GUI.SetNextControlName("UpdateOK");
 		menulist = AddItem(menulist, "UpdateOK");
 		if(GUILayout.Button(Trang.Localize("OK"))){
@@ -470,7 +470,7 @@ public class TitleMenu : MonoBehaviour{
 				var seedBeforeEdit = seedToEdit;
 				seedToEdit = GUILayout.TextField(seedToEdit,25);
 				var seedInt = 0;
-				if(!int.TryParse(seedToEdit,out seedInt)){
+				if(seedToEdit != String.Empty && seedToEdit != "-" && !int.TryParse(seedToEdit,out seedInt)){
 					seedToEdit = seedBeforeEdit;
 				}
 

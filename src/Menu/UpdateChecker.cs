@@ -21,9 +21,10 @@ public static class UpdateChecker{
 
 		WWW www = StartFetch(GetSetting("url"));
 		if(www != null) yield return www;
+		String latest = www != null && String.IsNullOrEmpty(www.error) ? FirstLine(www.text) : String.Empty;
+		if(www != null) www.Dispose();
 		if(myCheck != checkNumber) yield break;
 
-		String latest = www != null && String.IsNullOrEmpty(www.error) ? FirstLine(www.text) : String.Empty;
 		if(latest.IndexOfAny("0123456789".ToCharArray()) >= 0 && latest != ignoredVersion && CompareVersion(latest, version) > 0){
 			foundVersion = latest;
 			updaterState = UpdaterState.FoundUpdate;

@@ -44,7 +44,12 @@ public class VellatiaInput : MonoBehaviour {
 		}
 	}
 	public static void LoadData (){
-		if(LoadUserData()){
+		bool loaded = false;
+		try{
+			loaded = LoadUserData();
+		}catch(Exception){
+		}
+		if(loaded){
 			UpdateBinds(userDatas);
 		}else{
 			userDatas =  defaultkeyDatasStatic.Select(k => k.Copy()).ToArray();
@@ -94,7 +99,7 @@ public class VellatiaInput : MonoBehaviour {
 		if (Application.webSecurityEnabled) {
 			var stream = new System.IO.MemoryStream ();
 			bf.Serialize (stream, userDatas);
-			PlayerPrefs.SetString ("KeyBinds", System.Convert.ToBase64String (stream.GetBuffer ()));
+			PlayerPrefs.SetString ("KeyBinds", System.Convert.ToBase64String (stream.ToArray ()));
 		} else {
 			FileStream file = File.Open (Application.persistentDataPath + "/keybind.keys", FileMode.Create, FileAccess.Write, FileShare.None);
 			try{

@@ -25,6 +25,7 @@ public class OptionsTests : GameTest
 	[Fact]
 	public void VideoApplyKeepsTheChoicesAndTheNextStartAppliesThem()
 	{
+		QualitySettings.vSyncCount = 0;
 		OpenOptions("Video");
 		Click("Fast");
 		Click("Apply");
@@ -36,6 +37,7 @@ public class OptionsTests : GameTest
 		Assert.Equal(AAMode.FXAA2, CameraAA.mode);
 		Assert.Equal(1600, Screen.width);
 		Assert.False(Screen.fullScreen);
+		Assert.Equal(2, QualitySettings.vSyncCount);
 
 		QualitySettings.SetQualityLevel(5);
 		QualitySettings.vSyncCount = 0;
@@ -119,6 +121,16 @@ public class OptionsTests : GameTest
 			Assert.Equal(-1f, VellatiaInput.GetAxis("MoveX"));
 		}
 		finally { Driver.Release(KeyCode.A); Driver.Release(KeyCode.D); Driver.Release(KeyCode.L); Driver.Frames(1); }
+	}
+
+	[Fact]
+	public void ACorruptBindFileGivesTheDefaultBindings()
+	{
+		Directory.CreateDirectory(dataPath);
+		File.WriteAllText(Path.Combine(dataPath, "keybind.keys"), "not a bind file");
+		string screen = Play("type Alicia Tester\nclick OK\nclick Back\nclick Options\nclick Controls\nclick Button\nshow\nquit\n");
+		Assert.DoesNotContain("Exception", screen);
+		Assert.Contains("Button \"D\"", screen);
 	}
 
 	[Fact]

@@ -81,6 +81,19 @@ public class ProfileMissionSaveTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void AnExistingProfileLoadsWhenNoneIsCurrent()
+	{
+		TitleWithProfile("Rin");
+		GameManager.CreateNewProfile("Mio");
+		Directory.Delete(Path.Combine(dataPath, "Mio"), true);
+		Driver.Load(Scenes.Title);
+		Driver.Frames(2);
+		Assert.Equal("", GameManager.currentProfile);
+		Assert.Equal("Rin", GameManager.LoadProfile("Rin"));
+		Assert.Equal("Rin", GameManager.currentProfile);
+	}
+
+	[Fact]
 	public void SingleMissionLoadsItsLevelWithTheChosenDifficulty()
 	{
 		TitleWithProfile("Rin");
@@ -172,6 +185,21 @@ public class ProfileMissionSaveTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void PlayTimeCountsTheLevelOnceHoweverOftenItIsSaved()
+	{
+		GameManager.PlayTime = 0;
+		Driver.Register("Clock", () => new GameObject("Clock", typeof(PlayTimeCounter)));
+		Driver.Load("Clock");
+		Driver.Frames(60);
+		PlayTimeCounter counter = UnityEngine.Object.FindObjectOfType<PlayTimeCounter>();
+		counter.SaveAll(1);
+		counter.SaveAll(1);
+		Assert.InRange(PlayerPrefs.GetFloat("Slot1_PlayTime"), 0.95f, 1.05f);
+		Driver.Load("Clock");
+		Assert.InRange(GameManager.PlayTime, 0.95f, 1.05f);
+	}
+
+	[Fact]
 	public void ScreenShotKeyWritesNumberedPictures()
 	{
 		TitleWithProfile("Rin");
@@ -215,6 +243,6 @@ public class ProfileMissionSaveTests : GameTest, IDisposable
 		Driver.Frames(3);
 		Driver.Release(KeyCode.Alpha2);
 		Driver.Frames(3);
-		Assert.Equal(3, builds);
+		Assert.Equal(1, builds);
 	}
 }

@@ -27,6 +27,7 @@ public class FPS : MonoBehaviour {
 
 	// Update is called once per frame
 	public void Update () {
+		if( Time.deltaTime <= 0.0f ) return;
 		timeleft -= Time.deltaTime;
 		accum += Time.timeScale/Time.deltaTime;
 		++frames;

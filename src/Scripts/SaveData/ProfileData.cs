@@ -108,7 +108,7 @@ public class ProfileData : SaveData {
 		string dataStr = null;
 		
 		foreach(byte byteData in characterId){
-			dataStr += string.Format("{0:x}", byteData);
+			dataStr += string.Format("{0:x2}", byteData);
 		}
 		
 		return dataStr;

@@ -554,7 +554,7 @@ public class OptionManager : MonoBehaviour {
             this.targetKeydata = target;
             this.targetKeydataName = Trang.Localize(nameString);
         }
-        GUI.enabled = (int) target.axs > 0;
+        GUI.enabled = this.JoyBool && (int) target.axs > 0;
         GUILayout.BeginHorizontal();
         GUILayout.Label(Trang.Localize("Sensitive"), new GUILayoutOption[]{GUILayout.ExpandHeight(false)});
         target.axsSens = GUILayout.HorizontalSlider(target.axsSens, 0, 1, new GUILayoutOption[]{GUILayout.Width(Screen.width / 4), GUILayout.ExpandHeight(false)});
@@ -567,7 +567,7 @@ public class OptionManager : MonoBehaviour {
         GUILayout.EndVertical();
         GUILayout.FlexibleSpace();
         GUILayout.EndHorizontal();
-        GUI.enabled = true;
+        GUI.enabled = this.JoyBool;
     }
 
     public virtual void KeyAssembleGUI(keydata target, string nameString) {
@@ -683,6 +683,7 @@ public class OptionManager : MonoBehaviour {
         PlayerPrefs.SetInt("VellatiaQuality_BloodEffectStrength", (int) BloodEffectStrength);
         PlayerPrefs.SetInt("VellatiaQuality_AA", this.SelectedAntialiasing);
         PlayerPrefs.SetInt("VellatiaQuality_Vsync", this.SelectedVsync);
+        QualitySettings.vSyncCount = this.SelectedVsync;
         if (softLighting) {
             PlayerPrefs.SetInt("VellatiaQuality_softLighting", 1);
         } else {
