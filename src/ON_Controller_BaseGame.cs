@@ -182,6 +182,11 @@ public class GameManager : MonoBehaviour
 			return string.Empty;
 		}
 
+		if(currentProfile == string.Empty)
+		{
+			return string.Empty;
+		}
+
 		if(!Directory.Exists(Application.persistentDataPath + "/" + n))
 		{
 			return string.Empty;

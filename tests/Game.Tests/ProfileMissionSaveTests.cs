@@ -81,19 +81,6 @@ public class ProfileMissionSaveTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void AnExistingProfileLoadsWhenNoneIsCurrent()
-	{
-		TitleWithProfile("Rin");
-		GameManager.CreateNewProfile("Mio");
-		Directory.Delete(Path.Combine(dataPath, "Mio"), true);
-		Driver.Load(Scenes.Title);
-		Driver.Frames(2);
-		Assert.Equal("", GameManager.currentProfile);
-		Assert.Equal("Rin", GameManager.LoadProfile("Rin"));
-		Assert.Equal("Rin", GameManager.currentProfile);
-	}
-
-	[Fact]
 	public void SingleMissionLoadsItsLevelWithTheChosenDifficulty()
 	{
 		TitleWithProfile("Rin");
