@@ -54,7 +54,7 @@ public partial class Map_Generator : MonoBehaviour
 					}
 				}
 			}
-			floorStartPos = new Vector3(UnityEngine.Random.Range(0, mapWidth - 1), 0, UnityEngine.Random.Range(0, mapWidth - 1));
+			floorStartPos = new Vector3(UnityEngine.Random.Range(0, mapWidth), 0, UnityEngine.Random.Range(0, mapWidth));
 			CellAt(floorStartPos.x, floorStartPos.y, floorStartPos.z).IsStart = true;
 			CellAt(floorStartPos.x, floorStartPos.y, floorStartPos.z).distanceFromStart = 0;
 			wayLess.push(new Vector3(floorStartPos.x, floorStartPos.y, floorStartPos.z));
@@ -615,7 +615,7 @@ public partial class Map_Generator : MonoBehaviour
 			posTmp.x = (floorStartPos.x) * partsWidth;
 			posTmp.y = (floorStartPos.y) * partsHeight + 0.5f;
 			posTmp.z = (floorStartPos.z) * partsWidth;
-			headTmp = (Mathf.Round(UnityEngine.Random.Range(0, 3)) * 90);
+			headTmp = (Mathf.Round(UnityEngine.Random.Range(0, 4)) * 90);
 			player.transform.position = transform.position + posTmp;
 			player.SendMessage("SetHeading", headTmp);
 			Debug.Log("Generate Time " + (Time.realtimeSinceStartup - time));

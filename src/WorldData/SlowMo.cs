@@ -51,8 +51,8 @@ public class SlowMo : MonoBehaviour
 		Physics.minPenetrationForPenalty = 10.0f;
 		Physics.bounceThreshold = 0.01f;
 		Physics.solverIterationCount = 1;
-		yield return typeof(WaitForFixedUpdate);
-		yield return typeof(WaitForEndOfFrame);
+		yield return new WaitForFixedUpdate();
+		yield return new WaitForEndOfFrame();
 		Physics.minPenetrationForPenalty = defaultPenalty;
 		Physics.bounceThreshold = defaultBounce;
 		}

@@ -62,7 +62,7 @@ public class WorldTests : GameTest, IDisposable
 		Near(start.position + Vector3.up * 0.5f, player.position + Vector3.up * (start.position.y + 0.5f - player.position.y));
 		Driver.Frames(60);
 		Near(start.position, player.position);
-		Assert.Equal(180, player.eulerAngles.y);
+		Assert.Equal(90, player.eulerAngles.y, 3);
 		Assert.Equal(new[] { "Floor9" }, Floors("goal(Clone)"));
 		Assert.Equal(FloorNames(0, 9), Floors("StiarUp(Clone)"));
 		Assert.All(Named("StiarUp(Clone)"), up => Assert.Contains(Named("StiarDown(Clone)"), down => down.position == up.position + Vector3.up * 10));
