@@ -21,7 +21,7 @@ public class ProneCollider : MonoBehaviour
 		{
 			Debug.DrawRay(transform.position, contact.normal);
 			slipVelocity += contact.normal;
-			slipVelocity.Normalize();
 		}
+		slipVelocity.Normalize();
 	}
 }

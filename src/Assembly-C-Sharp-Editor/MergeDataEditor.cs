@@ -243,7 +243,7 @@ public class Weapon : FPSObjManager {
 			if(!CanPickItem(item)){
 				return item;
 			}
-			if(MainFire.CanUseMagazine(item.fpsObjManager as Magazine)){
+			if(MainFire && MainFire.CanUseMagazine(item.fpsObjManager as Magazine)){
 				MainFire.WeaponAutoReload(item.fpsObjManager as Magazine);
 			}
 			else if(CanUseAltMagazine(item)){

@@ -28,7 +28,7 @@ public class VellatiaMathf : MonoBehaviour {
 		var BA = capsule.position1 - cone.position ;
 		coneDir.Normalize();
 		cpsDir.Normalize();
-		if(Vector3.Dot(coneDir,cpsDir) >= 1){
+		if(Mathf.Abs(Vector3.Dot(coneDir,cpsDir)) >= 1){
 			print("Never Closs!");
 			return false ;
 		}

@@ -166,6 +166,25 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.True(!gun.IsJummed() && gun.CanFire() && magA.shellCount == 26);
 	}
 
+	// C1 rule: a gun without a magazine fires the round in its chamber, by a held trigger or aimed at a point, and is then empty.
+	[Fact]
+	public void ChamberedRoundFiresWithoutAMagazine()
+	{
+		Load();
+		gun.SetClipRaw(1);
+		gun.fireMode = FireMode.Full;
+		gun.SendMessage("ActionNow", player.gameObject);
+		player.BroadcastMessage("GrabWeapon", gun);
+		Driver.Hold(KeyCode.Mouse0);
+		Driver.Frames(10);
+		Driver.Release(KeyCode.Mouse0);
+		Assert.True(fired == 1 && fg.GetWeaponState() == WeaponState.Empty);
+		gun.SetClipRaw(1);
+		fg.FireMainTo(-1, enemy.transform.position + Vector3.up);
+		Driver.Frames(10);
+		Assert.True(fired == 2 && fg.GetWeaponState() == WeaponState.Empty);
+	}
+
 	// C1 rule: the fire mode cycles through the enabled ones; a burst fires three rounds per pull, a held trigger fires only on full auto.
 	[Fact]
 	public void FireModesCycleAsEnabledAndABurstFiresThreePerPull()
@@ -212,11 +231,13 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.True(!controller.IsReloading() && gun.thisMagazine[0].renderer.enabled);
 	}
 
-	// C2 (and C1's harmless mistake: an empty gun clicks and does not fire)
+	// C2 (and C1's harmless mistake: an empty gun clicks and does not fire); a magazine the player does not hold leaves the gun's as it is
 	[Fact]
 	public void ReloadEventsSwapMagazinesAndAnEmptyOneIsThrownAway()
 	{
 		Arm();
+		fg.WeaponAutoReload(magC);
+		Assert.True(fg.currentMag == magA && !player.pocketItems.Contains(magA.objectData));
 		magB.shellCount = 1;
 		Reload();
 		Assert.True(fg.currentMag == magB && magB.objectData.exist == existType.isInObject && player.pocketItems.Contains(magA.objectData));
@@ -230,7 +251,7 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.False(magB || player.pocketItems.Contains(magB.objectData));
 	}
 
-	// C2 rule: a magazine of another type fits neither gun nor launcher; the launcher's round flies and blasts on impact once armed (C5 impact fuse).
+	// C2 rule: a magazine of another type fits neither gun nor launcher; a launcher alone takes its round; the launcher's round flies and blasts on impact once armed (C5 impact fuse).
 	[Fact]
 	public void LauncherTakesItsRoundWhichBlastsOnImpact()
 	{
@@ -247,9 +268,12 @@ public class WeaponTests : GameTest, IDisposable
 		gun.AltFire = gl;
 		Magazine nade = Make<Magazine>(nadeMag, new Vector3(6, 0, 0)), wrong = Make<Magazine>(MagPrefab("9mm", 15), new Vector3(7, 0, 0));
 		Driver.Frames(1);
-		Assert.Same(wrong.objectData, gun.PickItem(wrong.objectData));
 		Assert.False(gun.CanFireAlt());
+		FireGun main = fg;
+		gun.MainFire = null;
 		Assert.Null(gun.PickItem(nade.objectData));
+		gun.MainFire = main;
+		Assert.Same(wrong.objectData, gun.PickItem(wrong.objectData));
 		Assert.Equal("1", gun.GetAltStatString());
 		GameObject wall = new GameObject("Wall", typeof(BoxCollider));
 		wall.transform.position = new Vector3(0, 1.3f, 40);
@@ -350,7 +374,7 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.False((bool)me.IsMounting() || (bool)him.IsMounted());
 	}
 
-	// C5
+	// C5 (a listener on the sound layer alone hears the blast too)
 	[Fact]
 	public void ThrownGrenadeBlastsAfterItsFuseByDistance()
 	{
@@ -388,7 +412,7 @@ public class WeaponTests : GameTest, IDisposable
 		Driver.Frames(2);
 		Assert.True(crate.rigidbody.velocity.x > 0);
 		Bomb bang = Make<Bomb>(blast.gameObject, new Vector3(0, 1, 1));
-		bang.damagePower = 0;
+		bang.damagePower = 0; bang.hitLayer = 0; bang.soundLayer = -1;
 		Driver.Frames(2);
 		Assert.True(ear.nowLevel < level / 2);
 	}
@@ -414,7 +438,7 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.False(smoke);
 	}
 
-	// C6
+	// C6 (the arms turn to lie along the body's motion)
 	[Fact]
 	public void KnockedOutGetsUpButKilledStaysDown()
 	{
@@ -436,6 +460,8 @@ public class WeaponTests : GameTest, IDisposable
 		Quaternion before = arm.rotation;
 		Driver.Frames(3);
 		Assert.True(Quaternion.Angle(before, arm.rotation) > 5);
+		Driver.Frames(30);
+		Assert.True(Vector3.Angle(arm.transform.TransformDirection(Vector3.down), arms.rootRigid.velocity) < 5);
 		rd.CrossFadeRagdoll(2);
 		Assert.False(arms.enabled);
 		Driver.Frames(130);
@@ -445,7 +471,7 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.True(rd.ragdolling && !arm.isKinematic);
 	}
 
-	// C6 rule: an AI's death ragdoll takes the body from its mover, animator, collider and animation.
+	// C6 rule: an AI's death ragdoll takes the body from its mover, animator, collider and animation; the player lives on.
 	[Fact]
 	public void AiDeathRagdollHandsTheBodyToPhysics()
 	{
@@ -461,6 +487,7 @@ public class WeaponTests : GameTest, IDisposable
 		Assert.True(d.rigids.All(b => b.isKinematic));
 		d.controllScript.enabled = d.animScript.enabled = true;
 		d.BroadcastMessage("YouAreKilled");
+		Assert.Equal(PlayerStates.Alive, GameManager.PlayerState);
 		Assert.True(d.rigids.All(b => !b.isKinematic));
 		Assert.False(d.controllScript.enabled || d.animScript.enabled || d.collider.enabled || d.animation.enabled);
 	}

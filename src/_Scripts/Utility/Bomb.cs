@@ -52,10 +52,10 @@ public class Bomb:MonoBehaviour
                                 damagePenetrate,
                                     explosionPos, DamageType.Blast , null));
                 }
-                col.transform.root.gameObject.BroadcastMessage("HearBlastSound",
-                                                               Mathf.InverseLerp(0, explosionRadius, curDis),
-                                                               SendMessageOptions.DontRequireReceiver);
             }
+            col.transform.root.gameObject.BroadcastMessage("HearBlastSound",
+                                                           Mathf.InverseLerp(0, explosionRadius, curDis),
+                                                           SendMessageOptions.DontRequireReceiver);
         }
         yield return null;
 

@@ -23,13 +23,13 @@ public class RagdollFeedback : MonoBehaviour {
 	void FixedUpdate () {
 		Debug.DrawRay(leftShoulder.position, leftShoulder.transform.TransformDirection(leftArmDirection), Color.green);
 		Debug.DrawRay(leftShoulder.position, rootRigid.velocity, Color.red);
-		Quaternion lt = Quaternion.FromToRotation(leftShoulder.transform.TransformDirection(leftArmDirection), rootRigid.velocity);
+		Quaternion lt = Quaternion.FromToRotation(leftShoulder.transform.TransformDirection(leftArmDirection), rootRigid.velocity) * leftShoulder.rotation;
 		Quaternion ltr = Quaternion.RotateTowards(leftShoulder.rotation, lt, 10);
 		leftShoulder.MoveRotation(ltr);
 
 		Debug.DrawRay(rightShoulder.position, rightShoulder.transform.TransformDirection(rightArmDirection), Color.green);
 		Debug.DrawRay(rightShoulder.position, rootRigid.velocity, Color.red);
-		Quaternion rt = Quaternion.FromToRotation(rightShoulder.transform.TransformDirection(rightArmDirection), rootRigid.velocity);
+		Quaternion rt = Quaternion.FromToRotation(rightShoulder.transform.TransformDirection(rightArmDirection), rootRigid.velocity) * rightShoulder.rotation;
 		Quaternion rtr = Quaternion.RotateTowards(rightShoulder.rotation, rt, 10);
 		rightShoulder.MoveRotation(rtr);
 	}

@@ -38,11 +38,11 @@ public class Death_ragdoll_AI : MonoBehaviour
 	}
 	public virtual void YouAreKilled()
 	{
-		GameManager.PlayerState = PlayerStates.Dead;
+		if (transform.root.gameObject.CompareTag("Player")) GameManager.PlayerState = PlayerStates.Dead;
 		controllScript.enabled = false;
 		animScript.enabled = false;
 		collid.enabled = false;
-		for (int i = 0; i < rigids.Length - 1; i++)
+		for (int i = 0; i < rigids.Length; i++)
 		{
 			LastVelocity[i] = rigids[i].velocity;
 		}

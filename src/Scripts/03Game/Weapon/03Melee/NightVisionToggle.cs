@@ -15,6 +15,6 @@ public class NightVisionToggle : MonoBehaviour {
 	//夜間視野ゴーグルを付け外しするン
 	public void ToggleVision () {
 		if (activeWhenOn) activeWhenOn.enabled = !activeWhenOn.enabled;
-		if (activeWhenOff) activeWhenOff.enabled = !activeWhenOn.enabled;
+		if (activeWhenOff) activeWhenOff.enabled = activeWhenOn ? !activeWhenOn.enabled : !activeWhenOff.enabled;
 	}
 }

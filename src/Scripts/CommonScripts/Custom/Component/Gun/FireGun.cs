@@ -214,7 +214,7 @@ public class FireGun : FPSComponent
 					mag.objectData.MoveInToObject(WeaponScript.objectData.id);
 					currentMag = mag;
 				}
-				if (lastMag)
+				if (lastMag && lastMag != currentMag)
 					if (lastMag.shellCount > 0)
 						if (fpsRoleManager.CanPickItem(lastMag.objectData))
 							fpsRoleManager.PickItem(lastMag.objectData);
@@ -308,7 +308,7 @@ public class FireGun : FPSComponent
 				flag = !isJammedBullet;
 			}
 			self.nextBulletIsJum = flag;
-			if (currentMag.shellCount > 1)
+			if (currentMag && currentMag.shellCount > 1)
 			{
 				if (this.nextBulletIsJum) WeaponScript.JamBulletShot();
 				else WeaponScript.BulletShot();
@@ -377,7 +377,7 @@ public class FireGun : FPSComponent
 				flag = !isJammedBullet;
 			}
 			self.nextBulletIsJum = flag;
-			if (currentMag.shellCount > 1)
+			if (currentMag && currentMag.shellCount > 1)
 			{
 				if (nextBulletIsJum) WeaponScript.JamBulletShot();
 				else WeaponScript.BulletShot();
