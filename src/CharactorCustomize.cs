@@ -114,6 +114,14 @@ public class CharactorCustomize : MonoBehaviour
                 shoes[i].UnLoad();
             }
         }
+        i = 0;
+        for (; i < socks.Length; i++)
+        {
+            if (i != playerAvater.socks.type)
+            {
+                socks[i].UnLoad();
+            }
+        }
         Resources.UnloadUnusedAssets();
     }
 
@@ -155,7 +163,7 @@ public class CharactorCustomize : MonoBehaviour
         else
         {
             isBreakingParts = true;
-            yield return typeof(WaitForEndOfFrame);
+            yield return new WaitForEndOfFrame();
             FinalizeModel();
             isBreakingParts = false;
         }
@@ -236,6 +244,7 @@ public class CharactorCustomize : MonoBehaviour
             {
                 var skinnedMeshRendererArray2 = skinnedMeshRendererArray;
                 var num2 = n;
+            Destroy(skinnedMeshRendererArray2[num2].sharedMesh);
             skinnedMeshRendererArray2[num2].sharedMesh = null;
                 var skinnedMeshRendererArray3 = skinnedMeshRendererArray;
                 var num3 = n;
@@ -593,6 +602,7 @@ public class CharactorCustomize : MonoBehaviour
                         print(skinnedMeshRendererArray[n].name + "  " + materialArray[n2].name + " is " + mat.name);
                     }
                 }
+                skinnedMeshRendererArray[n].sharedMaterials = materialArray;
             }
         }
         else
@@ -823,7 +833,7 @@ public class CharactorCustomize : MonoBehaviour
         {
             i = (int)(Mathf.Repeat(i - 1, list.Length));
         }
-        if (!list[i].isEnable)
+        for (var n = 1; n < list.Length && !list[i].isEnable; n++)
         {
             i = changepartF(list, i, addtive);
         }

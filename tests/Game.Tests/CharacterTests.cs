@@ -152,9 +152,17 @@ public class CharacterTests : GameTest, IDisposable
 		Assert.Equal(1, model.playerAvater.top.type);
 		Assert.Equal(0.2f, model.combinedRenderer.First(r => r.sharedMaterials[0].name == "Tops").sharedMaterials[0].GetColor("_rColor").r, 3);
 		Assert.Equal(new[] { 9, 6, 6, 0 }, new[] { Verts("Tops"), Verts("Shoes"), Verts("Socks"), Verts("Skin") });
+		Transform leg = health.transform.Find("LegLeft");
+		health.entireHealthData.LegLeft.joint = leg.gameObject.AddComponent<Joint>();
 		health.ApplyPartDamage(new PartDamage(DamageParts.LeftLeg, 250, 1, health.transform.position + Vector3.forward * 5, DamageType.Bullet, false));
 		Driver.Frames(2);
 		Assert.Equal(PartBodyStat.Broken, health.entireHealthData.LegLeft.state);
+		health.RecoverConsciousness(); // back from the ragdoll into the clips
+		Driver.Frames(150);
+		Quaternion lost = leg.localRotation;
+		leg.localRotation = Quaternion.Euler(40, 0, 0); // as a clip poses it
+		Driver.Frames(1);
+		Assert.Equal(0f, Quaternion.Angle(lost, leg.localRotation), 1); // the lost leg takes no motion
 		Assert.Equal(new[] { 9, 9, 3, 3, 3 }, new[] { Verts("Tops"), Verts("Pants"), Verts("Shoes"), Verts("Socks"), Verts("Skin") });
 		Assert.Equal(new[] { 0.01f, 1f }, model.matsInstance.Where(m => m.name == "Pants").Select(m => new[] { m.GetFloat("_LeftLegProg"), m.GetFloat("_RightLegProg") }).Single());
 		health.LoadSaveData(health.GetSaveData()); // a loaded lost leg is Destroyed: the same stump
@@ -162,6 +170,9 @@ public class CharacterTests : GameTest, IDisposable
 		Driver.Frames(2);
 		Assert.Equal(PartBodyStat.Destroyed, health.entireHealthData.LegLeft.state);
 		Assert.Equal(new[] { 9, 9, 3, 3, 3 }, new[] { Verts("Tops"), Verts("Pants"), Verts("Shoes"), Verts("Socks"), Verts("Skin") });
+		Material shoes = new Material(Shader.Find("Diffuse")) { name = "Shoes" };
+		model.UpdateMaterials(shoes); // a material changed on the packed model reaches its combined renderer
+		Assert.Same(shoes, model.combinedRenderer.First(r => r.enabled && r.sharedMaterials[0].name == "Shoes").sharedMaterials[0]);
 		NoErrors();
 	}
 
@@ -242,14 +253,19 @@ public class CharacterTests : GameTest, IDisposable
 		Assert.True(anim.IsPlaying("Stand"));
 
 		GameObject lashes = new GameObject("Lashes", typeof(MeshRenderer));
-		lashes.renderer.sharedMaterial = new Material(Shader.Find("Diffuse"));
-		lashes.renderer.sharedMaterial.SetColor("_Color", Color.white);
+		Material lashMat = lashes.renderer.sharedMaterial = new Material(Shader.Find("Diffuse"));
+		lashMat.SetColor("_Color", Color.white);
 		lashes.AddComponent<SkinColorCapturer>();
 		lashes.transform.parent = model.transform;
 		Click("Face");
 		Type("0.9", "0.3");
 		Assert.Equal(model.skinColorGrad.Evaluate(0.3f), lashes.renderer.sharedMaterial.GetColor("_Color"));
 		Assert.Equal(model.skinColorGrad.Evaluate(0.3f), model.SkinMatInstance[0].GetColor("_Color"));
+		GameObject other = new GameObject("OtherLashes", typeof(MeshRenderer), typeof(SkinColorCapturer)); // another character's, same material
+		other.renderer.sharedMaterial = lashMat;
+		other.SendMessage("SkinColorIs", Color.black);
+		Assert.Equal(model.skinColorGrad.Evaluate(0.3f), lashes.renderer.sharedMaterial.GetColor("_Color"));
+		Assert.Equal(Color.white, lashMat.GetColor("_Color"));
 
 		Driver.Hold(KeyCode.Mouse1);
 		Driver.SetAxis("MouseX", 1);

@@ -6,7 +6,7 @@ public class SkinColorCapturer : MonoBehaviour {
 	public int SkinMatIndex;
 
 	void SkinColorIs (Color color) {
-		if (renderer.sharedMaterials[SkinMatIndex].HasProperty("_Color"))
-			renderer.sharedMaterials[SkinMatIndex].SetColor("_Color", color);
+		if (renderer.materials[SkinMatIndex].HasProperty("_Color"))
+			renderer.materials[SkinMatIndex].SetColor("_Color", color);
 	}
 }

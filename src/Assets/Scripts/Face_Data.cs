@@ -167,10 +167,10 @@ public class Face_Data : MonoBehaviour
             Mathf.Clamp(rightEyeTargetUV.y,upLimit,downLimit)
         );
 
-        leftEyeUV.x = Mathf.SmoothDamp(leftEyeUV.x, leftEyeTargetUV.x, ref lxVelocity, smoothTime/smoothTime);
-        leftEyeUV.y =  Mathf.SmoothDamp(leftEyeUV.y, leftEyeTargetUV.y, ref lyVelocity, smoothTime/smoothTime);
-        rightEyeUV.x = Mathf.SmoothDamp(rightEyeUV.x, rightEyeTargetUV.x, ref rxVelocity, smoothTime/smoothTime);
-        rightEyeUV.y = Mathf.SmoothDamp(rightEyeUV.y, rightEyeTargetUV.y, ref ryVelocity, smoothTime/smoothTime);
+        leftEyeUV.x = Mathf.SmoothDamp(leftEyeUV.x, leftEyeTargetUV.x, ref lxVelocity, smoothTime*deadSmoothRate);
+        leftEyeUV.y =  Mathf.SmoothDamp(leftEyeUV.y, leftEyeTargetUV.y, ref lyVelocity, smoothTime*deadSmoothRate);
+        rightEyeUV.x = Mathf.SmoothDamp(rightEyeUV.x, rightEyeTargetUV.x, ref rxVelocity, smoothTime*deadSmoothRate);
+        rightEyeUV.y = Mathf.SmoothDamp(rightEyeUV.y, rightEyeTargetUV.y, ref ryVelocity, smoothTime*deadSmoothRate);
     }
     public virtual void ApplyEyePosition()
     {

@@ -55,8 +55,9 @@ public class ThirdPersonController : MoveScript {
 	public float tumbleFadeTime = 0.1f;
 	public float downFadeTime = 0.2f;
 
-	/// 欠損してモーションを受けなくなった関節。
+	/// 欠損してモーションを受けなくなった関節と、欠損した時のその向き。
 	public System.Collections.Generic.List<Transform> removedParts = new System.Collections.Generic.List<Transform>();
+	System.Collections.Generic.List<Quaternion> removedRotations = new System.Collections.Generic.List<Quaternion>();
 
 	string _tumbleClip;
 	string _downClip;
@@ -418,14 +419,18 @@ public class ThirdPersonController : MoveScript {
 		Startlying(transform.position + transform.forward);
 	}
 
-	/// 欠損した部位(関節)をモーションから外す。
+	/// 欠損した部位(関節)をモーションから外す(LateUpdate で欠損した時の向きに戻す)。
 	public virtual void RemovePartAnimation(Transform joint){
 		if (!joint || removedParts.Contains(joint))
 			return;
 		removedParts.Add(joint);
-		if (!_animation)
-			return;
-		foreach (AnimationState state in _animation)
-			state.RemoveMixingTransform(joint);
+		removedRotations.Add(joint.localRotation);
+	}
+
+	/// アニメーションが付けた向きを、欠損した関節だけ戻す。
+	public override void LateUpdate(){
+		for (int i = 0; i < removedParts.Count; i++)
+			if (removedParts[i])
+				removedParts[i].localRotation = removedRotations[i];
 	}
 }

@@ -33,6 +33,10 @@ namespace UnityEngine
 			get { return _materials.Length > 0 ? Instance(0) : null; }
 			set { sharedMaterial = value; Own(value); }
 		}
+		public Material[] materials
+		{
+			get { for (int i = 0; i < _materials.Length; i++) Instance(i); return (Material[])_materials.Clone(); }
+		}
 
 		void Own(Material m) { if (m != null) (_instances ?? (_instances = new HashSet<Material>())).Add(m); }
 		Material Instance(int i)

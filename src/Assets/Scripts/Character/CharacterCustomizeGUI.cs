@@ -31,6 +31,7 @@ public class CharacterCustomizeGUI : MonoBehaviour
 	
 	private Rect partSelectorRect;
 	private Rect FaceOptionRect;
+	private Rect HairOptionRect;
 	private Rect TopOptionRect;
 	private Rect TopInnerOptionRect;
 	private Rect PantsOptionRect;
@@ -307,6 +308,7 @@ public class CharacterCustomizeGUI : MonoBehaviour
 		
 		
 			GUILayout.BeginHorizontal();
+				GUI.enabled = true;
 				if( GUILayout.Button("<",GUILayout.ExpandWidth(false)) )
 				{
 					target.playerAvater.socks.type = target.changepart(target.socks,target.playerAvater.socks.type,false);
@@ -428,8 +430,10 @@ public class CharacterCustomizeGUI : MonoBehaviour
 			GUILayout.FlexibleSpace();
 			GUILayout.Label(nam + " Option Menu");
 			GUILayout.FlexibleSpace();
-		if( GUILayout.Button("×") )
+		if( GUILayout.Button("×") ){
+			GUILayout.EndHorizontal();
 			return false;
+		}
 			
 		GUILayout.EndHorizontal();
 		
@@ -505,7 +509,7 @@ public class CharacterCustomizeGUI : MonoBehaviour
 		
 		if(showHairOption){
 			windowCount++;
-			FaceOptionRect = new Rect(180*windowCount,10,160,10);
+			HairOptionRect = new Rect(180*windowCount,10,160,10);
 		}
 		
 		if(showTopOption && !target.tops[target.playerAvater.top.type].isSkinMat){
@@ -547,7 +551,7 @@ public class CharacterCustomizeGUI : MonoBehaviour
 			}
 			if(showHairOption){
 				windowCount++;
-				FaceOptionRect = GUILayout.Window(windowCount,FaceOptionRect, id => HairOptionWindow(),"","box",new GUILayoutOption[]{});
+				HairOptionRect = GUILayout.Window(windowCount,HairOptionRect, id => HairOptionWindow(),"","box",new GUILayoutOption[]{});
 			}
 			if(showTopOption && !target.tops[target.playerAvater.top.type].isSkinMat){
 				windowCount++;
