@@ -74,6 +74,10 @@ public class AISquad
     {
     	AISquad ret = new AISquad();
     	ret = (AISquad)this.MemberwiseClone();
+    	ret.Member = (Soldier[])this.Member.Clone();
+    	ret.TargetEnemy = (EnemyList[])this.TargetEnemy.Clone();
+    	ret.TargetEnemyPosition = (Vector3S[])this.TargetEnemyPosition.Clone();
+    	ret.WayPoints = (AISquadWayPoint[])this.WayPoints.Clone();
     	
     	foreach ( Soldier s in sols )
     	{
@@ -93,7 +97,7 @@ public class AISquad
     		{
     			if ( ret.TargetEnemy[e] == null ) break;
     			if ( ret.TargetEnemy[e].soldier == null ) break;
-    			ret.TargetEnemy[e] = (EnemyList)ret.TargetEnemy[e].GetCopy();
+    			if ( ret.TargetEnemy[e] == this.TargetEnemy[e] ) ret.TargetEnemy[e] = (EnemyList)ret.TargetEnemy[e].GetCopy();
     			if ( s.id == ret.TargetEnemy[e].soldier.id )
     			{
     				ret.TargetEnemy[e].soldier = s;
@@ -104,7 +108,7 @@ public class AISquad
     	ret.CurrentWayPoint = this.CurrentWayPoint.GetCopy( sols );
     	for ( int w = 0; w < this.WayPoints.Length; w++ )
     	{
-    		this.WayPoints[w] = this.WayPoints[w].GetCopy( sols );
+    		ret.WayPoints[w] = this.WayPoints[w].GetCopy( sols );
     	}
     	return ret;
     }
@@ -493,7 +497,7 @@ public class AISquad
                 	this.TargetEnemyMeanPosition = this.TargetEnemyPosition[i];
                 }
                 else this.TargetEnemyMeanPosition = new Vector3S (
-                	( this.TargetEnemyMeanPosition.ToV3() + this.TargetEnemyPosition[i].ToV3() ) * 0.5f
+                	( this.TargetEnemyMeanPosition.ToV3() * i + this.TargetEnemyPosition[i].ToV3() ) / ( i + 1 )
                 );
             }
         }

@@ -97,11 +97,14 @@ public class EnemyList
 		this.gameObject = gameobject;
 		this.fpsRoler = (FPSRoleManager)gameobject.GetComponent( typeof( FPSRoleManager ) );
 		this.meleeManager = (MeleeManager)gameobject.GetComponent( typeof( MeleeManager ) );
-		this.soldier = this.fpsRoler.soldier;
 		this.lastSpotted = lastspotted;
-		this.lastSpottedPosition.FromV3( this.fpsRoler.centerTransform.position );
-		this.lastForward.FromV3( this.fpsRoler.GetWorldAimDirection() );
-		this.lastVelocity.FromV3( this.fpsRoler.GetVelocity() );
+		if ( this.fpsRoler )
+		{
+			this.soldier = this.fpsRoler.soldier;
+			this.lastSpottedPosition.FromV3( this.fpsRoler.centerTransform.position );
+			this.lastForward.FromV3( LastForward );
+			this.lastVelocity.FromV3( LastVelocity );
+		}
 		this.known = 0.5f;
 		this.seeTime = 0;
 			
@@ -123,14 +126,17 @@ public class EnemyList
 		this.gameObject = gameobject;
 		this.fpsRoler = (FPSRoleManager)gameobject.GetComponent( typeof( FPSRoleManager ) );
 		this.meleeManager = (MeleeManager)gameobject.GetComponent( typeof( MeleeManager ) );
-		this.soldier = this.fpsRoler.soldier;
 		this.lastSpotted = lastspotted;
-		this.lastSpottedPosition.FromV3( this.fpsRoler.centerTransform.position );
-		this.lastForward.FromV3( this.fpsRoler.GetWorldAimDirection() );
-		this.lastVelocity.FromV3( this.fpsRoler.GetVelocity() );
+		if ( this.fpsRoler )
+		{
+			this.soldier = this.fpsRoler.soldier;
+			this.lastSpottedPosition.FromV3( this.fpsRoler.centerTransform.position );
+			this.lastForward.FromV3( this.fpsRoler.GetWorldAimDirection() );
+			this.lastVelocity.FromV3( LastVelocity );
+		}
 		this.known = 0.5f;
 		this.seeTime = 0;
-		this.neutralize = this.known > this.fpsRoler.HowLooksDead();
+		this.neutralize = this.fpsRoler && this.known > this.fpsRoler.HowLooksDead();
 		if ( !this.fpsRoler )
 		{
 			Debug.LogError( this.gameObject.name + "has no FPSRoleManager" );
@@ -153,11 +159,15 @@ public class EnemyList
 	{
 		this.gameObject = newEnemyList.gameObject;
 		this.fpsRoler = newEnemyList.fpsRoler;
-		this.soldier = this.fpsRoler.soldier;
+		this.meleeManager = newEnemyList.meleeManager;
 		this.lastSpotted = newEnemyList.lastSpotted;
-		this.lastSpottedPosition.FromV3( this.fpsRoler.centerTransform.position );
-		this.lastForward.FromV3( this.fpsRoler.GetWorldAimDirection() );
-		this.lastVelocity.FromV3( this.fpsRoler.GetVelocity() );
+		if ( this.fpsRoler )
+		{
+			this.soldier = this.fpsRoler.soldier;
+			this.lastSpottedPosition.FromV3( this.fpsRoler.centerTransform.position );
+			this.lastForward.FromV3( this.fpsRoler.GetWorldAimDirection() );
+			this.lastVelocity.FromV3( this.fpsRoler.GetVelocity() );
+		}
 		this.eyeContact = newEnemyList.eyeContact;
 		this.known = newEnemyList.known;
 		this.seeTime = newEnemyList.seeTime;
@@ -210,7 +220,7 @@ public class EnemyList
 	public virtual bool IncreaseKnownToTarget(float r, float t, float delta)
 	{
 		this.tmpBool = this.known < 1f;
-		if ( this.known + r >= t )
+		if ( this.known >= t )
 		{
 			return false;
 		}
@@ -223,7 +233,7 @@ public class EnemyList
 	public virtual bool IncreaseKnownToTarget(float r, float t)
 	{
 		this.tmpBool = this.known < 1f;
-		if ( this.known + r >= t )
+		if ( this.known >= t )
 		{
 			return false;
 		}
@@ -240,7 +250,7 @@ public class EnemyList
 	
 	public virtual void DecreaseKnownToTarget(float r, float t, float delta)
 	{
-		this.known = Mathf.Clamp( this.known - r * delta, 0f, this.known );
+		this.known = Mathf.Clamp( this.known - r * delta, Mathf.Min( t, this.known ), this.known );
 	}
 	
 	public virtual void CheckMaxKnown()

@@ -243,6 +243,56 @@ public class AITests : GameTest
 		NoErrors();
 	}
 
+	// D1 rule: a link with no door is walked across; a ragdoll on a link leaves the soldier taking orders again.
+	[Fact]
+	public void SoldierCrossesADoorlessLinkAndTakesOrdersAfterARagdollOnIt()
+	{
+		FPSRoleManager a = null;
+		Load(() =>
+		{
+			a = Spawn("A", Vector3.zero);
+			OffMeshLink link = At("Gap", new Vector3(0, 0, 6), typeof(OffMeshLink)).GetComponent<OffMeshLink>();
+			link.startTransform = At("Before", new Vector3(0, 0, 5));
+			link.endTransform = At("After", new Vector3(0, 0, 7));
+		});
+		Mover(a).MoveOrder(new Vector3(0, 0, 12), 0.5f);
+		Until(() => Heard("A:Reached"));
+		Mover(a).MoveOrder(new Vector3(0, 0, 0), 0.5f);
+		Until(() => a.transform.position.z < 6.5f);
+		a.BroadcastMessage("OnStartingRagdoll");
+		a.BroadcastMessage("OnStoppingRagdoll");
+		a.BroadcastMessage("OnStoppedRagdoll", true);
+		heard.Clear();
+		Until(() => !Body(a).tumbling, 400);
+		Mover(a).MoveOrder(new Vector3(3, 0, 3), 0.5f);
+		Until(() => Heard("A:Reached"));
+	}
+
+	// D1: the test agent drops down a ledge no farther than the link's end and crosses a link of another kind by itself.
+	[Fact]
+	public void TestAgentDropsDownWithoutOvershootingAndCrossesADoorLink()
+	{
+		NavMeshAgent agent = null;
+		Load(() =>
+		{
+			((BoxCollider)At("Ledge", new Vector3(0, 1.5f, 0), typeof(BoxCollider)).collider).size = new Vector3(10, 3, 10);
+			OffMeshLink link = At("Door", new Vector3(0, 0, 9), typeof(OffMeshLink)).GetComponent<OffMeshLink>();
+			link.startTransform = At("Before", new Vector3(0, 0, 8));
+			link.endTransform = At("After", new Vector3(0, 0, 10));
+			agent = At("Agent", new Vector3(0, 3, 0), typeof(NavMeshAgent), typeof(NavAgentTest)).GetComponent<NavMeshAgent>();
+			agent.speed = 10;
+			agent.GetComponent<NavAgentTest>().target = At("Target", new Vector3(0, 0, 14));
+		});
+		float over = 0;
+		for (int i = 0; i < 300 && agent.transform.position.z < 13.9f; i++)
+		{
+			Driver.Frames(1);
+			if (agent.isOnOffMeshLink && agent.currentOffMeshLinkData.endPos.z < 6) over = Mathf.Max(over, agent.transform.position.z - agent.currentOffMeshLinkData.endPos.z);
+		}
+		Assert.InRange(over, 0, 0.01f);
+		Assert.Equal(14, agent.transform.position.z, 1);
+	}
+
 	// D2
 	[Fact]
 	public void BodyHoldsARifleAimsReloadsDejamsStrikesAndDropsItWhenKilled()
@@ -490,6 +540,40 @@ public class AITests : GameTest
 		Vector3 at = e2.centerTransform.position;
 		Assert.Equal((at + Vector3.forward * 2 * 3).z, second.GetEstimatePosition(Time.time + 3).z, 1);
 		NoErrors();
+	}
+
+	// D4 rule: a copy of a squad bound to a new soldier set leaves the original's members, enemies and waypoints alone.
+	[Fact]
+	public void ASquadCopyLeavesTheOriginalAsItWas()
+	{
+		FPSRoleManager a = null, e = null;
+		Load(() => { a = Spawn("A", Vector3.zero); e = Spawn("E", new Vector3(0, 0, 20)); });
+		AISquad squad = new AISquad(a.soldier);
+		squad.InitiateEnemyList(2);
+		EnemyList seen = new EnemyList(e, Time.time);
+		squad.TargetEnemy[0] = seen;
+		squad.WayPoints = new[] { new AISquadWayPoint(Vector3.zero, AIMission.Destroy, e.soldier) };
+		Soldier a2 = new Soldier { id = a.soldier.id }, e2 = new Soldier { id = e.soldier.id };
+		AISquad copy = squad.GetCopy(new[] { a2, e2 });
+		Assert.True(copy.Member[0] == a2 && copy.TargetEnemy[0].soldier == e2 && copy.WayPoints[0].MissionTarget == e2);
+		Assert.True(squad.Member[0] == a.soldier && squad.TargetEnemy[0] == seen && seen.soldier == e.soldier && squad.WayPoints[0].MissionTarget == e.soldier);
+	}
+
+	// D4 rule: an entry of an object with no role manager is made and updated with an error logged; awareness rises to its target.
+	[Fact]
+	public void EnemyEntriesStandWithoutARoleManagerAndAwarenessReachesItsTarget()
+	{
+		FPSRoleManager a = null, e = null;
+		Load(() => { a = Spawn("A", Vector3.zero); e = Spawn("E", new Vector3(0, 0, 20)); });
+		GameObject crate = new GameObject("Crate");
+		EnemyList entry = new EnemyList(a, Time.time), none = new EnemyList(crate, Time.time, Vector3.forward, Vector3.forward);
+		new EnemyList(crate, Time.time, Vector3.forward);
+		entry.EnemyListUpdate(new EnemyList(e, Time.time));
+		Assert.Same(e.GetComponent<MeleeManager>(), entry.meleeManager);
+		entry.EnemyListUpdate(none);
+		Assert.Equal(3, Driver.Log.Count(l => l.Contains("has no FPSRoleManager")));
+		Assert.True(entry.IncreaseKnownToTarget(0.6f, 1, 1) && entry.known == 1);
+		Assert.True(none.IncreaseKnownToTarget(0.6f, 1) && none.known == 1);
 	}
 
 	// D5

@@ -39,8 +39,8 @@ public class NavAgentTest : MonoBehaviour {
 					}
 				} else {
 					float passedTime = Time.time-OffMeshStartTime;
-					transform.position = new Vector3(OffMeshLinkStartedPosition.x + (OffMeshLinkEndPosition.x - OffMeshLinkStartedPosition.x) * navMeshAgent.speed * passedTime, transform.position.y, transform.position.z);
-					transform.position = new Vector3(transform.position.x, transform.position.y, OffMeshLinkStartedPosition.z + (OffMeshLinkEndPosition.z - OffMeshLinkStartedPosition.z) * navMeshAgent.speed * passedTime);
+					transform.position = new Vector3(OffMeshLinkStartedPosition.x + (OffMeshLinkEndPosition.x - OffMeshLinkStartedPosition.x) * Mathf.Clamp01(navMeshAgent.speed * passedTime), transform.position.y, transform.position.z);
+					transform.position = new Vector3(transform.position.x, transform.position.y, OffMeshLinkStartedPosition.z + (OffMeshLinkEndPosition.z - OffMeshLinkStartedPosition.z) * Mathf.Clamp01(navMeshAgent.speed * passedTime));
 					transform.position = new Vector3(transform.position.x, Mathf.Clamp(OffMeshLinkStartedPosition.y - gravity * passedTime* passedTime, navMeshAgent.currentOffMeshLinkData.endPos.y + navMeshAgent.height/2, OffMeshLinkStartedPosition.y), transform.position.z);
 					if (transform.position.y - OffMeshLinkEndPosition.y < 0.01f) {
 						navMeshAgent.CompleteOffMeshLink();
@@ -48,7 +48,7 @@ public class NavAgentTest : MonoBehaviour {
 						isOffMeshLinking = false;
 					}
 				}
-			}
+			} else navMeshAgent.Resume();
 		} else {
 			isOffMeshLinking = false;
 		}

@@ -115,6 +115,7 @@ public class NaviMeshMover : MonoBehaviour {
             if(_navMeshAgent.hasPath)_navMeshAgent.ResetPath();
             if(linkMoving) _navMeshAgent.CompleteOffMeshLink();
             StopAllCoroutines();
+            linkMoving = false;
             _navMeshAgent.enabled = false;
         }
         if(col) col.enabled = false;
@@ -241,7 +242,7 @@ public class NaviMeshMover : MonoBehaviour {
             }
         }
 
-        if(currentInput.sqrMagnitude * maxMoveSpeed > moveDirection.sqrMagnitude) moveDirection = ChangeVelocityGradually(moveDirection,currentInput * maxMoveSpeed,headingSpeed * Time.deltaTime,speedAccel * Time.deltaTime);
+        if(currentInput.sqrMagnitude * maxMoveSpeed * maxMoveSpeed > moveDirection.sqrMagnitude) moveDirection = ChangeVelocityGradually(moveDirection,currentInput * maxMoveSpeed,headingSpeed * Time.deltaTime,speedAccel * Time.deltaTime);
         else moveDirection = ChangeVelocityGradually(moveDirection,currentInput * maxMoveSpeed,headingSpeed * Time.deltaTime,speedBreak * Time.deltaTime);
 
         Debug.DrawRay(transform.position + Vector3.up * 2,rawInput);
@@ -335,14 +336,14 @@ public class NaviMeshMover : MonoBehaviour {
         //ドアに向かって進む
         while(!IsSamePosition(link.startPos,_transform.position)){
             InputRawDirectionInternal((link.startPos - _transform.position).normalized);
-            if(!doorScript.DoorIsOpening()) doorScript.OpenIt();
+            if(doorScript && !doorScript.DoorIsOpening()) doorScript.OpenIt();
             ManualApplyMove(link.startPos);
             Debug.DrawRay(_transform.position + Vector3.up * 3,moveDirection);
             Debug.DrawLine(_transform.position + Vector3.up * 3,link.startPos + Vector3.up * 3,Color.red);
             yield return null;
         }
         //ドアが開くまで待つ
-        while(!doorScript.DoorIsOpen()){
+        while(doorScript && !doorScript.DoorIsOpen()){
             if(!doorScript.DoorIsOpening()) doorScript.OpenIt();
             InputRawDirectionInternal(Vector3.zero);
             ManualApplyMove(link.startPos);
@@ -350,7 +351,7 @@ public class NaviMeshMover : MonoBehaviour {
         }
         //向こう側へ
         while(!IsSamePosition(link.endPos,_transform.position)){
-            if(doorScript.DoorIsOpen())InputRawDirectionInternal(link.endPos - _transform.position);
+            if(!doorScript || doorScript.DoorIsOpen())InputRawDirectionInternal(link.endPos - _transform.position);
             else if(!doorScript.DoorIsOpening()) {
                 if(!doorScript.DoorIsOpen())InputRawDirectionInternal(Vector3.zero);
                 doorScript.OpenIt();

@@ -248,7 +248,7 @@ public class MeshMoveAnimator : MoveScript {
 		}else if(_animation.enabled){
 			AnimUpdate();
 		}else{
-			if(!targeting||!IsRunning()){
+			if(targeting&&!IsRunning()){
 				nowHeading=targetHeading;
 				headingTransform.rotation=Quaternion.Euler(headingTransform.rotation.eulerAngles.WithY(nowHeading));
 			}
@@ -591,6 +591,7 @@ public class MeshMoveAnimator : MoveScript {
 				characterState=CharacterState.Running;
 
 			}else if(crouching&&mover.nowAnimStat==AIAnimState.Idle){
+				characterState=CharacterState.Crouching;
 				if((weaponControll!=WeaponControll.None)||meleeing){
 					nowAnimName=nowMotionMode.crouch.name;
 					characterState=CharacterState.ReloadCrouch;
@@ -601,7 +602,6 @@ public class MeshMoveAnimator : MoveScript {
 				}
 				
 					
-				characterState=CharacterState.Crouching;
 			}else if(crouching&&mover.nowAnimStat==AIAnimState.Moving){
 				
 				
