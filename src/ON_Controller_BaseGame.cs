@@ -49,11 +49,11 @@ public class GameManager : MonoBehaviour
 	/// <summary>
 	/// The initialization vector
 	/// </summary>
-	[NonSerialized]static public byte[] vor;
+	[NonSerialized]static public byte[] iv;
 	/// <summary>
 	/// just the key
 	/// </summary>
-	[NonSerialized]static public byte[] _k;
+	[NonSerialized]static public byte[] key;
 	/// <summary>
 	/// Encryption core
 	/// </summary>
@@ -115,10 +115,10 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public void Awake()
 	{
-		vor = a.bytes;
-		_k = b.bytes;
+		iv = a.bytes;
+		key = b.bytes;
 
-		core = vor;
+		core = iv;
 		debugMode = Debug.isDebugBuild;
 
 		Screen.sleepTimeout = -1;
@@ -276,7 +276,7 @@ public class GameManager : MonoBehaviour
 
 			FileStream file = new FileStream(Application.persistentDataPath + '/' + currentProfile + '/' + "Profile.powProfile", FileMode.Create, FileAccess.Write, FileShare.None);
 
-			CryptoStream cs = new CryptoStream(file, RMCrypto.CreateEncryptor(_k,vor), CryptoStreamMode.Write);
+			CryptoStream cs = new CryptoStream(file, RMCrypto.CreateEncryptor(key,iv), CryptoStreamMode.Write);
 
 			binaryFormatter.Serialize(cs, profileData);
 
@@ -317,7 +317,7 @@ public class GameManager : MonoBehaviour
 
 			using(RijndaelManaged RMCrypto = new RijndaelManaged())
 			using(FileStream file = new FileStream(Application.persistentDataPath + '/' + currentProfile + '/' + "Profile.powProfile", FileMode.Open, FileAccess.Read))
-			using(CryptoStream cs = new CryptoStream(file, RMCrypto.CreateDecryptor(_k,vor), CryptoStreamMode.Read)) {
+			using(CryptoStream cs = new CryptoStream(file, RMCrypto.CreateDecryptor(key,iv), CryptoStreamMode.Read)) {
 				ret = binaryFormatter.Deserialize(cs) as ProfileData;
 			}
 		}
