@@ -166,8 +166,8 @@ public class GameManager : MonoBehaviour
 	/// Loads a profile.
 	/// </summary>
 	/// <returns>The profile.</returns>
-	/// <param name="n">The profile name.</param>
-	static public string LoadProfile(string n)
+	/// <param name="profileName">The profile name.</param>
+	static public string LoadProfile(string profileName)
 	{
 		if(ShouldUseSingleProfileMode()) {
 			PlayerPrefs.SetString("Profile", "Alicia");
@@ -177,7 +177,7 @@ public class GameManager : MonoBehaviour
 
 		GameManager.SaveCurrentProfile();
 
-		if(n == string.Empty)
+		if(profileName == string.Empty)
 		{
 			return string.Empty;
 		}
@@ -187,36 +187,36 @@ public class GameManager : MonoBehaviour
 			return string.Empty;
 		}
 
-		if(!Directory.Exists(Application.persistentDataPath + "/" + n))
+		if(!Directory.Exists(Application.persistentDataPath + "/" + profileName))
 		{
 			return string.Empty;
 		}
 
-		if(!File.Exists(Application.persistentDataPath + "/" + n + "/Profile.powProfile"))
+		if(!File.Exists(Application.persistentDataPath + "/" + profileName + "/Profile.powProfile"))
 		{
 			return string.Empty;
 		}
 
-		currentProfile = n;
+		currentProfile = profileName;
 
 		profileData = GameManager.LoadCurrentProfile();
 
-		return n;
+		return profileName;
 	}
 
 	/// <summary>
 	/// Creates the new profile.
 	/// </summary>
 	/// <returns>The new profile.</returns>
-	/// <param name="n">The new profile name.</param>
-	static public bool CreateNewProfile(string n)
+	/// <param name="profileName">The new profile name.</param>
+	static public bool CreateNewProfile(string profileName)
 	{
-		if(Debug.isDebugBuild) Debug.Log("Creating profile "+n);
-		if(n == string.Empty) return false;
+		if(Debug.isDebugBuild) Debug.Log("Creating profile "+profileName);
+		if(profileName == string.Empty) return false;
 
 		foreach(string p in availableProfiles)
 		{
-			if(p.ToLower() == n.ToLower())
+			if(p.ToLower() == profileName.ToLower())
 			{
 				return false;
 			}
@@ -227,14 +227,14 @@ public class GameManager : MonoBehaviour
 		profileData = new ProfileData(UpdateChecker.version);
 		profileData.designerId = SystemInfo.deviceUniqueIdentifier;
 
-		Directory.CreateDirectory(Application.persistentDataPath + "/" + n);
-		if(!Directory.Exists(Application.persistentDataPath + "/" + n))
+		Directory.CreateDirectory(Application.persistentDataPath + "/" + profileName);
+		if(!Directory.Exists(Application.persistentDataPath + "/" + profileName))
 		{
 			return false;
 		}
 
-		currentProfile = n;
-		availableProfiles = availableProfiles.Concat(new string[]{n}).ToArray();
+		currentProfile = profileName;
+		availableProfiles = availableProfiles.Concat(new string[]{profileName}).ToArray();
 
 		GameManager.SaveCurrentProfile();
 
@@ -341,14 +341,14 @@ public class GameManager : MonoBehaviour
 	/// <summary>
 	/// Updates the save data list.
 	/// </summary>
-	/// <param name="t">The target.</param>
-	static public void UpdateSaveDataList(string t)
+	/// <param name="missionTitle">The target.</param>
+	static public void UpdateSaveDataList(string missionTitle)
 	{	
 		GameManager.saveDatas = new FieldSaveData[0];
 		
 		try
 		{
-			foreach(string file in System.IO.Directory.GetFiles(Application.persistentDataPath + "/" + currentProfile + "/",t + "_*.powSav"))
+			foreach(string file in System.IO.Directory.GetFiles(Application.persistentDataPath + "/" + currentProfile + "/",missionTitle + "_*.powSav"))
 			{
 				FieldSaveData data = GameManager.LoadMissionData(Path.GetFileName(file));
 				if(data != null)
@@ -363,14 +363,14 @@ public class GameManager : MonoBehaviour
 		{
 			int i = 0;
 			
-			GameManager.newSaveDataName = t + "_" + i + ".powSav";
+			GameManager.newSaveDataName = missionTitle + "_" + i + ".powSav";
 			while(File.Exists(Application.persistentDataPath + "/" + currentProfile + "/" + newSaveDataName))
 			{
 				i++;
-				GameManager.newSaveDataName = t + "_" + i + ".powSav";
+				GameManager.newSaveDataName = missionTitle + "_" + i + ".powSav";
 			}
 			
-			GameManager.currentsaveDatasTarget = t;
+			GameManager.currentsaveDatasTarget = missionTitle;
 		}
 	}
 
@@ -456,14 +456,14 @@ public class GameManager : MonoBehaviour
 	/// Removes one of the available profile strings without altering the actual save data.
 	/// This will hide the save from prompts in the UI.
 	/// </summary>
-	/// <param name="t">Profile name to be removed.</param>
-	static public void RemoveProfile(string t)
+	/// <param name="profileName">Profile name to be removed.</param>
+	static public void RemoveProfile(string profileName)
 	{
 		string[] newProf = new string[0];
 		
 		foreach(string prof in availableProfiles)
 		{
-			if(prof != t)
+			if(prof != profileName)
 			{
 				newProf = newProf.Concat(new string[]{prof}).ToArray();
 			}

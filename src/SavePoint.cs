@@ -79,7 +79,7 @@ public class SavePoint : MonoBehaviour
 		}
 	}
 	
-	public virtual void Save(string nam)
+	public virtual void Save(string fileName)
 	{
 		FieldSaveData saveData = new FieldSaveData(fieldManager.SaveAll());
 		saveData.playTime = ActionManager.GetPlayTime();
@@ -87,7 +87,7 @@ public class SavePoint : MonoBehaviour
 		saveData.targetLevel = GameManager.currentSingleMission.targetLevel;
 		saveData.missionTitle = GameManager.currentSingleMission.missionTitle;
 		saveData.difficulty = GameManager.currentSingleMission.difficulty;
-		GameManager.SaveMissionData(saveData, nam);
+		GameManager.SaveMissionData(saveData, fileName);
 		GameManager.UpdateSaveDataList(GameManager.currentSingleMission.missionTitle);
 	}
 	

@@ -437,9 +437,9 @@ public class TitleMenu : MonoBehaviour{
 
 				GUILayout.BeginArea(new Rect(Screen.width*1/4,Screen.height/10,Screen.width/2,Screen.height*0.8f));
 				GUI.enabled = !GameManager.ShouldUseSingleProfileMode();
-				foreach(FieldSaveData i2 in GameManager.saveDatas){
-					if(GUILayout.Button(i2.GetDataLabel(),GUILayout.Height(Screen.height/14))){
-						GameManager.currentSingleMission = new FieldSaveData(i2);
+				foreach(FieldSaveData saveData in GameManager.saveDatas){
+					if(GUILayout.Button(saveData.GetDataLabel(),GUILayout.Height(Screen.height/14))){
+						GameManager.currentSingleMission = new FieldSaveData(saveData);
 						GameManager.MapSeed = GameManager.currentSingleMission.mapSeed;
 						StartCoroutine( levelLoader.LoadToNextLevel(GameManager.currentSingleMission.targetLevel,false) );
 					}

@@ -14,10 +14,10 @@ public class FieldData{
 	
 	public FieldData(){}
 
-	public FieldData(string t,string tt,string dis){
-		targetLevel = t;
-		missionTitle = tt;
-		missionDiscript = dis;
+	public FieldData(string level,string title,string description){
+		targetLevel = level;
+		missionTitle = title;
+		missionDiscript = description;
 	}
 }
 
@@ -38,10 +38,10 @@ public class FieldSaveData : FieldData{
 	[OptionalField]
 	public Difficultys difficulty;
 
-	public FieldSaveData(string t,string tt,string dis){
-		targetLevel = t;
-		missionTitle = tt;
-		missionDiscript = dis;
+	public FieldSaveData(string level,string title,string description){
+		targetLevel = level;
+		missionTitle = title;
+		missionDiscript = description;
 	}
 
 	public FieldSaveData(FieldSaveData t){

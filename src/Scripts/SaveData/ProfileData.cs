@@ -24,7 +24,7 @@ public class SaveData {
 	}
 	
 	public virtual byte[] CalcHash () {
-		HMACSHA1 nanika = new HMACSHA1(GameManager.core);
+		HMACSHA1 sha = new HMACSHA1(GameManager.core);
 		return new byte[0];
 	}
 }
