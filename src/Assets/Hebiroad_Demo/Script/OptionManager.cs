@@ -128,9 +128,9 @@ public class OptionManager : MonoBehaviour {
                 GUI.Label(new Rect(Screen.width / 50, Screen.height / 200, Screen.width / 4, Screen.height / 20), Trang.Localize("Preset"));
                 GUI.SetNextControlName("QualityList");
                 this.menulist = this.menulist.Concat(new string[]{"QualityList"}).ToArray();
-                var selQua1 = this.selectedQuality;
+                var previousQuality = this.selectedQuality;
                 this.selectedQuality = GUI.Toolbar(new Rect(Screen.width / 50, Screen.height / 20, Screen.width / 1.5f - Screen.width / 50, Screen.height / 19), this.selectedQuality, this.QualityNames);
-                if (selQua1 != this.selectedQuality) {
+                if (previousQuality != this.selectedQuality) {
                     this.ChangeQuality(this.selectedQuality);
                 }
                 GUI.SetNextControlName("DynamicsToggle");
@@ -436,8 +436,8 @@ public class OptionManager : MonoBehaviour {
                 var buttonRect = new Rect(0, 0, Screen.width / 5, Screen.height / 20);
                 GUI.Box(new Rect(-100, -100, Screen.width + 100, Screen.height + 100), string.Empty, "Layer");
                 {
-                    var height_ = 3;
-                    GUI.BeginGroup(new Rect(Screen.width / 7, Screen.height / 10 * height_, Screen.width - Screen.width / 25, Screen.height / 10));
+                    var height = 3;
+                    GUI.BeginGroup(new Rect(Screen.width / 7, Screen.height / 10 * height, Screen.width - Screen.width / 25, Screen.height / 10));
                     buttonRect.width = Screen.width / 5;
                     GUI.Label(buttonRect, Trang.Localize("BGMVolume"));
                     GUI.SetNextControlName("BGMVolumer");
@@ -446,8 +446,8 @@ public class OptionManager : MonoBehaviour {
                     BGMVolume = GUI.HorizontalSlider(buttonRect, BGMVolume, 0, 1);
                     this.menulist = this.menulist.Concat(new string[]{"BGMVolumer"}).ToArray();
                     GUI.EndGroup();
-                    height_ += 1;
-                    GUI.BeginGroup(new Rect(Screen.width / 7, Screen.height / 10 * height_, Screen.width - Screen.width / 25, Screen.height / 10));
+                    height += 1;
+                    GUI.BeginGroup(new Rect(Screen.width / 7, Screen.height / 10 * height, Screen.width - Screen.width / 25, Screen.height / 10));
                     buttonRect.x = 0;
                     buttonRect.width = Screen.width / 5;
                     GUI.Label(buttonRect, Trang.Localize("SEVolume"));
@@ -457,8 +457,8 @@ public class OptionManager : MonoBehaviour {
                     SEVolume = GUI.HorizontalSlider(buttonRect, SEVolume, 0, 1);
                     this.menulist = this.menulist.Concat(new string[]{"SEVolumer"}).ToArray();
                     GUI.EndGroup();
-                    height_ += 1;
-                    GUI.BeginGroup(new Rect(Screen.width / 7, Screen.height / 10 * height_, Screen.width - Screen.width / 25, Screen.height / 10));
+                    height += 1;
+                    GUI.BeginGroup(new Rect(Screen.width / 7, Screen.height / 10 * height, Screen.width - Screen.width / 25, Screen.height / 10));
                     buttonRect.x = 0;
                     buttonRect.width = Screen.width / 5;
                     GUI.Label(buttonRect, Trang.Localize("VoiceVolume"));
@@ -468,7 +468,7 @@ public class OptionManager : MonoBehaviour {
                     VoiceVolume = GUI.HorizontalSlider(buttonRect, VoiceVolume, 0, 1);
                     this.menulist = this.menulist.Concat(new string[]{"VoiceVolumer"}).ToArray();
                     GUI.EndGroup();
-                    height_ += 1;
+                    height += 1;
                 }
                 GUI.SetNextControlName("ApplyButton");
                 this.menulist = this.menulist.Concat(new string[]{"ApplyButton"}).ToArray();
@@ -749,12 +749,12 @@ public class OptionManager : MonoBehaviour {
         this.drawFPSbool = PlayerPrefs.GetInt("DrawFPS", 0) > 0;
         useProjector = PlayerPrefs.GetInt("useProjector", 1) > 0;
         (this.GetComponent(typeof(FPS)) as FPS).enabled = this.drawFPSbool;
-        BloomAndLensFlares bloomCamera_ = default(BloomAndLensFlares);
+        BloomAndLensFlares bloomCamera = default(BloomAndLensFlares);
         AntialiasingAsPostEffect SSAA = default(AntialiasingAsPostEffect);
         if (Camera.main) {
-            bloomCamera_ = Camera.main.GetComponent(typeof(BloomAndLensFlares)) as BloomAndLensFlares;
-            if (bloomCamera_ && softLighting != bloomCamera_.enabled) {
-                bloomCamera_.enabled = softLighting;
+            bloomCamera = Camera.main.GetComponent(typeof(BloomAndLensFlares)) as BloomAndLensFlares;
+            if (bloomCamera && softLighting != bloomCamera.enabled) {
+                bloomCamera.enabled = softLighting;
             }
             SSAA = Camera.main.GetComponent(typeof(AntialiasingAsPostEffect)) as AntialiasingAsPostEffect;
             if (SSAA) {
