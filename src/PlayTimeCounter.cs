@@ -11,7 +11,6 @@ public class PlayTimeCounter : MonoBehaviour
 	
 	public virtual void SaveAll(int slotnum)
 	{
-		string slot = slotnum.ToString();
-		PlayerPrefs.SetFloat("Slot" + slot + "_" + "PlayTime", GameManager.PlayTime + Time.timeSinceLevelLoad);
+		PlayerPrefs.SetFloat("Slot" + slotnum + "_" + "PlayTime", GameManager.PlayTime + Time.timeSinceLevelLoad);
 	}
 }

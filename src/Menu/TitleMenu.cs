@@ -68,12 +68,8 @@ public class TitleMenu : MonoBehaviour{
 	public FieldData MissionLoader(TextAsset target){
 		var formatter = new BinaryFormatter();
 		var mStream = new MemoryStream(target.bytes);
-		FieldData temp;
 		
-		temp = formatter.Deserialize(mStream) as FieldData;
-		
-		
-		return temp;
+		return formatter.Deserialize(mStream) as FieldData;
 	}
 	
 	public void Start(){

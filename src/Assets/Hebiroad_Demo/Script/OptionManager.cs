@@ -732,8 +732,7 @@ public class OptionManager : MonoBehaviour {
         this.FullScreenSelect = PlayerPrefs.GetInt("VellatiaScreenmanager Is Fullscreen mode", 1) > 0;
         this.newres.width = PlayerPrefs.GetInt("VellatiaScreenmanager Resolution Width", Screen.currentResolution.width);
         this.newres.height = PlayerPrefs.GetInt("VellatiaScreenmanager Resolution Height", Screen.currentResolution.height);
-        var tem = this.newres.width + "x" + this.newres.height;
-        this.SelectedResolution = Array.IndexOf(this.ResolutionList, tem);
+        this.SelectedResolution = Array.IndexOf(this.ResolutionList, this.newres.width + "x" + this.newres.height);
         if (this.SelectedResolution > this.ResolutionList.Length || this.SelectedResolution < 0) {
             this.SelectedResolution = 0;
         }
