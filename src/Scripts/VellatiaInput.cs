@@ -265,7 +265,7 @@ public class VellatiaInput : MonoBehaviour {
 	}
 	
 	public static bool IsJoyStickAxe (Joys axs){
-		return ((int)axs >= 5) ;
+		return (axs >= Joys.JoystickAxis1) ;
 	}
 	
 	public static bool IsJoyStickKey (KeyCode key){

@@ -790,9 +790,9 @@ public class OptionManager : MonoBehaviour {
         var def = PlayerPrefs.GetInt("SelectedLanguage", -1);
         if (def < 0) {
             if (Application.systemLanguage == SystemLanguage.Japanese) {
-                def = 0;
+                def = (int) Language.Japanese;
             } else {
-                def = 1;
+                def = (int) Language.English;
             }
         }
         if (def == (int) Language.User && !Trang.isLoadedUserDic) def = (int) Language.English;
