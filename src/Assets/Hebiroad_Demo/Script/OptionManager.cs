@@ -728,7 +728,7 @@ public class OptionManager : MonoBehaviour {
         }
     }
 
-    public virtual void LoadVideoOptions(object @bool) {
+    public virtual void LoadVideoOptions(bool applyNow) {
         this.FullScreenSelect = PlayerPrefs.GetInt("VellatiaScreenmanager Is Fullscreen mode", 1) > 0;
         this.newres.width = PlayerPrefs.GetInt("VellatiaScreenmanager Resolution Width", Screen.currentResolution.width);
         this.newres.height = PlayerPrefs.GetInt("VellatiaScreenmanager Resolution Height", Screen.currentResolution.height);
@@ -737,7 +737,7 @@ public class OptionManager : MonoBehaviour {
             this.SelectedResolution = 0;
         }
         this.selectedQuality = PlayerPrefs.GetInt("VellatiaQuality_Preset", 2);
-        QualitySettings.SetQualityLevel(this.selectedQuality, (bool) @bool);
+        QualitySettings.SetQualityLevel(this.selectedQuality, applyNow);
         DynamicsLights = (DynamicLightMode) PlayerPrefs.GetInt("VellatiaQuality_DynamicsLights", 2);
         DecalStay = (DecalMode) PlayerPrefs.GetInt("VellatiaQuality_DecalStay", 1);
         BloodEffectStrength = (BloodMode) PlayerPrefs.GetInt("VellatiaQuality_BloodEffectStrength", 1);
@@ -764,7 +764,7 @@ public class OptionManager : MonoBehaviour {
                 }
             }
         }
-        if ((bool) @bool) {
+        if (applyNow) {
             QualitySettings.vSyncCount = this.SelectedVsync;
         }
     }
