@@ -10,23 +10,23 @@ public class DamageData
     public bool IgnoreDouble;
     public FPSRoleManager shooter;
 
-    public DamageData(float a, float b, Vector3 c, DamageType d, FPSRoleManager s)
+    public DamageData(float damage, float penetrate, Vector3 from, DamageType damageType, FPSRoleManager attacker)
     {
-        Damage = a;
-        Penetrate = b;
-        fromPosition = c;
-        type = d;
-        shooter = s;
+        Damage = damage;
+        Penetrate = penetrate;
+        fromPosition = from;
+        type = damageType;
+        shooter = attacker;
     }
 
-    public DamageData(float a, float b, Vector3 c, DamageType d, bool e, FPSRoleManager s)
+    public DamageData(float damage, float penetrate, Vector3 from, DamageType damageType, bool ignoreDouble, FPSRoleManager attacker)
     {
-        Damage = a;
-        Penetrate = b;
-        fromPosition = c;
-        type = d;
-        IgnoreDouble = e;
-        shooter = s;
+        Damage = damage;
+        Penetrate = penetrate;
+        fromPosition = from;
+        type = damageType;
+        IgnoreDouble = ignoreDouble;
+        shooter = attacker;
     }
 }
 
@@ -39,12 +39,12 @@ public class SuppressData
     public RaycastHit hit;
     public FPSRoleManager shooter;
 
-    public SuppressData(Ray _ray, float _power, RaycastHit _hit, FPSRoleManager sh)
+    public SuppressData(Ray _ray, float _power, RaycastHit _hit, FPSRoleManager _shooter)
     {
         ray = _ray;
         power = _power;
         hit = _hit;
-        shooter = sh;
+        shooter = _shooter;
     }
 }
 
@@ -60,15 +60,15 @@ public class BulletData
     public int ricochet;
     public FPSRoleManager shooter;
 
-    public BulletData(Vector3 p, Vector3 f, float spd, float rng, float po, float penet, int cnt, FPSRoleManager sh)
+    public BulletData(Vector3 position, Vector3 velocity, float speed, float bulletRange, float power, float penetrate, int ricochetCount, FPSRoleManager attacker)
     {
-        pos = p;
-        fwd = f;
-        range = rng;
-        hitPower = po;
-        hitPenetrate = penet;
-        ricochet = cnt;
-        shooter = sh;
+        pos = position;
+        fwd = velocity;
+        range = bulletRange;
+        hitPower = power;
+        hitPenetrate = penetrate;
+        ricochet = ricochetCount;
+        shooter = attacker;
     }
 
     public virtual Ray GetRay()

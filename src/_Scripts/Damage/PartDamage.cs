@@ -5,20 +5,20 @@ public class PartDamage : DamageData
 {
     public DamageParts Target;
 
-    public PartDamage(DamageParts t, float a, float b, Vector3 c)
-        : this(t, a, b, c, DamageType.Melee, false)
+    public PartDamage(DamageParts target, float damage, float penetrate, Vector3 from)
+        : this(target, damage, penetrate, from, DamageType.Melee, false)
     {
     }
 
-    public PartDamage(DamageParts t, float a, float b, Vector3 c, DamageType d, bool e)
-        : base(a, b, c, d, e, null)
+    public PartDamage(DamageParts target, float damage, float penetrate, Vector3 from, DamageType damageType, bool ignoreDouble)
+        : base(damage, penetrate, from, damageType, ignoreDouble, null)
     {
-        Target = t;
+        Target = target;
     }
 
-    public PartDamage(DamageParts t, float a, float b, Vector3 c, DamageType d, bool e, FPSRoleManager s)
-        : base(a, b, c, d, e, s)
+    public PartDamage(DamageParts target, float damage, float penetrate, Vector3 from, DamageType damageType, bool ignoreDouble, FPSRoleManager attacker)
+        : base(damage, penetrate, from, damageType, ignoreDouble, attacker)
     {
-        Target = t;
+        Target = target;
     }
 }
