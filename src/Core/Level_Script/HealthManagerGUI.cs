@@ -46,10 +46,8 @@ public class HealthManagerGUI : MonoBehaviour
         {
             createdAcheEffect.texture = AcheEffect;
             createdAcheEffect.color = Color.red;
-            float tmp_ase0 = (float)0;
-            Color tmp_ase1 = createdAcheEffect.color;
-            tmp_ase1.a = tmp_ase0;
-            Color aseColor = tmp_ase1;
+            Color aseColor = createdAcheEffect.color;
+            aseColor.a = 0;
             createdAcheEffect.color = aseColor;
             createdAcheEffect.transform.position = new Vector3(0.5f, 0.5f, -1);
         }
@@ -59,10 +57,8 @@ public class HealthManagerGUI : MonoBehaviour
         {
             createdLOCEffect.texture = LOCEffect;
             createdLOCEffect.color = Color.black;
-            float tmp_lce0 = (float)0;
-            Color tmp_lce1 = createdLOCEffect.color;
-            tmp_lce1.a = tmp_lce0;
-            Color lceColor = tmp_lce1;
+            Color lceColor = createdLOCEffect.color;
+            lceColor.a = 0;
             createdLOCEffect.color = lceColor;
             createdLOCEffect.transform.position = new Vector3(0.5f, 0.5f, 0);
         }
@@ -348,39 +344,31 @@ public class HealthManagerGUI : MonoBehaviour
         if ((healthManager.bloodLoss > 0.5f))
         {
             GUI.color = Color.red;
-            float tmp_gui0 = (float)defaultAlpha;
-            Color tmp_gui1 = GUI.color;
-            tmp_gui1.a = tmp_gui0;
-            Color guiColor = tmp_gui1;
+            Color guiColor = GUI.color;
+            guiColor.a = defaultAlpha;
             GUI.color = guiColor;
             GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15, Screen.height - Screen.width / 20, Screen.width / 40, Screen.width / 40), BleedHeavyGUI, ScaleMode.StretchToFill, true, 10f);
         }
         else if ((healthManager.bloodLoss > 0.3f))
         {
             GUI.color = Color.red;
-            float tmp_gui2 = (float)defaultAlpha;
-            Color tmp_gui3 = GUI.color;
-            tmp_gui3.a = tmp_gui2;
-            Color guiColor2 = tmp_gui3;
+            Color guiColor2 = GUI.color;
+            guiColor2.a = defaultAlpha;
             GUI.color = guiColor2;
             GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15, Screen.height - Screen.width / 20, Screen.width / 40, Screen.width / 40), BleedMediumGUI, ScaleMode.StretchToFill, true, 10f);
         }
         else if ((healthManager.bloodLoss > 0.1f))
         {
             GUI.color = Color.red;
-            float tmp_gui4 = (float)defaultAlpha;
-            Color tmp_gui5 = GUI.color;
-            tmp_gui5.a = tmp_gui4;
-            Color guiColor3 = tmp_gui5;
+            Color guiColor3 = GUI.color;
+            guiColor3.a = defaultAlpha;
             GUI.color = guiColor3;
             GUI.DrawTexture(new Rect(Screen.width / 100 + Screen.width / 15, Screen.height - Screen.width / 20, Screen.width / 40, Screen.width / 40), BleedLightGUI, ScaleMode.StretchToFill, true, 10f);
         }
         var indexRangeBase = Screen.width / 25;
         GUI.color = Color.white;
-        float tmp_gui6 = (float)defaultAlpha;
-        Color tmp_gui7 = GUI.color;
-        tmp_gui7.a = tmp_gui6;
-        Color guiColor4 = tmp_gui7;
+        Color guiColor4 = GUI.color;
+        guiColor4.a = defaultAlpha;
         GUI.color = guiColor4;
         if (healthManager.noO2)
         {
