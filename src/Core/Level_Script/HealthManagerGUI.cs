@@ -66,23 +66,23 @@ public class HealthManagerGUI : MonoBehaviour
 
     public virtual Color GetHealthColor(PartHelth partHealthData)
     {
-        Color returnTemp = new Color();
+        Color color = new Color();
         if (GameManager.IsDifficultyReal())
         {
-            returnTemp = healthColor.Evaluate(partHealthData.health / partHealthData.healthMax);
-            returnTemp.a = defaultAlpha;
+            color = healthColor.Evaluate(partHealthData.health / partHealthData.healthMax);
+            color.a = defaultAlpha;
         }
         else
         {
             if (partHealthData.state < PartBodyStat.Unrecoverable)
             {
-                returnTemp = healthColor.Evaluate(partHealthData.health / partHealthData.healthMax);
-                returnTemp.a = defaultAlpha;
+                color = healthColor.Evaluate(partHealthData.health / partHealthData.healthMax);
+                color.a = defaultAlpha;
             }
             else
-                returnTemp = new Color(0.2f, 0.2f, 0.2f, defaultAlpha);
+                color = new Color(0.2f, 0.2f, 0.2f, defaultAlpha);
         }
-        return returnTemp;
+        return color;
     }
 
     public virtual Color GetHealthColor(PartHelth partHealthDataA, PartHelth partHealthDataB)
@@ -277,27 +277,27 @@ public class HealthManagerGUI : MonoBehaviour
         }
         if (GameManager.effectForceOff)
         {
-            Color tmp_upd0 = createdAcheEffect.color;
-            tmp_upd0.a = 0;
-            createdAcheEffect.color = tmp_upd0;
-            Color tmp_upd1 = createdLOCEffect.color;
-            tmp_upd1.a = 0;
-            createdLOCEffect.color = tmp_upd1;
+            Color aseColor = createdAcheEffect.color;
+            aseColor.a = 0;
+            createdAcheEffect.color = aseColor;
+            Color lceColor = createdLOCEffect.color;
+            lceColor.a = 0;
+            createdLOCEffect.color = lceColor;
             tiredVisibleSim.blurAmount = 0;
         }
         else
         {
             if (createdAcheEffect)
             {
-                Color tmp_upd2 = createdAcheEffect.color;
-                tmp_upd2.a = healthManager.ahceAlpha * AcheEffectPower;
-                createdAcheEffect.color = tmp_upd2;
+                Color aseColor = createdAcheEffect.color;
+                aseColor.a = healthManager.ahceAlpha * AcheEffectPower;
+                createdAcheEffect.color = aseColor;
             }
             if (createdLOCEffect)
             {
-                Color tmp_upd3 = createdLOCEffect.color;
-                tmp_upd3.a = healthManager.bloodLossStrength * currentBLE * LOCEffectPower;
-                createdLOCEffect.color = tmp_upd3;
+                Color lceColor = createdLOCEffect.color;
+                lceColor.a = healthManager.bloodLossStrength * currentBLE * LOCEffectPower;
+                createdLOCEffect.color = lceColor;
             }
             tiredVisibleSim.blurAmount = healthManager.currentBlurAmount;
         }
