@@ -103,7 +103,7 @@ public class Bullet : MonoBehaviour
                         {
                             HitObject.EffectName = HitEffects[HitEffectNum].EffectName;
                         }
-                        if ((bool)HitEffects[HitEffectNum].HitSound)
+                        if (HitEffects[HitEffectNum].HitSound)
                         {
                             HitObject.AddSound(HitEffects[HitEffectNum].HitSound);
                         }
@@ -171,7 +171,7 @@ public class Bullet : MonoBehaviour
         public virtual IEnumerator BulletDamager(RaycastHit hit, BulletData bulletData)
         {
             bulletHitter = (BulletDamage)hit.collider.gameObject.GetComponent(typeof(BulletDamage));
-            if ((bool)bulletHitter)
+            if (bulletHitter)
             {
                 bulletHitter.HitBullet(bulletData.GetDamageData(bulletFirstSpeed));
             }
@@ -272,7 +272,7 @@ public class Bullet : MonoBehaviour
                 Quaternion backSide = Quaternion.LookRotation(hitObject.hitRay.direction, Vector3.up);
                 GameObject hitEffectObject;
                 hitEffectObject = effectManager.CreateHitEffect();
-                if ((bool)hitEffectObject)
+                if (hitEffectObject)
                 {
                     hitEffectObject.BroadcastMessage("SetEffect", hitObject.EffectName);
                     if (hitObject.frontSet)

@@ -61,9 +61,9 @@ using Edelweiss.DecalSystem;
                 l_UpDirection = -a_Ray.direction;
                 l_ForwardDirection = (Quaternion.FromToRotation(Vector3.forward, l_UpDirection) * Vector3.up);
                 l_ProjectorRotation = Quaternion.LookRotation(l_ForwardDirection, l_UpDirection);
-                l_RandomRotation = Quaternion.Euler(0, UnityEngine.Random.Range((float)0, (float)360), 0);
+                l_RandomRotation = Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0);
                 l_ProjectorRotation = l_ProjectorRotation * l_RandomRotation;
-                m_UVRectangleIndex = nowDecalData.decalIndexs[UnityEngine.Random.Range((int)0, nowDecalData.decalIndexs.Length)];
+                m_UVRectangleIndex = nowDecalData.decalIndexs[UnityEngine.Random.Range(0, nowDecalData.decalIndexs.Length)];
                 l_Mesh = null;
                 if (l_MeshCollider != null)
                     l_Mesh = l_MeshCollider.sharedMesh;

@@ -44,7 +44,7 @@ public class PartHelth
     }
     public virtual bool BecomeUnfunctional()
     {
-        if ((int)state < (int)PartBodyStat.Unfunctional)
+        if (state < PartBodyStat.Unfunctional)
         {
             state = PartBodyStat.Unfunctional;
             if (UnityEngine.Random.Range(0, 2) == 1) longAcheTarget++;
@@ -58,7 +58,7 @@ public class PartHelth
     }
     public virtual bool BecomeUnrecoverble()
     {
-        if ((int)state < (int)PartBodyStat.Unrecoverable)
+        if (state < PartBodyStat.Unrecoverable)
         {
             state = PartBodyStat.Unrecoverable;
             if (UnityEngine.Random.Range(0, 2) == 1) longAcheTarget++;
@@ -73,7 +73,7 @@ public class PartHelth
 
     public virtual bool BecomeBroken()
     {
-        if ((int)state < (int)PartBodyStat.Broken)
+        if (state < PartBodyStat.Broken)
         {
             state = PartBodyStat.Broken;
             if (UnityEngine.Random.Range(0, 2) == 1) longAcheTarget++;
@@ -89,7 +89,7 @@ public class PartHelth
 
     public virtual bool IsBroken()
     {
-        if ((int)state >= (int)PartBodyStat.Broken)
+        if (state >= PartBodyStat.Broken)
         {
             return true;
         }
@@ -191,7 +191,7 @@ public class PartHelthData : PartHelth
 
     public override bool BecomeBroken()
     {
-        if ((int)state < (int)PartBodyStat.Broken)
+        if (state < PartBodyStat.Broken)
         {
             if (joint)
             {
@@ -222,11 +222,11 @@ public class PartHelthData : PartHelth
 
     public virtual bool BecomeDestroyed()
     {
-        if ((int)state < (int)PartBodyStat.Destroyed)
+        if (state < PartBodyStat.Destroyed)
         {
             HidePart();
 
-            if ((int)state < (int)PartBodyStat.Broken)
+            if (state < PartBodyStat.Broken)
             {
                 if (UnityEngine.Random.Range(0, 2) == 1) longAcheTarget++;
                 if (UnityEngine.Random.Range(0, 2) == 1) rapidAche++;
@@ -263,7 +263,7 @@ public class PartHelthData : PartHelth
         rapidAcheRate = d.rapidAcheRate;
         longAcheRate = d.longAcheRate;
 
-        if ((int)state >= (int)PartBodyStat.Broken)
+        if (state >= PartBodyStat.Broken)
         {
             HidePart();
             state = PartBodyStat.Destroyed;

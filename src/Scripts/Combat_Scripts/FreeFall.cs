@@ -16,7 +16,7 @@ public class FreeFallDamager : MonoBehaviour
 			float damage = collision.relativeVelocity.magnitude*rigidbody.mass*Vector3.Dot(hitNormal,collision.relativeVelocity.normalized);
 			if(damage > 0)
 			{
-				DamageData damageData = new DamageData(damage,0,transform.position,DamageType.Melee,(FPSRoleManager)null);
+				DamageData damageData = new DamageData(damage,0,transform.position,DamageType.Melee,null);
 				collision.gameObject.SendMessage("HitBullet",damageData,SendMessageOptions.DontRequireReceiver);
 			}
 		}
