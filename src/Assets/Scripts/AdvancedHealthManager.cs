@@ -51,76 +51,76 @@ public class AdvancedHealthManager : HealthManager
 		yield break;
 	}
 
-	public override void ApplyPartDamage(PartDamage a)
+	public override void ApplyPartDamage(PartDamage partDamage)
 	{
-		lastAttacker = a.shooter;
+		lastAttacker = partDamage.shooter;
 		PartHelthData data = null;
 		if (simMode == HealthSimMode.OnlyHP || simMode == HealthSimMode.HeroicHP)
 		{
-			if (a.Target == DamageParts.Head)
+			if (partDamage.Target == DamageParts.Head)
 			{
-				entireHealthData.Brain.health -= a.Damage*2;
+				entireHealthData.Brain.health -= partDamage.Damage*2;
 			}
-			else if (a.Target == DamageParts.UpBody)
+			else if (partDamage.Target == DamageParts.UpBody)
 			{
-                entireHealthData.Brain.health -= a.Damage * 1.5f;
+                entireHealthData.Brain.health -= partDamage.Damage * 1.5f;
 			}
-			else if (a.Target == DamageParts.DownBody)
+			else if (partDamage.Target == DamageParts.DownBody)
 			{
-				entireHealthData.Brain.health -= a.Damage * 1.5f;
+				entireHealthData.Brain.health -= partDamage.Damage * 1.5f;
 			}
-			else if (a.Target == DamageParts.LeftArm)
+			else if (partDamage.Target == DamageParts.LeftArm)
 			{
-                entireHealthData.Brain.health -= a.Damage * 0.5f;
+                entireHealthData.Brain.health -= partDamage.Damage * 0.5f;
 			}
-			else if (a.Target == DamageParts.RightArm)
+			else if (partDamage.Target == DamageParts.RightArm)
 			{
-                entireHealthData.Brain.health -= a.Damage * 0.5f;
+                entireHealthData.Brain.health -= partDamage.Damage * 0.5f;
 			}
-			else if (a.Target == DamageParts.LeftLeg)
+			else if (partDamage.Target == DamageParts.LeftLeg)
 			{
-                entireHealthData.Brain.health -= a.Damage;
+                entireHealthData.Brain.health -= partDamage.Damage;
 			}
-			else if (a.Target == DamageParts.RightLeg)
+			else if (partDamage.Target == DamageParts.RightLeg)
 			{
-                entireHealthData.Brain.health -= a.Damage;
+                entireHealthData.Brain.health -= partDamage.Damage;
 			}
 			if (entireHealthData.Brain.health <= 0)
 				BroadcastMessage("YouAreKilled");
 		}
 		else
 		{
-			if (a.Target == DamageParts.Head)
+			if (partDamage.Target == DamageParts.Head)
 			{
 				data = entireHealthData.Head;
 			}
-			else if (a.Target == DamageParts.UpBody)
+			else if (partDamage.Target == DamageParts.UpBody)
 			{
 				data = entireHealthData.BodyUp;
 			}
-			else if (a.Target == DamageParts.DownBody)
+			else if (partDamage.Target == DamageParts.DownBody)
 			{
 				data = entireHealthData.BodyDown;
 			}
-			else if (a.Target == DamageParts.LeftArm)
+			else if (partDamage.Target == DamageParts.LeftArm)
 			{
 				data = entireHealthData.ArmLeft;
 			}
-			else if (a.Target == DamageParts.RightArm)
+			else if (partDamage.Target == DamageParts.RightArm)
 			{
 				data = entireHealthData.ArmRight;
 			}
-			else if (a.Target == DamageParts.LeftLeg)
+			else if (partDamage.Target == DamageParts.LeftLeg)
 			{
 				data = entireHealthData.LegLeft;
 			}
-			else if (a.Target == DamageParts.RightLeg)
+			else if (partDamage.Target == DamageParts.RightLeg)
 			{
 				data = entireHealthData.LegRight;
 			}
 			if (data != null)
 			{
-				entireHealthData.SetDamage(data, a);
+				entireHealthData.SetDamage(data, partDamage);
 				if (entireHealthData.GetRapidAche() >= 1f)
 				{
 					StartConcussion();

@@ -24,9 +24,9 @@ public class HealthManager : MonoBehaviour
 
 	public virtual void MeleeDamageApply(MeleeDamage meleeDamage) {}
 
-	public virtual void ApplyPartDamage(PartDamage a) {}
+	public virtual void ApplyPartDamage(PartDamage partDamage) {}
 
-	public virtual void UseStamina(float a) {}
+	public virtual void UseStamina(float amount) {}
 	public virtual void CheckAlive() {}
 	public virtual void CheckTired() {}
 	public virtual void HeatBeatNow() {}

@@ -5,9 +5,9 @@ public class FreeFallDamager : MonoBehaviour
 	public void OnCollisionEnter(Collision collision)
 	{
 		Vector3 hitNormal = Vector3.zero;
-		foreach(ContactPoint cP in collision.contacts)
+		foreach(ContactPoint contact in collision.contacts)
 		{
-			hitNormal += cP.normal;
+			hitNormal += contact.normal;
 		}
 		hitNormal /= collision.contacts.Length;
 		if(rigidbody.velocity.magnitude > 3)

@@ -16,8 +16,8 @@ public class BloodLossEffect : MonoBehaviour
 		StartCoroutine(StartRandomizer());
 	}
 	
-	public virtual void  SetInitial ( float a  ){
-		Initial = Mathf.Clamp01(a);
+	public virtual void  SetInitial ( float initial  ){
+		Initial = Mathf.Clamp01(initial);
 
 	}
 	

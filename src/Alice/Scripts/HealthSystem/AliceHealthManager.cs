@@ -320,9 +320,9 @@ public class AliceHealthManager : HealthManager
             entireHealthData.Brain.health -= meleeDamage.Damage * 0.3f;
     }
 
-    public override void ApplyPartDamage(PartDamage a)
+    public override void ApplyPartDamage(PartDamage partDamage)
     {
-        lastAttacker = a.shooter;
+        lastAttacker = partDamage.shooter;
         PartHelthData _part = null;
         float random = UnityEngine.Random.value;
         string informer = null;
@@ -330,82 +330,82 @@ public class AliceHealthManager : HealthManager
         string CustomMessage = null;
         string[] _pen = new string[] { };
         bool canStand = CanStand();
-        if (a.type == DamageType.Bullet || a.type == DamageType.Blast)
+        if (partDamage.type == DamageType.Bullet || partDamage.type == DamageType.Blast)
             CustomMessage = "IsShot";
-        else if (a.type == DamageType.Fall)
+        else if (partDamage.type == DamageType.Fall)
             CustomMessage = "IsPunched";
-        else if (a.type == DamageType.Melee)
+        else if (partDamage.type == DamageType.Melee)
             CustomMessage = "IsPunched";
-        else if (a.type == DamageType.StompMelee)
+        else if (partDamage.type == DamageType.StompMelee)
             CustomMessage = "IsPunched";
-        else if (a.type == DamageType.SmashMelee)
+        else if (partDamage.type == DamageType.SmashMelee)
             CustomMessage = "IsPunched";
-        else if (a.type == DamageType.Knife)
+        else if (partDamage.type == DamageType.Knife)
             CustomMessage = "IsSlashed";
-        else if (a.type == DamageType.StabKnife)
+        else if (partDamage.type == DamageType.StabKnife)
             CustomMessage = "IsSlashed";
 
-        if (a.Target == DamageParts.Head)
+        if (partDamage.Target == DamageParts.Head)
         {
             _part = entireHealthData.Head;
-            if (a.fromPosition != Vector3.zero && a.Damage > 0)
-                _thirdPersonController.HitUpBody(a.fromPosition);
+            if (partDamage.fromPosition != Vector3.zero && partDamage.Damage > 0)
+                _thirdPersonController.HitUpBody(partDamage.fromPosition);
             partName = Trang.Localize("Head");
         }
-        else if (a.Target == DamageParts.UpBody)
+        else if (partDamage.Target == DamageParts.UpBody)
         {
             _part = entireHealthData.BodyUp;
-            if (a.fromPosition != Vector3.zero && a.Damage > 0)
-                _thirdPersonController.HitUpBody(a.fromPosition);
+            if (partDamage.fromPosition != Vector3.zero && partDamage.Damage > 0)
+                _thirdPersonController.HitUpBody(partDamage.fromPosition);
             partName = Trang.Localize("BodyUp");
         }
-        else if (a.Target == DamageParts.DownBody)
+        else if (partDamage.Target == DamageParts.DownBody)
         {
             _part = entireHealthData.BodyDown;
-            if (a.fromPosition != Vector3.zero && a.Damage > 0)
-                _thirdPersonController.HitDownBody(a.fromPosition);
+            if (partDamage.fromPosition != Vector3.zero && partDamage.Damage > 0)
+                _thirdPersonController.HitDownBody(partDamage.fromPosition);
             partName = Trang.Localize("BodyDown");
         }
-        else if (a.Target == DamageParts.LeftArm)
+        else if (partDamage.Target == DamageParts.LeftArm)
         {
             _part = entireHealthData.ArmLeft;
-            if (a.fromPosition != Vector3.zero && a.Damage > 0)
-                _thirdPersonController.HitLeftArm(a.fromPosition);
+            if (partDamage.fromPosition != Vector3.zero && partDamage.Damage > 0)
+                _thirdPersonController.HitLeftArm(partDamage.fromPosition);
             partName = Trang.Localize("ArmLeft");
         }
-        else if (a.Target == DamageParts.RightArm)
+        else if (partDamage.Target == DamageParts.RightArm)
         {
             _part = entireHealthData.ArmRight;
-            if (a.fromPosition != Vector3.zero && a.Damage > 0)
-                _thirdPersonController.HitRightArm(a.fromPosition);
+            if (partDamage.fromPosition != Vector3.zero && partDamage.Damage > 0)
+                _thirdPersonController.HitRightArm(partDamage.fromPosition);
             partName = Trang.Localize("ArmRight");
         }
-        else if (a.Target == DamageParts.LeftLeg)
+        else if (partDamage.Target == DamageParts.LeftLeg)
         {
             _part = entireHealthData.LegLeft;
-            if (a.fromPosition != Vector3.zero && a.Damage > 0)
-                _thirdPersonController.HitLeftLeg(a.fromPosition);
+            if (partDamage.fromPosition != Vector3.zero && partDamage.Damage > 0)
+                _thirdPersonController.HitLeftLeg(partDamage.fromPosition);
             partName = Trang.Localize("LegLeft");
         }
-        else if (a.Target == DamageParts.RightLeg)
+        else if (partDamage.Target == DamageParts.RightLeg)
         {
             _part = entireHealthData.LegRight;
-            if (a.fromPosition != Vector3.zero && a.Damage > 0)
-                _thirdPersonController.HitRightLeg(a.fromPosition);
+            if (partDamage.fromPosition != Vector3.zero && partDamage.Damage > 0)
+                _thirdPersonController.HitRightLeg(partDamage.fromPosition);
             partName = Trang.Localize("LegRight");
         }
 
         if (_part != null)
         {
-            if (GameManager.GetDifficultyLevel() < 2 && a.type != DamageType.Fall)
-                a.Damage *= 0.5f;
-            float _damage = a.Damage;
+            if (GameManager.GetDifficultyLevel() < 2 && partDamage.type != DamageType.Fall)
+                partDamage.Damage *= 0.5f;
+            float _damage = partDamage.Damage;
 
             float _lastHealth = _part.health;
-            if (a.type == DamageType.Fall)
-                entireHealthData.SetDamageNoPenalty(_part, a);
+            if (partDamage.type == DamageType.Fall)
+                entireHealthData.SetDamageNoPenalty(_part, partDamage);
             else
-                entireHealthData.SetDamage(_part, a);
+                entireHealthData.SetDamage(_part, partDamage);
 
             if ((entireHealthData.innerHits & InnerHits.Brain) != 0)
                 _pen = (string[])RuntimeServices.AddArrays(typeof(string), _pen, new string[1] { Trang.Localize("Brain") });
@@ -428,7 +428,7 @@ public class AliceHealthManager : HealthManager
             else if (_part.health < _part.unfunctionalHealth * _part.healthMax)
                 entireHealthData.UnfunctionalChildren(_part);
 
-            if (a.type == DamageType.Bullet)
+            if (partDamage.type == DamageType.Bullet)
             {
                 if (_part.health < 0 && _damage >= _part.BreakDamage * 2)
                 {
@@ -451,16 +451,16 @@ public class AliceHealthManager : HealthManager
                     if (_damage >= _part.BreakDamage * 2)
                     {
                         if (!_part.IsBroken())
-                            _thirdPersonController.Startlying(a.fromPosition);
+                            _thirdPersonController.Startlying(partDamage.fromPosition);
                     }
                     else if (_damage >= _part.BreakDamage)
                     {
                         if (!_part.IsBroken())
-                            _thirdPersonController.SetUnbalance(a.fromPosition);
+                            _thirdPersonController.SetUnbalance(partDamage.fromPosition);
                     }
                 }
             }
-            else if (a.type == DamageType.Blast)
+            else if (partDamage.type == DamageType.Blast)
             {
                 if (_part.health < 0 && _damage >= _part.BreakDamage)
                 {
@@ -484,34 +484,34 @@ public class AliceHealthManager : HealthManager
                     if (_damage >= _part.BreakDamage * 2)
                     {
                         if (!_part.IsBroken())
-                            _thirdPersonController.Startlying(a.fromPosition);
+                            _thirdPersonController.Startlying(partDamage.fromPosition);
                     }
                     else if (_damage >= _part.BreakDamage)
                     {
                         if (!_part.IsBroken())
-                            _thirdPersonController.SetUnbalance(a.fromPosition);
+                            _thirdPersonController.SetUnbalance(partDamage.fromPosition);
                     }
                 }
             }
-            else if (a.type == DamageType.Melee)
+            else if (partDamage.type == DamageType.Melee)
             {
                 if (!_part.IsBroken())
-                    _thirdPersonController.SetUnbalance(a.fromPosition);
+                    _thirdPersonController.SetUnbalance(partDamage.fromPosition);
             }
-            else if (a.type == DamageType.SmashMelee)
+            else if (partDamage.type == DamageType.SmashMelee)
             {
                 if (!_part.IsBroken())
-                    _thirdPersonController.Startlying(a.fromPosition);
+                    _thirdPersonController.Startlying(partDamage.fromPosition);
             }
-            else if (a.type == DamageType.StompMelee)
+            else if (partDamage.type == DamageType.StompMelee)
             {
                 if (!_part.IsBroken())
-                    _thirdPersonController.SetUnbalanceLieable(a.fromPosition);
+                    _thirdPersonController.SetUnbalanceLieable(partDamage.fromPosition);
             }
-            else if (a.type == DamageType.Knife)
+            else if (partDamage.type == DamageType.Knife)
             {
             }
-            else if (a.type == DamageType.Fall)
+            else if (partDamage.type == DamageType.Fall)
             {
                 if (_part.health < 0)
                 {
@@ -535,15 +535,15 @@ public class AliceHealthManager : HealthManager
             }
             if (canStand != CanStand())
             {
-                _thirdPersonController.SetUnbalance(a.fromPosition);
+                _thirdPersonController.SetUnbalance(partDamage.fromPosition);
                 BroadcastMessage("BecomeCantStand");
             }
         }
     }
 
-    public override void UseStamina(float a)
+    public override void UseStamina(float amount)
     {
-        Stamina -= a;
+        Stamina -= amount;
     }
 
     public override void CheckAlive()
