@@ -164,13 +164,12 @@ public class FireGun : FPSComponent
 			}
 		}
 		// 자기가 벽에 파묻혔는지 파악;
-		FireGun self = this;
 		bool flag = Physics.Linecast(_transform.TransformPoint(inside1), _transform.TransformPoint(inside2), wallColider);
 		if (!flag)
 		{
 			flag = Physics.Linecast(_transform.TransformPoint(inside2), _transform.TransformPoint(inside1), wallColider);
 		}
-		self.gunIsInsideWall = flag;
+		gunIsInsideWall = flag;
 	}
 
 	public override void StartReloading()
@@ -301,13 +300,12 @@ public class FireGun : FPSComponent
 					this._ray = new Ray(fireFrom + fireDir * this.MuzzlePort, Quaternion.Euler(this.muzzleSpread * Random.insideUnitSphere + this.center) * fireDir * Vector3.forward);
 			}
 			SendMessageUpwards("FiredBullet", SendMessageOptions.DontRequireReceiver);
-			FireGun self = this;
 			bool flag = Random.value < jamRate;
 			if (flag)
 			{
 				flag = !isJammedBullet;
 			}
-			self.nextBulletIsJum = flag;
+			nextBulletIsJum = flag;
 			if (currentMag && currentMag.shellCount > 1)
 			{
 				if (this.nextBulletIsJum) WeaponScript.JamBulletShot();
@@ -370,13 +368,12 @@ public class FireGun : FPSComponent
 				}
 			}
 			SendMessageUpwards("FiredBullet", SendMessageOptions.DontRequireReceiver);
-			FireGun self = this;
 			bool flag = Random.value < jamRate;
 			if (flag)
 			{
 				flag = !isJammedBullet;
 			}
-			self.nextBulletIsJum = flag;
+			nextBulletIsJum = flag;
 			if (currentMag && currentMag.shellCount > 1)
 			{
 				if (nextBulletIsJum) WeaponScript.JamBulletShot();
