@@ -153,23 +153,23 @@ public class FireGun : FPSComponent
 			if (!WeaponScript._animation)
 			{
 				int i = 0;
-				GameObject[] wsss = WeaponScript.thisSlide;
-				for (int length = wsss.Length; i < length; i++)
+				GameObject[] slides = WeaponScript.thisSlide;
+				for (int length = slides.Length; i < length; i++)
 				{
 					if(ChamberNow > 0)
-						wsss[i].transform.localPosition = Vector3.zero;
+						slides[i].transform.localPosition = Vector3.zero;
 					else
-						wsss[i].transform.localPosition = WeaponScript.slideBackPos;
+						slides[i].transform.localPosition = WeaponScript.slideBackPos;
 				}
 			}
 		}
 		// 자기가 벽에 파묻혔는지 파악;
-		bool flag = Physics.Linecast(_transform.TransformPoint(inside1), _transform.TransformPoint(inside2), wallColider);
-		if (!flag)
+		bool insideWall = Physics.Linecast(_transform.TransformPoint(inside1), _transform.TransformPoint(inside2), wallColider);
+		if (!insideWall)
 		{
-			flag = Physics.Linecast(_transform.TransformPoint(inside2), _transform.TransformPoint(inside1), wallColider);
+			insideWall = Physics.Linecast(_transform.TransformPoint(inside2), _transform.TransformPoint(inside1), wallColider);
 		}
-		gunIsInsideWall = flag;
+		gunIsInsideWall = insideWall;
 	}
 
 	public override void StartReloading()
@@ -183,11 +183,11 @@ public class FireGun : FPSComponent
 	public override bool CanUseMagazine(Magazine mag)
 	{
 		int i = 0;
-		Magazine[] array = availableMagazine;
-		int num = array.Length;
-		while (i < num)
+		Magazine[] magazines = availableMagazine;
+		int count = magazines.Length;
+		while (i < count)
 		{
-			if (array[i].typeName == mag.typeName)
+			if (magazines[i].typeName == mag.typeName)
 			{
 				return true;
 			}
@@ -300,12 +300,12 @@ public class FireGun : FPSComponent
 					this._ray = new Ray(fireFrom + fireDir * this.MuzzlePort, Quaternion.Euler(this.muzzleSpread * Random.insideUnitSphere + this.center) * fireDir * Vector3.forward);
 			}
 			SendMessageUpwards("FiredBullet", SendMessageOptions.DontRequireReceiver);
-			bool flag = Random.value < jamRate;
-			if (flag)
+			bool jam = Random.value < jamRate;
+			if (jam)
 			{
-				flag = !isJammedBullet;
+				jam = !isJammedBullet;
 			}
-			nextBulletIsJum = flag;
+			nextBulletIsJum = jam;
 			if (currentMag && currentMag.shellCount > 1)
 			{
 				if (this.nextBulletIsJum) WeaponScript.JamBulletShot();
@@ -368,12 +368,12 @@ public class FireGun : FPSComponent
 				}
 			}
 			SendMessageUpwards("FiredBullet", SendMessageOptions.DontRequireReceiver);
-			bool flag = Random.value < jamRate;
-			if (flag)
+			bool jam = Random.value < jamRate;
+			if (jam)
 			{
-				flag = !isJammedBullet;
+				jam = !isJammedBullet;
 			}
-			nextBulletIsJum = flag;
+			nextBulletIsJum = jam;
 			if (currentMag && currentMag.shellCount > 1)
 			{
 				if (nextBulletIsJum) WeaponScript.JamBulletShot();
@@ -445,12 +445,12 @@ public class FireGun : FPSComponent
 
 	public override bool CanFire()
 	{
-		bool flag = GetWeaponState() == WeaponState.Standby;
-		if (!flag)
+		bool canFire = GetWeaponState() == WeaponState.Standby;
+		if (!canFire)
 		{
-			flag = GetWeaponState() == WeaponState.Firing;
+			canFire = GetWeaponState() == WeaponState.Firing;
 		}
-		return flag;
+		return canFire;
 	}
 
 	public override WeaponState GetWeaponState()
