@@ -46,7 +46,7 @@ public class Death_ragdoll_AI : MonoBehaviour
 		{
 			LastVelocity[i] = rigids[i].velocity;
 		}
-		if ((bool)nullanimation) animComp.Play(nullanimation.name, PlayMode.StopAll);
+		if (nullanimation) animComp.Play(nullanimation.name, PlayMode.StopAll);
 		else animComp.enabled = false;
 		for (int i = 0; i < rigids.Length; i++)
 		{

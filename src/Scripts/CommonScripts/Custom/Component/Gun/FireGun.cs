@@ -91,7 +91,7 @@ public class FireGun : FPSComponent
 		fireBulletCount = 1;
 		stealthWhenFlashing = 2f;
 		weaponType = WeaponType.SemiAuto;
-		distanceEffectivity = new AnimationCurve(new Keyframe((float)0, (float)1), new Keyframe((float)50, (float)1));
+		distanceEffectivity = new AnimationCurve(new Keyframe(0, 1), new Keyframe(50, 1));
 		BurstCount = 3;
 	}
 
