@@ -116,8 +116,8 @@ public class MeleeManager : MonoBehaviour {
 	}
 
 	//抜け出し進行を追加
-	public void AddProgress (float proc) {
-		EscapeProgress += proc;
+	public void AddProgress (float progress) {
+		EscapeProgress += progress;
 		if (EscapeProgress > 1) pairOfMount.MountFinishedByEnemy ();
 	}
 
