@@ -16,25 +16,25 @@ public class MoveScript : MonoBehaviour {
 
 	protected WeaponControll weaponControll;
 
-	public virtual IEnumerator StartCapture(FPSRoleManager t){
-		if((t==null))yield break;
-		if((t.centerTransform.position-fpsRoler.centerTransform.position).sqrMagnitude>4)yield break;
+	public virtual IEnumerator StartCapture(FPSRoleManager target){
+		if((target==null))yield break;
+		if((target.centerTransform.position-fpsRoler.centerTransform.position).sqrMagnitude>4)yield break;
 		if(beingCapturing)yield break;
 		beingCapturing=true;
-		yield return StartCoroutine(t.moveScript.StartDown());
+		yield return StartCoroutine(target.moveScript.StartDown());
 		_animation.CrossFade(captureAnimation.name,0.3f,PlayMode.StopAll);
-		yield return StartCoroutine( t.moveScript.StartCaptured(fpsRoler));
-		if(enabled)t.YouAreCaptured();
+		yield return StartCoroutine( target.moveScript.StartCaptured(fpsRoler));
+		if(enabled)target.YouAreCaptured();
 		beingCapturing=false;
 	}
 	
-	public virtual IEnumerator StartCaptured(FPSRoleManager f){
-		if((f==null))yield break;
+	public virtual IEnumerator StartCaptured(FPSRoleManager captor){
+		if((captor==null))yield break;
 		if(beingCaptured)yield break;
 		beingCaptured=true;
 		_animation.CrossFade(capturedAnimation.name,0.3f,PlayMode.StopAll);
 		while(_animation[capturedAnimation.name].time<_animation[capturedAnimation.name].length){
-			if(f.IsDead()){
+			if(captor.IsDead()){
 				beingCaptured=false;
 				yield break;
 			}
@@ -184,7 +184,7 @@ public class MoveScript : MonoBehaviour {
 
 	public virtual void LateUpdate(){}
 
-	public virtual IEnumerator SetWeapon(bool a){
+	public virtual IEnumerator SetWeapon(bool rise){
 		yield break;
 	}
 
@@ -264,7 +264,7 @@ public class MoveScript : MonoBehaviour {
 
 	public virtual void DeleteHeading(){}
 
-	public virtual void SetElevation(float a){}
+	public virtual void SetElevation(float elevation){}
 
 	public virtual void MeleeFire(){}
 
@@ -308,7 +308,7 @@ public class MoveScript : MonoBehaviour {
 
 	public virtual void FinishMounted(){}
 
-	public virtual IEnumerator SetBodyReadyEngage(bool a){
+	public virtual IEnumerator SetBodyReadyEngage(bool ready){
 		yield break;
 	}
 

@@ -290,7 +290,7 @@ public class MeshMoveAnimator : MoveScript {
 		if(!_animation.enabled)
 			return;
 		
-		float headP=neckTransforms.Length+1;
+		float jointCount=neckTransforms.Length+1;
 		
 		if(headTrasnform&&headRootTrasnform){
 
@@ -299,21 +299,21 @@ public class MeshMoveAnimator : MoveScript {
 				
 				if(!AnimStarted&&watchPosSet){
 					neckTransforms[t].LookAt(watchPos,headRootTrasnform.up);
-					float headRotationX=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.x,VellatiaMathf.ClampAngle(neckTransforms[t].localRotation.eulerAngles.x,-headLookLimitY/headP,headLookLimitY/headP),headLookYSpeed*Time.deltaTime/headP);
+					float headRotationX=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.x,VellatiaMathf.ClampAngle(neckTransforms[t].localRotation.eulerAngles.x,-headLookLimitY/jointCount,headLookLimitY/jointCount),headLookYSpeed*Time.deltaTime/jointCount);
 					Quaternion RotationX=neckTransforms[t].localRotation;
 					Vector3 RotationXE=RotationX.eulerAngles;
 					RotationXE.x=headRotationX;
 					RotationX.eulerAngles=RotationXE;
 					neckTransforms[t].localRotation=RotationX;
 					
-					float headRotationY=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.y,VellatiaMathf.ClampAngle(neckTransforms[t].localRotation.eulerAngles.y,-headLookLimitX/headP,headLookLimitX/headP),headLookXSpeed*Time.deltaTime/headP);
+					float headRotationY=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.y,VellatiaMathf.ClampAngle(neckTransforms[t].localRotation.eulerAngles.y,-headLookLimitX/jointCount,headLookLimitX/jointCount),headLookXSpeed*Time.deltaTime/jointCount);
 					Quaternion RotationY=neckTransforms[t].localRotation;
 					Vector3 RotationYE=RotationY.eulerAngles;
 					RotationYE.y=headRotationY;
 					RotationY.eulerAngles=RotationYE;
 					neckTransforms[t].localRotation=RotationY;
 					
-					float headRotationZ=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.z,VellatiaMathf.ClampAngle(neckTransforms[t].localRotation.eulerAngles.z,-headLookLimitZ/headP,headLookLimitZ/headP),headLookZSpeed*Time.deltaTime/headP);
+					float headRotationZ=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.z,VellatiaMathf.ClampAngle(neckTransforms[t].localRotation.eulerAngles.z,-headLookLimitZ/jointCount,headLookLimitZ/jointCount),headLookZSpeed*Time.deltaTime/jointCount);
 					Quaternion RotationZ=neckTransforms[t].localRotation;
 					Vector3 RotationZE=RotationZ.eulerAngles;
 					RotationZE.z=headRotationZ;
@@ -321,21 +321,21 @@ public class MeshMoveAnimator : MoveScript {
 					neckTransforms[t].localRotation=RotationZ;
 				}else{
 					
-					float headRotationX=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.x,neckTransforms[t].localRotation.eulerAngles.x,headLookYSpeed*Time.deltaTime/headP);
+					float headRotationX=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.x,neckTransforms[t].localRotation.eulerAngles.x,headLookYSpeed*Time.deltaTime/jointCount);
 					Quaternion RotationX=neckTransforms[t].localRotation;
 					Vector3 RotationXE=RotationX.eulerAngles;
 					RotationXE.x=headRotationX;
 					RotationX.eulerAngles=RotationXE;
 					neckTransforms[t].localRotation=RotationX;
 					
-					float headRotationY=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.y,neckTransforms[t].localRotation.eulerAngles.y,headLookXSpeed*Time.deltaTime/headP);
+					float headRotationY=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.y,neckTransforms[t].localRotation.eulerAngles.y,headLookXSpeed*Time.deltaTime/jointCount);
 					Quaternion RotationY=neckTransforms[t].localRotation;
 					Vector3 RotationYE=RotationY.eulerAngles;
 					RotationYE.y=headRotationY;
 					RotationY.eulerAngles=RotationYE;
 					neckTransforms[t].localRotation=RotationY;
 					
-					float headRotationZ=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.z,neckTransforms[t].localRotation.eulerAngles.z,headLookZSpeed*Time.deltaTime/headP);
+					float headRotationZ=Mathf.MoveTowardsAngle(lastNeckRotations[t].eulerAngles.z,neckTransforms[t].localRotation.eulerAngles.z,headLookZSpeed*Time.deltaTime/jointCount);
 					Quaternion RotationZ=neckTransforms[t].localRotation;
 					Vector3 RotationZE=RotationZ.eulerAngles;
 					RotationZE.z=headRotationZ;
@@ -351,7 +351,7 @@ public class MeshMoveAnimator : MoveScript {
 			if(!AnimStarted&&watchPosSet){
 				
 				headTrasnform.LookAt(watchPos,headRootTrasnform.up);
-				float headRotationX=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.x,VellatiaMathf.ClampAngle(headTrasnform.localRotation.eulerAngles.x,-headLookLimitY/headP,headLookLimitY/headP),headLookYSpeed*Time.deltaTime/headP);
+				float headRotationX=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.x,VellatiaMathf.ClampAngle(headTrasnform.localRotation.eulerAngles.x,-headLookLimitY/jointCount,headLookLimitY/jointCount),headLookYSpeed*Time.deltaTime/jointCount);
 				Quaternion RotationX=headTrasnform.localRotation;
 				Vector3 RotationXE=RotationX.eulerAngles;
 				RotationXE.x=headRotationX;
@@ -359,7 +359,7 @@ public class MeshMoveAnimator : MoveScript {
 				headTrasnform.localRotation=RotationX;
 
 
-				float headRotationY=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.y,VellatiaMathf.ClampAngle(headTrasnform.localRotation.eulerAngles.y,-headLookLimitX/headP,headLookLimitX/headP),headLookXSpeed*Time.deltaTime/headP);
+				float headRotationY=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.y,VellatiaMathf.ClampAngle(headTrasnform.localRotation.eulerAngles.y,-headLookLimitX/jointCount,headLookLimitX/jointCount),headLookXSpeed*Time.deltaTime/jointCount);
 				Quaternion RotationY=headTrasnform.localRotation;
 				Vector3 RotationYE=RotationY.eulerAngles;
 				RotationYE.y=headRotationY;
@@ -367,7 +367,7 @@ public class MeshMoveAnimator : MoveScript {
 				headTrasnform.localRotation=RotationY;
 
 
-				float headRotationZ=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.z,VellatiaMathf.ClampAngle(headTrasnform.localRotation.eulerAngles.z,-headLookLimitZ/headP,headLookLimitZ/headP),headLookZSpeed*Time.deltaTime/headP);
+				float headRotationZ=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.z,VellatiaMathf.ClampAngle(headTrasnform.localRotation.eulerAngles.z,-headLookLimitZ/jointCount,headLookLimitZ/jointCount),headLookZSpeed*Time.deltaTime/jointCount);
 				Quaternion RotationZ=headTrasnform.localRotation;
 				Vector3 RotationZE=RotationZ.eulerAngles;
 				RotationZE.z=headRotationZ;
@@ -375,21 +375,21 @@ public class MeshMoveAnimator : MoveScript {
 				headTrasnform.localRotation=RotationZ;
 			}else{
 
-				float headRotationX=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.x,headTrasnform.localRotation.eulerAngles.x,headLookYSpeed*Time.deltaTime/headP);
+				float headRotationX=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.x,headTrasnform.localRotation.eulerAngles.x,headLookYSpeed*Time.deltaTime/jointCount);
 				Quaternion RotationX=headTrasnform.localRotation;
 				Vector3 RotationXE=RotationX.eulerAngles;
 				RotationXE.x=headRotationX;
 				RotationX.eulerAngles=RotationXE;
 				headTrasnform.localRotation=RotationX;
 
-				float headRotationY=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.y,headTrasnform.localRotation.eulerAngles.y,headLookXSpeed*Time.deltaTime/headP);
+				float headRotationY=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.y,headTrasnform.localRotation.eulerAngles.y,headLookXSpeed*Time.deltaTime/jointCount);
 				Quaternion RotationY=headTrasnform.localRotation;
 				Vector3 RotationYE=RotationY.eulerAngles;
 				RotationYE.y=headRotationY;
 				RotationY.eulerAngles=RotationYE;
 				headTrasnform.localRotation=RotationY;
 
-				float headRotationZ=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.z,headTrasnform.localRotation.eulerAngles.z,headLookZSpeed*Time.deltaTime/headP);
+				float headRotationZ=Mathf.MoveTowardsAngle(lastHeadRotations.eulerAngles.z,headTrasnform.localRotation.eulerAngles.z,headLookZSpeed*Time.deltaTime/jointCount);
 				Quaternion RotationZ=headTrasnform.localRotation;
 				Vector3 RotationZE=RotationZ.eulerAngles;
 				RotationZE.z=headRotationZ;
@@ -414,18 +414,18 @@ public class MeshMoveAnimator : MoveScript {
 	bool isRising;
 	bool isChangingRising;
 
-	public override IEnumerator SetWeapon(bool a){
-		if(IsRunning()&&a)yield break;
-		if(risingWeapon==a || isChangingRising)yield break;
+	public override IEnumerator SetWeapon(bool rise){
+		if(IsRunning()&&rise)yield break;
+		if(risingWeapon==rise || isChangingRising)yield break;
 		
 		isChangingRising=true;
-		if(!canRiseWeapon&&a){
+		if(!canRiseWeapon&&rise){
 			StartCoroutine(SetBodyReadyEngage(true));
 			while(!canRiseWeapon)
 				yield return null;
 		}
 		
-		risingWeapon=a;
+		risingWeapon=rise;
 		
 
 		if(risingWeapon){
@@ -532,20 +532,20 @@ public class MeshMoveAnimator : MoveScript {
 			else
 				nowMotionMode=nowMotionSet.EaseMotion;
 			
-			float mover_t=targetHeading;
+			float wantedHeading=targetHeading;
 			if(IsRunning()||mover.nowAnimStat==AIAnimState.Fall){
-				mover_t=headingTransform.parent.rotation.eulerAngles.y;
+				wantedHeading=headingTransform.parent.rotation.eulerAngles.y;
 			}else if(!targeting){
 				if(watchPosSet){
-					float headingT=headingTransform.parent.rotation.eulerAngles.y;
-					mover_t=GetAngle(headingTransform.position,watchPos).eulerAngles.y;
-					mover_t=Mathf.MoveTowardsAngle(mover_t,headingT,headLookLimitX);
+					float parentHeading=headingTransform.parent.rotation.eulerAngles.y;
+					wantedHeading=GetAngle(headingTransform.position,watchPos).eulerAngles.y;
+					wantedHeading=Mathf.MoveTowardsAngle(wantedHeading,parentHeading,headLookLimitX);
 				}else{
-					mover_t=headingTransform.parent.rotation.eulerAngles.y;
+					wantedHeading=headingTransform.parent.rotation.eulerAngles.y;
 				}
 			}
 			if(!tumbling&&!Downing&&!tackling&&!finishingMounting)
-				nowHeading=Mathf.MoveTowardsAngle(nowHeading,mover_t,headingSmooth*Time.deltaTime);
+				nowHeading=Mathf.MoveTowardsAngle(nowHeading,wantedHeading,headingSmooth*Time.deltaTime);
 			if(headingTransform.rotation.eulerAngles.y!=nowHeading){
 				headingTransform.rotation=Quaternion.Euler(headingTransform.rotation.eulerAngles.WithY(nowHeading));
 			}
@@ -679,24 +679,24 @@ public class MeshMoveAnimator : MoveScript {
 			
 			if(mounting&&IsTrue(meleeManager.IsMounting())){
 				mover.HaltThisFlame();
-				MeleeManager tmm=(MeleeManager)meleeManager.pairOfMount.GetComponent(typeof(MeleeManager));
+				MeleeManager pairManager=(MeleeManager)meleeManager.pairOfMount.GetComponent(typeof(MeleeManager));
 				
-				Vector3 mountPos=tmm.MountPositionRoot.TransformPoint(tmm.MountOffset);
+				Vector3 mountPos=pairManager.MountPositionRoot.TransformPoint(pairManager.MountOffset);
 				Vector3 mountPosT=mountPos;mountPosT.y=0;
-				Vector3 mountPosD=tmm.MountPositionRoot.TransformPoint(tmm.MountOffset+tmm.MountForward);
+				Vector3 mountPosD=pairManager.MountPositionRoot.TransformPoint(pairManager.MountOffset+pairManager.MountForward);
 				Vector3 mountPosDT=mountPosD;mountPosDT.y=0;
 				Quaternion mountRot=Quaternion.LookRotation(mountPosDT-mountPosT);
 				
 				headingTransform.root.position=mountPos;
 				
-				float x=headingTransform.root.position.y;
+				float y=headingTransform.root.position.y;
 				Vector3 	headingPos=headingTransform.position;
-				headingPos.y=x;
+				headingPos.y=y;
 				headingTransform.position=headingPos;
 				
-				x=tmm.transform.position.y;
+				y=pairManager.transform.position.y;
 				Vector3 	nowPos=headingTransform.root.position;
-				nowPos.y=x;
+				nowPos.y=y;
 				headingTransform.root.position=nowPos;
 				
 				headingTransform.root.rotation=mountRot;
@@ -832,29 +832,29 @@ public class MeshMoveAnimator : MoveScript {
 						
 						nowMelee=nowMotionSet.TackleCaptured;
 						_animation.CrossFade(nowMelee.name,0.3f,PlayMode.StopAll);
-						MeleeManager	Tmm=(MeleeManager)meleeManager.pairOfMount.GetComponent(typeof(MeleeManager));
-						if(Tmm){
-							Vector3 	Tpos=Tmm.MountPositionRoot.TransformPoint(Tmm.MountOffset);
-							Vector3 	Spos=meleeManager.CaptureTransform.TransformPoint(meleeManager.CaptureOffset);
-							Debug.DrawLine(headingTransform.root.position,headingTransform.root.position+Spos-Tpos,Color.red);
-							Debug.DrawLine(Tpos,Spos,Color.yellow);
-							headingTransform.root.position-=(Spos-Tpos);
+						MeleeManager	pairManager=(MeleeManager)meleeManager.pairOfMount.GetComponent(typeof(MeleeManager));
+						if(pairManager){
+							Vector3 	mountPos=pairManager.MountPositionRoot.TransformPoint(pairManager.MountOffset);
+							Vector3 	capturePos=meleeManager.CaptureTransform.TransformPoint(meleeManager.CaptureOffset);
+							Debug.DrawLine(headingTransform.root.position,headingTransform.root.position+capturePos-mountPos,Color.red);
+							Debug.DrawLine(mountPos,capturePos,Color.yellow);
+							headingTransform.root.position-=(capturePos-mountPos);
 							
 							
-							float x=headingTransform.root.position.y;
+							float y=headingTransform.root.position.y;
 							Vector3 	headingPos=headingTransform.position;
-							headingPos.y=x;
+							headingPos.y=y;
 							headingTransform.position=headingPos;
 							
-							x=meleeManager.pairOfMount.transform.position.y;
+							y=meleeManager.pairOfMount.transform.position.y;
 							Vector3 	nowPos=headingTransform.root.position;
-							nowPos.y=x;
+							nowPos.y=y;
 							headingTransform.root.position=nowPos;
 							
 							Vector3 mountDirT=meleeManager.MountPositionRoot.TransformDirection(meleeManager.MountForward);mountDirT.y=0;
 							
-							Quaternion Trot=Quaternion.LookRotation(mountDirT);
-							headingTransform.root.rotation=Trot;
+							Quaternion mountRot=Quaternion.LookRotation(mountDirT);
+							headingTransform.root.rotation=mountRot;
 						}
 					}else{
 						running=true;
@@ -1056,8 +1056,8 @@ public class MeshMoveAnimator : MoveScript {
 		targeting=false;
 	}
 	
-	public override void SetElevation(float a){
-		targetElevation=a;
+	public override void SetElevation(float elevation){
+		targetElevation=elevation;
 	}
 	
 	public override IEnumerator SetDirection(float angle){
@@ -1484,10 +1484,10 @@ public class MeshMoveAnimator : MoveScript {
 	
 	bool isChangingbodyState;
 
-	public override IEnumerator SetBodyReadyEngage(bool a){
-		if(isChangingbodyState||readyingBodyStat==a)yield break;
+	public override IEnumerator SetBodyReadyEngage(bool ready){
+		if(isChangingbodyState||readyingBodyStat==ready)yield break;
 		isChangingbodyState=true;
-		readyingBodyStat=a;
+		readyingBodyStat=ready;
 		
 		if(readyingBodyStat){
 			bodyProgress=0;
