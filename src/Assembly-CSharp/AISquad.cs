@@ -242,10 +242,10 @@ public class AISquad
     		return true;
     	}
     	
-    	public virtual void InitiateEnemyList( int l )
+    	public virtual void InitiateEnemyList( int length )
     	{
-    		this.TargetEnemy = new EnemyList[ l ];
-    		this.TargetEnemyPosition = new Vector3S[ l ];
+    		this.TargetEnemy = new EnemyList[ length ];
+    		this.TargetEnemyPosition = new Vector3S[ length ];
     		for ( int i = 0; i < this.TargetEnemyPosition.Length; i++ )
     		{
     			this.TargetEnemyPosition[i] = new Vector3S();
@@ -470,13 +470,13 @@ public class AISquad
             return ret;
         }
         
-        public virtual bool IsSomeoneTargeting( EnemyList t )
+        public virtual bool IsSomeoneTargeting( EnemyList target )
         {
         	foreach ( Soldier s in this.Member )
         	{
         		if ( !s.aiScript ) continue;
         		if ( s.aiScript.AimTarget == null ) continue;
-        		if ( s.aiScript.AimTarget == t )  return true;
+        		if ( s.aiScript.AimTarget == target )  return true;
         	}
         	return false;
         }

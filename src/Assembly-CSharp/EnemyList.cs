@@ -33,13 +33,13 @@ public class EnemyList
 	[System.NonSerialized]
 	private bool tmpBool;
 	
-	public EnemyList( FPSRoleManager f, float lastspotted )
+	public EnemyList( FPSRoleManager roler, float lastspotted )
 	{
 		this.lastSpottedPosition = new Vector3S();
 		this.lastVelocity = new Vector3S();
 		this.lastForward = new Vector3S();
-		this.gameObject = f.gameObject;
-		this.fpsRoler = f;
+		this.gameObject = roler.gameObject;
+		this.fpsRoler = roler;
 		this.meleeManager = (MeleeManager)this.gameObject.GetComponent( typeof( MeleeManager ) );
 		this.lastSpotted = lastspotted;
 		if ( this.fpsRoler )
@@ -217,27 +217,27 @@ public class EnemyList
 		return this.tmpBool;
 	}
 	
-	public virtual bool IncreaseKnownToTarget(float r, float t, float delta)
+	public virtual bool IncreaseKnownToTarget(float r, float target, float delta)
 	{
 		this.tmpBool = this.known < 1f;
-		if ( this.known >= t )
+		if ( this.known >= target )
 		{
 			return false;
 		}
-		this.known = Mathf.Clamp( this.known + r * delta, this.known, t );
+		this.known = Mathf.Clamp( this.known + r * delta, this.known, target );
 		this.tmpBool = this.tmpBool && !( this.known < 1f );
 		this.CheckMaxKnown();
 		return this.tmpBool;
 	}
 	
-	public virtual bool IncreaseKnownToTarget(float r, float t)
+	public virtual bool IncreaseKnownToTarget(float r, float target)
 	{
 		this.tmpBool = this.known < 1f;
-		if ( this.known >= t )
+		if ( this.known >= target )
 		{
 			return false;
 		}
-		this.known = Mathf.Clamp( this.known + r, this.known, t );
+		this.known = Mathf.Clamp( this.known + r, this.known, target );
 		this.tmpBool = this.tmpBool && !( this.known < 1f );
 		this.CheckMaxKnown();
 		return this.tmpBool;
@@ -248,9 +248,9 @@ public class EnemyList
 		this.known = Mathf.Clamp( this.known - r, 0f, this.known );
 	}
 	
-	public virtual void DecreaseKnownToTarget(float r, float t, float delta)
+	public virtual void DecreaseKnownToTarget(float r, float target, float delta)
 	{
-		this.known = Mathf.Clamp( this.known - r * delta, Mathf.Min( t, this.known ), this.known );
+		this.known = Mathf.Clamp( this.known - r * delta, Mathf.Min( target, this.known ), this.known );
 	}
 	
 	public virtual void CheckMaxKnown()

@@ -122,8 +122,8 @@ public class NaviMeshMover : MonoBehaviour {
         this.enabled = false;
     }
 
-    public virtual void SetAvoidPriority (float t){
-        if(_navMeshAgent) _navMeshAgent.avoidancePriority = (int)t;
+    public virtual void SetAvoidPriority (float priority){
+        if(_navMeshAgent) _navMeshAgent.avoidancePriority = (int)priority;
     }
 
 
@@ -250,8 +250,8 @@ public class NaviMeshMover : MonoBehaviour {
         Debug.DrawRay(transform.position + Vector3.up * 2,moveDirection,Color.blue);
     }
 
-    public virtual Vector3 ChangeVelocityGradually(Vector3 f,Vector3 t,float h,float s){
-        return (f == Vector3.zero && t == Vector3.zero)?Vector3.zero:(Vector3.Dot(f, t) < 0)? Vector3.RotateTowards(f, Vector3.zero, -h, s):Vector3.RotateTowards(f, t, h, s);
+    public virtual Vector3 ChangeVelocityGradually(Vector3 current,Vector3 target,float maxRadiansDelta,float maxMagnitudeDelta){
+        return (current == Vector3.zero && target == Vector3.zero)?Vector3.zero:(Vector3.Dot(current, target) < 0)? Vector3.RotateTowards(current, Vector3.zero, -maxRadiansDelta, maxMagnitudeDelta):Vector3.RotateTowards(current, target, maxRadiansDelta, maxMagnitudeDelta);
     }
 
 
