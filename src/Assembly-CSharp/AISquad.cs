@@ -72,8 +72,7 @@ public class AISquad
      */
     public virtual AISquad GetCopy( Soldier[] sols )
     {
-    	AISquad ret = new AISquad();
-    	ret = (AISquad)this.MemberwiseClone();
+    	AISquad ret = (AISquad)this.MemberwiseClone();
     	ret.Member = (Soldier[])this.Member.Clone();
     	ret.TargetEnemy = (EnemyList[])this.TargetEnemy.Clone();
     	ret.TargetEnemyPosition = (Vector3S[])this.TargetEnemyPosition.Clone();

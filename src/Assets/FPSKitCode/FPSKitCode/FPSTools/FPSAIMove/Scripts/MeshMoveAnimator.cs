@@ -171,9 +171,8 @@ public class MeshMoveAnimator : MoveScript {
 			if(nowWeaponScript){
 				nowWeapon.transform.parent=weaponHanging;
 				nowWeapon.transform.localPosition=nowWeaponScript.Offset;
-				Vector3 rot=nowWeaponScript.Rotate;
 				Quaternion nowRot=nowWeapon.transform.localRotation;
-				nowRot.eulerAngles=rot;
+				nowRot.eulerAngles=nowWeaponScript.Rotate;
 				nowWeapon.transform.localRotation=nowRot;
 			}
 			
@@ -191,9 +190,8 @@ public class MeshMoveAnimator : MoveScript {
 		nowWeapon.transform.parent=weaponHanging;
 		nowWeapon.transform.localPosition=nowWeaponScript.Offset;
 		
-		Vector3 rot=nowWeaponScript.Rotate;
 		Quaternion nowRot=nowWeapon.transform.localRotation;
-		nowRot.eulerAngles=rot;
+		nowRot.eulerAngles=nowWeaponScript.Rotate;
 		nowWeapon.transform.localRotation=nowRot;
 			
 			return true;
