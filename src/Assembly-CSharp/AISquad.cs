@@ -372,7 +372,7 @@ public class AISquad
             {
                 if ( sol.gameObject != null )
                 {
-                	ret = (Vector3[])System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(ret, new Vector3[] {sol.gameObject.transform.position}));
+                	ret = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(ret, new Vector3[] {sol.gameObject.transform.position}));
                 }
             }
             return ret;
@@ -388,7 +388,7 @@ public class AISquad
             {
             	if ( sol.GetRoler() )
                 {
-                	ret = (Vector3[])System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(ret, new Vector3[] {sol.GetRoler().GetEyeDirection()}));
+                	ret = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(ret, new Vector3[] {sol.GetRoler().GetEyeDirection()}));
                 }
             }
             return ret;
