@@ -27,16 +27,16 @@ public class GPGroup
 	}
 	public virtual void RemoveGP(int id)
 	{
-		int[] array = new int[0];
+		int[] remaining = new int[0];
 		int num = 0;
-		int[] array2 = gps;
-		for (int length = array2.Length; num < length; num++)
+		int[] current = gps;
+		for (int length = current.Length; num < length; num++)
 		{
-			if (array2[num] != id)
+			if (current[num] != id)
 			{
-				array = (int[])RuntimeServices.AddArrays(typeof(int), array, new int[] { array2[num] });
+				remaining = (int[])RuntimeServices.AddArrays(typeof(int), remaining, new int[] { current[num] });
 			}
 		}
-		gps = array;
+		gps = remaining;
 	}
 }
