@@ -72,8 +72,7 @@ public class AISquad
      */
     public virtual AISquad GetCopy( Soldier[] sols )
     {
-    	AISquad ret = new AISquad();
-    	ret = (AISquad)this.MemberwiseClone();
+    	AISquad ret = (AISquad)this.MemberwiseClone();
     	ret.Member = (Soldier[])this.Member.Clone();
     	ret.TargetEnemy = (EnemyList[])this.TargetEnemy.Clone();
     	ret.TargetEnemyPosition = (Vector3S[])this.TargetEnemyPosition.Clone();
@@ -242,10 +241,10 @@ public class AISquad
     		return true;
     	}
     	
-    	public virtual void InitiateEnemyList( int l )
+    	public virtual void InitiateEnemyList( int length )
     	{
-    		this.TargetEnemy = new EnemyList[ l ];
-    		this.TargetEnemyPosition = new Vector3S[ l ];
+    		this.TargetEnemy = new EnemyList[ length ];
+    		this.TargetEnemyPosition = new Vector3S[ length ];
     		for ( int i = 0; i < this.TargetEnemyPosition.Length; i++ )
     		{
     			this.TargetEnemyPosition[i] = new Vector3S();
@@ -373,7 +372,7 @@ public class AISquad
             {
                 if ( sol.gameObject != null )
                 {
-                	ret = (Vector3[])System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(ret, new Vector3[] {sol.gameObject.transform.position}));
+                	ret = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(ret, new Vector3[] {sol.gameObject.transform.position}));
                 }
             }
             return ret;
@@ -389,7 +388,7 @@ public class AISquad
             {
             	if ( sol.GetRoler() )
                 {
-                	ret = (Vector3[])System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(ret, new Vector3[] {sol.GetRoler().GetEyeDirection()}));
+                	ret = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(ret, new Vector3[] {sol.GetRoler().GetEyeDirection()}));
                 }
             }
             return ret;
@@ -470,13 +469,13 @@ public class AISquad
             return ret;
         }
         
-        public virtual bool IsSomeoneTargeting( EnemyList t )
+        public virtual bool IsSomeoneTargeting( EnemyList target )
         {
         	foreach ( Soldier s in this.Member )
         	{
         		if ( !s.aiScript ) continue;
         		if ( s.aiScript.AimTarget == null ) continue;
-        		if ( s.aiScript.AimTarget == t )  return true;
+        		if ( s.aiScript.AimTarget == target )  return true;
         	}
         	return false;
         }
