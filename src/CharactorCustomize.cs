@@ -222,7 +222,7 @@ public class CharactorCustomize : MonoBehaviour
     public virtual void FinalizeModel()
     {
         BroadcastMessage("CharactorCustomizingPart", SendMessageOptions.DontRequireReceiver);
-        if (!((bool)combinerHolder))
+        if (!combinerHolder)
         {
             combinerHolder = new GameObject();
             combinerHolder.transform.parent = transform;
@@ -266,7 +266,7 @@ public class CharactorCustomize : MonoBehaviour
             skinnedMeshRendererArray5[num4].enabled = false;
             }
         }
-        if ((bool)healthManager)
+        if (healthManager)
         {
             alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, Face[playerAvater.face].GetCurrentPart(healthManager)));
             alls = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), alls, frontHairs[playerAvater.frontHair].GetCurrentPart(healthManager)));
@@ -298,7 +298,7 @@ public class CharactorCustomize : MonoBehaviour
         for (var length3 = skinnedMeshRendererArray6.Length; n3 < length3; n3++)
         {
             temploth = (SkinnedCloth)(skinnedMeshRendererArray6[n3].gameObject.GetComponent(typeof(SkinnedCloth)));
-            if ((bool)temploth)
+            if (temploth)
             {
                 good = false;
                 var l = 0;

@@ -135,10 +135,10 @@ public class Face_Data : MonoBehaviour
 		}
 		
 
-        leftEyeTargetUV.x = leftEyeTargetUV.x / (float)ratio;
-        leftEyeTargetUV.y = leftEyeTargetUV.y / (float)ratio;
-        rightEyeTargetUV.x = rightEyeTargetUV.x / (float)ratio;
-        rightEyeTargetUV.y = rightEyeTargetUV.y / (float)ratio;
+        leftEyeTargetUV.x = leftEyeTargetUV.x / ratio;
+        leftEyeTargetUV.y = leftEyeTargetUV.y / ratio;
+        rightEyeTargetUV.x = rightEyeTargetUV.x / ratio;
+        rightEyeTargetUV.y = rightEyeTargetUV.y / ratio;
 
         leftEyeTargetUV = new Vector2(
             Mathf.Clamp(leftEyeTargetUV.x,-outLimit,inLimit),

@@ -22,7 +22,7 @@ public class RandomTexture : MonoBehaviour {
 		
 	void  RandomTex (){
 		nowsel = Random.Range(0 , rects.Length);
-		_mat.SetTextureOffset  ("_MainTex", new Vector2 ((float)rects [nowsel].xMin, (float)rects [nowsel].yMin));
-		_mat.SetTextureScale  ("_MainTex", new Vector2 ((float)rects [nowsel].width, (float)rects [nowsel].height));
+		_mat.SetTextureOffset  ("_MainTex", new Vector2 (rects [nowsel].xMin, rects [nowsel].yMin));
+		_mat.SetTextureScale  ("_MainTex", new Vector2 (rects [nowsel].width, rects [nowsel].height));
 	}
 }

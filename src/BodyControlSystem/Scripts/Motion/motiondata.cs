@@ -376,7 +376,7 @@ using UnityEngine;
 			else
 			{
 				UnityEngine.Debug.LogWarning(Boo.Lang.Runtime.RuntimeServices.op_Addition("Not such as Animation ", title));
-				result = (null as UnityEngine.AnimationClip);
+				result = null;
 			}
 			return result;
 		}
