@@ -242,13 +242,9 @@ public class CharactorCustomize : MonoBehaviour
             var skinnedMeshRendererArray = combinedRenderer;
             for (var length = skinnedMeshRendererArray.Length; n < length; n++)
             {
-                var skinnedMeshRendererArray2 = skinnedMeshRendererArray;
-                var num2 = n;
-            Destroy(skinnedMeshRendererArray2[num2].sharedMesh);
-            skinnedMeshRendererArray2[num2].sharedMesh = null;
-                var skinnedMeshRendererArray3 = skinnedMeshRendererArray;
-                var num3 = n;
-            skinnedMeshRendererArray3[num3].enabled = false;
+                Destroy(skinnedMeshRendererArray[n].sharedMesh);
+                skinnedMeshRendererArray[n].sharedMesh = null;
+                skinnedMeshRendererArray[n].enabled = false;
             }
         }
         if (clothedRenderer == null)
@@ -261,9 +257,7 @@ public class CharactorCustomize : MonoBehaviour
             var skinnedMeshRendererArray4 = clothedRenderer;
             for (var length2 = skinnedMeshRendererArray4.Length; n2 < length2; n2++)
             {
-                var skinnedMeshRendererArray5 = skinnedMeshRendererArray4;
-                var num4 = n2;
-            skinnedMeshRendererArray5[num4].enabled = false;
+                skinnedMeshRendererArray4[n2].enabled = false;
             }
         }
         if (healthManager)

@@ -616,8 +616,7 @@ public class CharacterCustomizeGUI : MonoBehaviour
 	
 	public virtual VellatiaColor ColorChooser(VellatiaColor col, string guiName )
 	{
-		VellatiaColor vellatiaCol = new VellatiaColor(ColorChooser(col.ToColor(), guiName));
-		return vellatiaCol;
+		return new VellatiaColor(ColorChooser(col.ToColor(), guiName));
 	}
 	
 	public virtual Color ColorChooser(Color col,string guiName)
