@@ -230,7 +230,7 @@ public class CharactorCustomize : MonoBehaviour
         var alls = new SkinnedMeshRenderer[0];
         var combine = new combineParter[0];
         GameObject tempObject = null;
-        SkinnedCloth temploth = null;
+        SkinnedCloth cloth = null;
         var good = false;
         if (combinedRenderer == null)
         {
@@ -291,8 +291,8 @@ public class CharactorCustomize : MonoBehaviour
         var skinnedMeshRendererArray6 = alls;
         for (var length3 = skinnedMeshRendererArray6.Length; n3 < length3; n3++)
         {
-            temploth = (SkinnedCloth)(skinnedMeshRendererArray6[n3].gameObject.GetComponent(typeof(SkinnedCloth)));
-            if (temploth)
+            cloth = (SkinnedCloth)(skinnedMeshRendererArray6[n3].gameObject.GetComponent(typeof(SkinnedCloth)));
+            if (cloth)
             {
                 good = false;
                 var l = 0;
@@ -341,24 +341,24 @@ public class CharactorCustomize : MonoBehaviour
                     materialArray[n6].name = materialArray[n6].name.Replace(" (Instance)", null);
                     sk.sharedMaterials = (Material[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(Material), sk.sharedMaterials, new Material[] { materialArray[n6] }));
                 }
-                var sk2 = (SkinnedCloth)(tempObject.AddComponent(typeof(SkinnedCloth)));
-                sk2.coefficients = temploth.coefficients;
-                sk2.worldAccelerationScale = temploth.worldAccelerationScale;
-                sk2.worldVelocityScale = temploth.worldVelocityScale;
-                sk2.bendingStiffness = temploth.bendingStiffness;
-                sk2.damping = temploth.damping;
-                sk2.selfCollision = temploth.selfCollision;
-                sk2.stretchingStiffness = temploth.stretchingStiffness;
-                sk2.thickness = temploth.thickness;
-                sk2.useGravity = temploth.useGravity;
+                var newCloth = (SkinnedCloth)(tempObject.AddComponent(typeof(SkinnedCloth)));
+                newCloth.coefficients = cloth.coefficients;
+                newCloth.worldAccelerationScale = cloth.worldAccelerationScale;
+                newCloth.worldVelocityScale = cloth.worldVelocityScale;
+                newCloth.bendingStiffness = cloth.bendingStiffness;
+                newCloth.damping = cloth.damping;
+                newCloth.selfCollision = cloth.selfCollision;
+                newCloth.stretchingStiffness = cloth.stretchingStiffness;
+                newCloth.thickness = cloth.thickness;
+                newCloth.useGravity = cloth.useGravity;
                 clothedRenderer = (SkinnedMeshRenderer[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(SkinnedMeshRenderer), clothedRenderer, new SkinnedMeshRenderer[] { sk }));
                 skinnedMeshRendererArray6[n3].enabled = false;
-                temploth.enabled = false;
+                cloth.enabled = false;
             }
             else
             {
                 var tempcomb = (combineParter)(null);
-                var ttempmat = new CombineInstance();
+                var combineInstance = new CombineInstance();
                 var n10 = 0;
                 var combineParterArray = combine;
                 for (var length7 = combineParterArray.Length; n10 < length7; n10++)
@@ -398,8 +398,8 @@ public class CharactorCustomize : MonoBehaviour
                     tempcomb.bones = new Transform[0];
                     tempcomb.prot = skinnedMeshRendererArray6[n3];
                 }
-                ttempmat.mesh = skinnedMeshRendererArray6[n3].sharedMesh;
-                tempcomb.combine = (CombineInstance[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(CombineInstance), tempcomb.combine, new CombineInstance[] { ttempmat }));
+                combineInstance.mesh = skinnedMeshRendererArray6[n3].sharedMesh;
+                tempcomb.combine = (CombineInstance[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(CombineInstance), tempcomb.combine, new CombineInstance[] { combineInstance }));
                 tempcomb.bones = (Transform[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(Transform), tempcomb.bones, skinnedMeshRendererArray6[n3].bones));
                 skinnedMeshRendererArray6[n3].enabled = false;
             }
@@ -829,12 +829,12 @@ public class CharactorCustomize : MonoBehaviour
         }
         for (var n = 1; n < list.Length && !list[i].isEnable; n++)
         {
-            i = changepartF(list, i, addtive);
+            i = stepPart(list, i, addtive);
         }
         return (i);
     }
 
-    private int changepartF(partData[] list, int i, bool addtive)
+    private int stepPart(partData[] list, int i, bool addtive)
     {
         if (addtive)
         {
