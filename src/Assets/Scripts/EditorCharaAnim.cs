@@ -39,10 +39,10 @@ public class EditorCharaAnim : MonoBehaviour
 	{
 
         _animation.Play(StandAnim.name, PlayMode.StopAll);
-        foreach(EditAnim ua in RandomAnims){
-            _animation[ua.anim.name].speed = 0;
-            _animation[ua.anim.name].blendMode = AnimationBlendMode.Additive;
-            _animation.Blend(ua.anim.name,ua.animWeightCurve.Evaluate(Time.time + startOffset),0);
+        foreach(EditAnim randomAnim in RandomAnims){
+            _animation[randomAnim.anim.name].speed = 0;
+            _animation[randomAnim.anim.name].blendMode = AnimationBlendMode.Additive;
+            _animation.Blend(randomAnim.anim.name,randomAnim.animWeightCurve.Evaluate(Time.time + startOffset),0);
         }
         foreach(AnimationClip aClip in IdleAnims){
             _animation[aClip.name].wrapMode = WrapMode.ClampForever;
@@ -69,9 +69,9 @@ public class EditorCharaAnim : MonoBehaviour
             }
            
         }
-        foreach(EditAnim ua in RandomAnims){
-            _animation.Blend(ua.anim.name,ua.animWeightCurve.Evaluate(Time.time + startOffset),0);
-            _animation[ua.anim.name].time = ua.animTimeCurve.Evaluate(Time.time + startOffset);
+        foreach(EditAnim randomAnim in RandomAnims){
+            _animation.Blend(randomAnim.anim.name,randomAnim.animWeightCurve.Evaluate(Time.time + startOffset),0);
+            _animation[randomAnim.anim.name].time = randomAnim.animTimeCurve.Evaluate(Time.time + startOffset);
         }
         
     }

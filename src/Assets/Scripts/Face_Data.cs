@@ -2,14 +2,14 @@ using UnityEngine;
 
 [System.Serializable]
 public class MouthData{
-    public virtual void SetLength(int a){
-        var ta = new Texture2D[a];
-        for(int i=0;i<ta.Length;i++){
+    public virtual void SetLength(int length){
+        var newWidth = new Texture2D[length];
+        for(int i=0;i<newWidth.Length;i++){
             if(i < width.Length){
-                ta[i] = width[i];
+                newWidth[i] = width[i];
             }
         }
-        width = ta;
+        width = newWidth;
     }
     public Texture2D[] width;
 }

@@ -43,9 +43,9 @@ public class Facial_Motion : MonoBehaviour
     {
         sightTarget = newTarget;
     }
-    public virtual void RegistData(Face_Data a)
+    public virtual void RegistData(Face_Data data)
     {
-        faceData = a;
+        faceData = data;
     }
     public virtual void Update()
     {
