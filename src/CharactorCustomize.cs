@@ -42,7 +42,6 @@ public class CharactorCustomize : MonoBehaviour
     public virtual void UnLoadUnusedParts()
     {
         var i = 0;
-        i = 0;
         for (; i < Face.Length; i++)
         {
             if (i != playerAvater.face)
@@ -647,12 +646,12 @@ public class CharactorCustomize : MonoBehaviour
 
     public static string ColorToString(Color c)
     {
-        return ("" + "" + c.r + "," + c.g + "," + c.b + "," + c.a);
+        return ("" + c.r + "," + c.g + "," + c.b + "," + c.a);
     }
 
     public static string ColorToString(VellatiaColor c)
     {
-        return ("" + "" + c.r + "," + c.g + "," + c.b + "," + c.a);
+        return ("" + c.r + "," + c.g + "," + c.b + "," + c.a);
     }
 
     public virtual int SetPart(partData[] list, int i)
