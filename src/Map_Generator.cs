@@ -25,9 +25,9 @@ public partial class Map_Generator : MonoBehaviour
 		int floor;
 		Vector4 furthArea;
 		JsArray passed;
-		int checked_roomLess;
-		JsArray checked_roomGot;
-		int boss;
+		int growIndex;
+		JsArray digResult;
+		int digCount;
 		int y;
 		Vector3 tryFlat;
 		GameObject instObj;
@@ -64,21 +64,21 @@ public partial class Map_Generator : MonoBehaviour
 				passed = new JsArray();
 				while (wayLess.length > 0)
 {
-					checked_roomLess = UnityEngine.Random.Range(0, wayLess.length - 1);
-					checked_roomGot = new JsArray(new object[]{true, ((Vector3)wayLess[checked_roomLess]).x, ((Vector3)wayLess[checked_roomLess]).y, ((Vector3)wayLess[checked_roomLess]).z});
-					boss = 0;
-					while (Convert.ToBoolean(checked_roomGot[0]))
+					growIndex = UnityEngine.Random.Range(0, wayLess.length - 1);
+					digResult = new JsArray(new object[]{true, ((Vector3)wayLess[growIndex]).x, ((Vector3)wayLess[growIndex]).y, ((Vector3)wayLess[growIndex]).z});
+					digCount = 0;
+					while (Convert.ToBoolean(digResult[0]))
 {
-						checked_roomGot = DigCheck(checked_roomGot[1], checked_roomGot[2], checked_roomGot[3]);
-						if (Convert.ToBoolean(checked_roomGot[0]))
+						digResult = DigCheck(digResult[1], digResult[2], digResult[3]);
+						if (Convert.ToBoolean(digResult[0]))
 {
-							wayLess.push(new Vector3(Convert.ToSingle(checked_roomGot[1]), Convert.ToSingle(checked_roomGot[2]), Convert.ToSingle(checked_roomGot[3])));
-							(boss)++;
-							if (furthArea.w <= CellAt(checked_roomGot[1], checked_roomGot[2], checked_roomGot[3]).distanceFromStart) furthArea = new Vector4(Convert.ToSingle(checked_roomGot[1]), Convert.ToSingle(checked_roomGot[2]), Convert.ToSingle(checked_roomGot[3]), CellAt(checked_roomGot[1], checked_roomGot[2], checked_roomGot[3]).distanceFromStart);
+							wayLess.push(new Vector3(Convert.ToSingle(digResult[1]), Convert.ToSingle(digResult[2]), Convert.ToSingle(digResult[3])));
+							(digCount)++;
+							if (furthArea.w <= CellAt(digResult[1], digResult[2], digResult[3]).distanceFromStart) furthArea = new Vector4(Convert.ToSingle(digResult[1]), Convert.ToSingle(digResult[2]), Convert.ToSingle(digResult[3]), CellAt(digResult[1], digResult[2], digResult[3]).distanceFromStart);
 						}
 					}
-					if (boss == 0 || CellAt((Vector3)wayLess[checked_roomLess]).IsStart || CellAt((Vector3)wayLess[checked_roomLess]).WayDown) wayLess.splice(checked_roomLess, 1);
-					if (boss > 0) passed.push(new Vector3(Convert.ToSingle(checked_roomGot[1]), Convert.ToSingle(checked_roomGot[2]), Convert.ToSingle(checked_roomGot[3])));
+					if (digCount == 0 || CellAt((Vector3)wayLess[growIndex]).IsStart || CellAt((Vector3)wayLess[growIndex]).WayDown) wayLess.splice(growIndex, 1);
+					if (digCount > 0) passed.push(new Vector3(Convert.ToSingle(digResult[1]), Convert.ToSingle(digResult[2]), Convert.ToSingle(digResult[3])));
 				}
 				CellAt(furthArea.x, furthArea.y, furthArea.z).distanceFromGoal = 0;
 				CheckDistance(furthArea.x, furthArea.y, furthArea.z);
