@@ -29,7 +29,7 @@ public partial class Map_Generator : MonoBehaviour
 		JsArray digResult;
 		int digCount;
 		int y;
-		Vector3 tryFlat;
+		Vector3 roomCell;
 		GameObject instObj;
 		GameObject floors;
 		if (@enabled){
@@ -94,11 +94,11 @@ public partial class Map_Generator : MonoBehaviour
 					CellAt(furthArea.x, furthArea.y + 1, furthArea.z).WayDown = true;
 					wayLess.push(new Vector3(furthArea.x, furthArea.y + 1, furthArea.z));
 				}
-				float tt;
-				JsArray savePoints;
+				float score;
+				JsArray scoreTerms;
 				int scoreIndex;
-				tt = 0;
-				savePoints = null;
+				score = 0;
+				scoreTerms = null;
 				Vector4 savePointLog;
 				savePointLog = default(Vector4);
 				if (floor > 0)
@@ -108,14 +108,14 @@ public partial class Map_Generator : MonoBehaviour
 					for (; z < passed.length; (z)++){
 						if (!(CellAt((Vector3)passed[z]).WayUp) && !(CellAt((Vector3)passed[z]).WayDown) && !(CellAt((Vector3)passed[z]).IsGoal) && !(CellAt((Vector3)passed[z]).IsSavePoint))
 						{
-							savePoints = new JsArray();
-							savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
-							tt = 0;
+							scoreTerms = new JsArray();
+							scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
+							score = 0;
 							scoreIndex = 0;
-							for (; scoreIndex < savePoints.length; (scoreIndex)++){
-								tt = tt + Convert.ToSingle(savePoints[scoreIndex]);
+							for (; scoreIndex < scoreTerms.length; (scoreIndex)++){
+								score = score + Convert.ToSingle(scoreTerms[scoreIndex]);
 							}
-							if (tt > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, tt);
+							if (score > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, score);
 						}
 					}
 					if (savePointLog.w >= 0)
@@ -131,16 +131,16 @@ public partial class Map_Generator : MonoBehaviour
 					for (; z < passed.length; (z)++){
 						if (!(CellAt((Vector3)passed[z]).WayUp) && !(CellAt((Vector3)passed[z]).WayDown) && !(CellAt((Vector3)passed[z]).IsGoal) && !(CellAt((Vector3)passed[z]).IsSavePoint))
 						{
-							savePoints = new JsArray();
-							savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
-							savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromGoal);
-							savePoints.push(furthArea.w - Mathf.Abs(CellAt((Vector3)passed[z]).distanceFromStart - CellAt((Vector3)passed[z]).distanceFromGoal));
-							tt = 0;
+							scoreTerms = new JsArray();
+							scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
+							scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromGoal);
+							scoreTerms.push(furthArea.w - Mathf.Abs(CellAt((Vector3)passed[z]).distanceFromStart - CellAt((Vector3)passed[z]).distanceFromGoal));
+							score = 0;
 							scoreIndex = 0;
-							for (; scoreIndex < savePoints.length; (scoreIndex)++){
-								tt = tt + Convert.ToSingle(savePoints[scoreIndex]);
+							for (; scoreIndex < scoreTerms.length; (scoreIndex)++){
+								score = score + Convert.ToSingle(scoreTerms[scoreIndex]);
 							}
-							if (tt > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, tt);
+							if (score > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, score);
 						}
 					}
 					if (savePointLog.w >= 0)
@@ -155,15 +155,15 @@ public partial class Map_Generator : MonoBehaviour
 						for (; z < passed.length; (z)++){
 							if (!(CellAt((Vector3)passed[z]).WayUp) && !(CellAt((Vector3)passed[z]).WayDown) && !(CellAt((Vector3)passed[z]).IsGoal) && !(CellAt((Vector3)passed[z]).IsSavePoint))
 							{
-								savePoints = new JsArray();
-								savePoints.push(CellAt((Vector3)passed[z]).distanceFromStart);
-								savePoints.push(CellAt((Vector3)passed[z]).distanceFromGoal);
-								tt = 0;
+								scoreTerms = new JsArray();
+								scoreTerms.push(CellAt((Vector3)passed[z]).distanceFromStart);
+								scoreTerms.push(CellAt((Vector3)passed[z]).distanceFromGoal);
+								score = 0;
 								scoreIndex = 0;
-								for (; scoreIndex < savePoints.length; (scoreIndex)++){
-									tt = tt + Convert.ToSingle(savePoints[scoreIndex]);
+								for (; scoreIndex < scoreTerms.length; (scoreIndex)++){
+									score = score + Convert.ToSingle(scoreTerms[scoreIndex]);
 								}
-								if (tt > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, tt);
+								if (score > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, score);
 							}
 						}
 						if (savePointLog.w >= 0)
@@ -178,16 +178,16 @@ public partial class Map_Generator : MonoBehaviour
 						for (; z < passed.length; (z)++){
 							if (!(CellAt((Vector3)passed[z]).WayUp) && !(CellAt((Vector3)passed[z]).WayDown) && !(CellAt((Vector3)passed[z]).IsGoal) && !(CellAt((Vector3)passed[z]).IsSavePoint))
 							{
-								savePoints = new JsArray();
-								savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
-								savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromGoal);
-								savePoints.push(furthArea.w - Mathf.Abs(CellAt((Vector3)passed[z]).distanceFromStart - CellAt((Vector3)passed[z]).distanceFromGoal * 2));
-								tt = 0;
+								scoreTerms = new JsArray();
+								scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
+								scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromGoal);
+								scoreTerms.push(furthArea.w - Mathf.Abs(CellAt((Vector3)passed[z]).distanceFromStart - CellAt((Vector3)passed[z]).distanceFromGoal * 2));
+								score = 0;
 								scoreIndex = 0;
-								for (; scoreIndex < savePoints.length; (scoreIndex)++){
-									tt = tt + Convert.ToSingle(savePoints[scoreIndex]);
+								for (; scoreIndex < scoreTerms.length; (scoreIndex)++){
+									score = score + Convert.ToSingle(scoreTerms[scoreIndex]);
 								}
-								if (tt > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, tt);
+								if (score > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, score);
 							}
 						}
 						if (savePointLog.w >= 0)
@@ -204,28 +204,28 @@ public partial class Map_Generator : MonoBehaviour
 				y = UnityEngine.Random.Range(1, (mapWidth) / 2);
 				z = 0;
 				for (; z < y; (z)++) {
-					tryFlat = new Vector3(UnityEngine.Random.Range(1, mapWidth - 1), floor, UnityEngine.Random.Range(1, mapWidth - 1));
-					if (!(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsStart) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsGoal) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsSavePoint) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).WayUp) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).WayDown) && !(CellAt(tryFlat.x + 1, tryFlat.y, tryFlat.z).IsRoom) && !(CellAt(tryFlat.x - 1, tryFlat.y, tryFlat.z).IsRoom) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z + 1).IsRoom) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z - 1).IsRoom))if (!(tryFlat.y <= 0)) if (CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsRoom || CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsHugeRoom)
+					roomCell = new Vector3(UnityEngine.Random.Range(1, mapWidth - 1), floor, UnityEngine.Random.Range(1, mapWidth - 1));
+					if (!(CellAt(roomCell.x, roomCell.y, roomCell.z).IsStart) && !(CellAt(roomCell.x, roomCell.y, roomCell.z).IsGoal) && !(CellAt(roomCell.x, roomCell.y, roomCell.z).IsSavePoint) && !(CellAt(roomCell.x, roomCell.y, roomCell.z).WayUp) && !(CellAt(roomCell.x, roomCell.y, roomCell.z).WayDown) && !(CellAt(roomCell.x + 1, roomCell.y, roomCell.z).IsRoom) && !(CellAt(roomCell.x - 1, roomCell.y, roomCell.z).IsRoom) && !(CellAt(roomCell.x, roomCell.y, roomCell.z + 1).IsRoom) && !(CellAt(roomCell.x, roomCell.y, roomCell.z - 1).IsRoom))if (!(roomCell.y <= 0)) if (CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsRoom || CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsHugeRoom)
 {
-						CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsRoom = false;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsRoom = false;
-						CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsHugeRoom = true;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsHugeRoom = true;
-						CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsHugeRoomRoof = false;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsHugeRoomFloor = false;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsHugeRoomRoof = true;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis = CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).FloorOfThis;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).title = CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis.ToString();
+						CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsRoom = false;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsRoom = false;
+						CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsHugeRoom = true;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsHugeRoom = true;
+						CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsHugeRoomRoof = false;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsHugeRoomFloor = false;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsHugeRoomRoof = true;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis = CellAt(roomCell.x, roomCell.y - 1, roomCell.z).FloorOfThis;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).title = CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis.ToString();
 					}
 					else {
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsRoom = true;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis = new Vector3(tryFlat.x, tryFlat.y, tryFlat.z);
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).title = CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis.ToString();
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsRoom = true;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis = new Vector3(roomCell.x, roomCell.y, roomCell.z);
+						CellAt(roomCell.x, roomCell.y, roomCell.z).title = CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis.ToString();
 					}
 					else {
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsRoom = true;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis = new Vector3(tryFlat.x, tryFlat.y, tryFlat.z);
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).title = CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis.ToString();
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsRoom = true;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis = new Vector3(roomCell.x, roomCell.y, roomCell.z);
+						CellAt(roomCell.x, roomCell.y, roomCell.z).title = CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis.ToString();
 					}
 				}
 				(x)++;
