@@ -6,35 +6,35 @@ public partial class Map_Generator : MonoBehaviour
 	{
 		x = (int)x; y = (int)y; z = (int)z;
 		dynamic map = mapdata;
-		var bornen = new UnityScript.Lang.Array();
+		var directions = new UnityScript.Lang.Array();
 		if (z < mapWidth-1 && !(map[x][y][z+1].HasWay))
-			bornen.push(0);
+			directions.push(0);
 		if (x < mapWidth-1 && !(map[x+1][y][z].HasWay))
-			bornen.push(1);
+			directions.push(1);
 		if (z > 0 && !(map[x][y][z-1].HasWay))
-			bornen.push(2);
+			directions.push(2);
 		if (x > 0 && !(map[x-1][y][z].HasWay))
-			bornen.push(3);
+			directions.push(3);
     
-		if (bornen.length>0)
+		if (directions.length>0)
 		{
-			dynamic bron = bornen[Random.Range(0, bornen.length)];
-			if (bron == 0)
+			dynamic direction = directions[Random.Range(0, directions.length)];
+			if (direction == 0)
 			{
 				DigNorth(x, y, z);
 				z++;
 			}
-			else if (bron == 1)
+			else if (direction == 1)
 			{
 				DigEast(x, y, z);
 				x++;
 			}
-			else if (bron == 2)
+			else if (direction == 2)
 			{
 				DigSouth(x, y, z);
 				z--;
 			}
-			else if (bron == 3)
+			else if (direction == 3)
 			{
 				DigWest(x, y, z);
 				x--;
