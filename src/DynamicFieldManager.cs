@@ -23,7 +23,7 @@ public class DynamicFieldManager : MonoBehaviour
 	{
 		thisField = (InfieldObject[])conster.ToBuiltin(typeof(InfieldObject));
 		print(thisField.Length);
-		if ((bool)(UnityEngine.Object)objectManager)
+		if (objectManager)
 		{
 			int i = 0;
 			for (int length = thisField.Length; i < length; i++)
@@ -38,7 +38,7 @@ public class DynamicFieldManager : MonoBehaviour
 				else if (thisField[i].exist == existType.isInPlayerHand)
 				{
 					GameObject gameObject3 = (UnityEngine.Object.Instantiate(gameObject, (Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Position"), Quaternion.Euler((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Rotation"))) as GameObject);
-					if ((bool)(UnityEngine.Object)gameObject3)
+					if (gameObject3)
 					{
 						Weapon weapon = (Weapon)gameObject3.GetComponent(typeof(Weapon));
 						player.BroadcastMessage("GrabWeapon", weapon);
@@ -46,7 +46,7 @@ public class DynamicFieldManager : MonoBehaviour
 					}
 					gameObject2 = gameObject3;
 				}
-				if ((bool)(UnityEngine.Object)gameObject2)
+				if (gameObject2)
 				{
 					Boo.Lang.Runtime.RuntimeServices.SetProperty(thisField[i], "gameObj", gameObject2);
 					if (thisField[i].Ammo >= 0)

@@ -13,7 +13,7 @@ public class FieldObjects : MonoBehaviour
 
     public virtual void OnDrawGizmosSelected()
 	{
-		if ((bool)(UnityEngine.Object)objectManager)
+		if (objectManager)
 		{
 			int i = 0;
 			for (int length = thisField.Length; i < length; i++)

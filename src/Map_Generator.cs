@@ -620,7 +620,7 @@ public partial class Map_Generator : MonoBehaviour
 			player.SendMessage("SetHeading", headTmp);
 			Debug.Log("Generate Time " + (Time.realtimeSinceStartup - time));
 		}
-		else if ((bool)WhenThisNotActive){
+		else if (WhenThisNotActive){
 			instObj = (GameObject)Instantiate(WhenThisNotActive, transform.position, Quaternion.Euler(0, 0, 0));
 			instObj.transform.parent = transform;
 		}
