@@ -15,8 +15,8 @@ public class DynamicFieldManager : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		GameObject gameObject = GameObject.FindWithTag("SectorMaster");
-		objectManager = gameObject.GetComponent("ObjectManager") as ObjectManager;
+		GameObject sectorMaster = GameObject.FindWithTag("SectorMaster");
+		objectManager = sectorMaster.GetComponent("ObjectManager") as ObjectManager;
 	}
 
 	public virtual void Start()
@@ -28,27 +28,27 @@ public class DynamicFieldManager : MonoBehaviour
 			int i = 0;
 			for (int length = thisField.Length; i < length; i++)
 			{
-				GameObject gameObject = null;
-				GameObject gameObject2 = null;
-				gameObject = objectManager.objDatas[(int)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Type")].prefab;
+				GameObject prefab = null;
+				GameObject spawned = null;
+				prefab = objectManager.objDatas[(int)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Type")].prefab;
 				if (thisField[i].exist == existType.isInField)
 				{
-					gameObject2 = (UnityEngine.Object.Instantiate(gameObject, (Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Position"), Quaternion.Euler((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Rotation"))) as GameObject);
+					spawned = (UnityEngine.Object.Instantiate(prefab, (Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Position"), Quaternion.Euler((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Rotation"))) as GameObject);
 				}
 				else if (thisField[i].exist == existType.isInPlayerHand)
 				{
-					GameObject gameObject3 = (UnityEngine.Object.Instantiate(gameObject, (Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Position"), Quaternion.Euler((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Rotation"))) as GameObject);
-					if (gameObject3)
+					GameObject handObject = (UnityEngine.Object.Instantiate(prefab, (Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Position"), Quaternion.Euler((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "Rotation"))) as GameObject);
+					if (handObject)
 					{
-						Weapon weapon = (Weapon)gameObject3.GetComponent(typeof(Weapon));
+						Weapon weapon = (Weapon)handObject.GetComponent(typeof(Weapon));
 						player.BroadcastMessage("GrabWeapon", weapon);
-						gameObject3.BroadcastMessage("ReadyNow");
+						handObject.BroadcastMessage("ReadyNow");
 					}
-					gameObject2 = gameObject3;
+					spawned = handObject;
 				}
-				if (gameObject2)
+				if (spawned)
 				{
-					Boo.Lang.Runtime.RuntimeServices.SetProperty(thisField[i], "gameObj", gameObject2);
+					Boo.Lang.Runtime.RuntimeServices.SetProperty(thisField[i], "gameObj", spawned);
 					if (thisField[i].Ammo >= 0)
 					{
 						object[] args = new object[2]
