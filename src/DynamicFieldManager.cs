@@ -51,12 +51,7 @@ public class DynamicFieldManager : MonoBehaviour
 					Boo.Lang.Runtime.RuntimeServices.SetProperty(thisField[i], "gameObj", spawned);
 					if (thisField[i].Ammo >= 0)
 					{
-						object[] args = new object[2]
-						{
-							"SetClipRaw",
-							thisField[i].Ammo
-						};
-						UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "gameObj"), "SendMessage", args, typeof(MonoBehaviour));
+						UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(thisField[i], "gameObj"), "SendMessage", new object[] { "SetClipRaw", thisField[i].Ammo }, typeof(MonoBehaviour));
 					}
 				}
 			}
