@@ -54,8 +54,7 @@ public class EffectManager : MonoBehaviour {
 		EffectList requestOut = new EffectList();
 		requestOut.lastTime = Mathf.Infinity;
 		
-		foreach (EffectList tmp in list) {
-			EffectList e = tmp;
+		foreach (EffectList e in list) {
 			if ( !e.gameObject.activeSelf ) {
 				e.lastTime = Time.time;
 				return e.gameObject;

@@ -14,8 +14,7 @@ public class EffectSwitcher : MonoBehaviour {
 	public void SetEffect (string nam) {
 		var effectData = Effects;
 		
-		foreach (EffectData dat in effectData) {
-			EffectData effect = dat;
+		foreach (EffectData effect in effectData) {
 			effect.@object.SetActive( false );
 		}
 			
