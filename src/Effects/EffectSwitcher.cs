@@ -11,7 +11,7 @@ public class EffectData {
 public class EffectSwitcher : MonoBehaviour {
 	public EffectData[] Effects;
 
-	public void SetEffect (string nam) {
+	public void SetEffect (string effectName) {
 		var effectData = Effects;
 		
 		foreach (EffectData effect in effectData) {
@@ -19,7 +19,7 @@ public class EffectSwitcher : MonoBehaviour {
 		}
 			
 		for ( int i = 0; i < effectData.Length; i++ )
-			effectData[i].@object.SetActive (effectData[i].name == nam);
+			effectData[i].@object.SetActive (effectData[i].name == effectName);
 	}
 
 	public void OnDisable () {
