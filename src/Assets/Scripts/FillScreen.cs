@@ -36,18 +36,15 @@ public class FillScreen : MonoBehaviour
         var td = this._guiTexture.pixelInset;
         td.height =  defaultRect.height * currentRate;
         _guiTexture.pixelInset = td;
-        float tsw = defaultRect.width * currentRate;
         var ts = _guiTexture.pixelInset;
-        ts.width = tsw;
+        ts.width = defaultRect.width * currentRate;
         this._guiTexture.pixelInset = ts;
        
-        float tx = defaultRect.x * currentRate;
         var tt = _guiTexture.pixelInset;
-        tt.x = tx;
+        tt.x = defaultRect.x * currentRate;
         _guiTexture.pixelInset = tt;
-        float ty = defaultRect.y * currentRate;
         var tux = _guiTexture.pixelInset;
-        tux.y = ty;
+        tux.y = defaultRect.y * currentRate;
         _guiTexture.pixelInset = tux;
     }
 }
