@@ -33,18 +33,18 @@ public class FillScreen : MonoBehaviour
     {
         currentRate = (Screen.height/defaultRect.height);
         _guiTexture.pixelInset = defaultRect;
-        var td = this._guiTexture.pixelInset;
-        td.height =  defaultRect.height * currentRate;
-        _guiTexture.pixelInset = td;
-        var ts = _guiTexture.pixelInset;
-        ts.width = defaultRect.width * currentRate;
-        this._guiTexture.pixelInset = ts;
+        var heightInset = this._guiTexture.pixelInset;
+        heightInset.height =  defaultRect.height * currentRate;
+        _guiTexture.pixelInset = heightInset;
+        var widthInset = _guiTexture.pixelInset;
+        widthInset.width = defaultRect.width * currentRate;
+        this._guiTexture.pixelInset = widthInset;
        
-        var tt = _guiTexture.pixelInset;
-        tt.x = defaultRect.x * currentRate;
-        _guiTexture.pixelInset = tt;
-        var tux = _guiTexture.pixelInset;
-        tux.y = defaultRect.y * currentRate;
-        _guiTexture.pixelInset = tux;
+        var xInset = _guiTexture.pixelInset;
+        xInset.x = defaultRect.x * currentRate;
+        _guiTexture.pixelInset = xInset;
+        var yInset = _guiTexture.pixelInset;
+        yInset.y = defaultRect.y * currentRate;
+        _guiTexture.pixelInset = yInset;
     }
 }
