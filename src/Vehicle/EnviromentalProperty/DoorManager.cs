@@ -116,8 +116,8 @@ public class DoorManager : MonoBehaviour
 
         if (Mathf.Abs(Mathf.DeltaAngle(_transform.rotation.eulerAngles.y, targetAngle)) < 1)
     	{
-    		foreach(var ua in navObstacles)
-            ua.enabled = true;
+    		foreach(var obstacle in navObstacles)
+            obstacle.enabled = true;
     		
     		if (doorState == DoorState.Closing)
             {
@@ -141,8 +141,8 @@ public class DoorManager : MonoBehaviour
         else
 		{
 		
-		foreach(var ub in navObstacles)
-            ub.enabled = false;
+		foreach(var obstacle in navObstacles)
+            obstacle.enabled = false;
 			
 		if (targetRigid)
 		{
