@@ -130,11 +130,11 @@ public class DoorManager : MonoBehaviour
     			doorState = DoorState.Open;
     		
     		
-    		var closedRot = _transform.rotation;
-    		var closedEuler = closedRot.eulerAngles;
-    		closedEuler.y = targetAngle;
-    		closedRot.eulerAngles = closedEuler;
-    		_transform.rotation = closedRot;
+    		var targetRot = _transform.rotation;
+    		var targetEuler = targetRot.eulerAngles;
+    		targetEuler.y = targetAngle;
+    		targetRot.eulerAngles = targetEuler;
+    		_transform.rotation = targetRot;
         	
         	enabled = false;
     	}
