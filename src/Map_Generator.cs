@@ -31,7 +31,7 @@ public partial class Map_Generator : MonoBehaviour
 		int y;
 		Vector3 roomCell;
 		GameObject instObj;
-		GameObject floors;
+		GameObject floorObject;
 		if (@enabled){
 			UnityEngine.Random.seed = GameManager.MapSeed;
 			mapWidth = 5;
@@ -232,9 +232,9 @@ public partial class Map_Generator : MonoBehaviour
 			}
 			floor = 0;
 			for (; floor < mapHeight; (floor)++) {
-				floors = (GameObject)Instantiate(FloorContainer, new Vector3(0, (floor) * partsHeight, 0), Quaternion.Euler(0, 0, 0));
-				floors.transform.parent = transform;
-				floors.name = "Floor" + (floor);
+				floorObject = (GameObject)Instantiate(FloorContainer, new Vector3(0, (floor) * partsHeight, 0), Quaternion.Euler(0, 0, 0));
+				floorObject.transform.parent = transform;
+				floorObject.name = "Floor" + (floor);
 				tryGenerate = 0;
 				for (; tryGenerate < mapWidth; (tryGenerate)++) {
 					z = 0;
@@ -601,7 +601,7 @@ public partial class Map_Generator : MonoBehaviour
 							else {
 								instObj = (GameObject)Instantiate(CellAt(tryGenerate, floor, z).prefab, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, CellAt(tryGenerate, floor, z).Angle, 0));
 							}
-							instObj.transform.parent = floors.transform;
+							instObj.transform.parent = floorObject.transform;
 							CellAt(tryGenerate, floor, z).GeneratedGameObject = instObj;
 							if (!string.IsNullOrEmpty(CellAt(tryGenerate, floor, z).title))instObj.name = CellAt(tryGenerate, floor, z).title;
 						}
