@@ -25,13 +25,13 @@ public partial class Map_Generator : MonoBehaviour
 		int floor;
 		Vector4 furthArea;
 		JsArray passed;
-		int checked_roomLess;
-		JsArray checked_roomGot;
-		int boss;
+		int growIndex;
+		JsArray digResult;
+		int digCount;
 		int y;
-		Vector3 tryFlat;
+		Vector3 roomCell;
 		GameObject instObj;
-		GameObject floors;
+		GameObject floorObject;
 		if (@enabled){
 			UnityEngine.Random.seed = GameManager.MapSeed;
 			mapWidth = 5;
@@ -64,21 +64,21 @@ public partial class Map_Generator : MonoBehaviour
 				passed = new JsArray();
 				while (wayLess.length > 0)
 {
-					checked_roomLess = UnityEngine.Random.Range(0, wayLess.length - 1);
-					checked_roomGot = new JsArray(new object[]{true, ((Vector3)wayLess[checked_roomLess]).x, ((Vector3)wayLess[checked_roomLess]).y, ((Vector3)wayLess[checked_roomLess]).z});
-					boss = 0;
-					while (Convert.ToBoolean(checked_roomGot[0]))
+					growIndex = UnityEngine.Random.Range(0, wayLess.length - 1);
+					digResult = new JsArray(new object[]{true, ((Vector3)wayLess[growIndex]).x, ((Vector3)wayLess[growIndex]).y, ((Vector3)wayLess[growIndex]).z});
+					digCount = 0;
+					while (Convert.ToBoolean(digResult[0]))
 {
-						checked_roomGot = DigCheck(checked_roomGot[1], checked_roomGot[2], checked_roomGot[3]);
-						if (Convert.ToBoolean(checked_roomGot[0]))
+						digResult = DigCheck(digResult[1], digResult[2], digResult[3]);
+						if (Convert.ToBoolean(digResult[0]))
 {
-							wayLess.push(new Vector3(Convert.ToSingle(checked_roomGot[1]), Convert.ToSingle(checked_roomGot[2]), Convert.ToSingle(checked_roomGot[3])));
-							(boss)++;
-							if (furthArea.w <= CellAt(checked_roomGot[1], checked_roomGot[2], checked_roomGot[3]).distanceFromStart) furthArea = new Vector4(Convert.ToSingle(checked_roomGot[1]), Convert.ToSingle(checked_roomGot[2]), Convert.ToSingle(checked_roomGot[3]), CellAt(checked_roomGot[1], checked_roomGot[2], checked_roomGot[3]).distanceFromStart);
+							wayLess.push(new Vector3(Convert.ToSingle(digResult[1]), Convert.ToSingle(digResult[2]), Convert.ToSingle(digResult[3])));
+							(digCount)++;
+							if (furthArea.w <= CellAt(digResult[1], digResult[2], digResult[3]).distanceFromStart) furthArea = new Vector4(Convert.ToSingle(digResult[1]), Convert.ToSingle(digResult[2]), Convert.ToSingle(digResult[3]), CellAt(digResult[1], digResult[2], digResult[3]).distanceFromStart);
 						}
 					}
-					if (boss == 0 || CellAt((Vector3)wayLess[checked_roomLess]).IsStart || CellAt((Vector3)wayLess[checked_roomLess]).WayDown) wayLess.splice(checked_roomLess, 1);
-					if (boss > 0) passed.push(new Vector3(Convert.ToSingle(checked_roomGot[1]), Convert.ToSingle(checked_roomGot[2]), Convert.ToSingle(checked_roomGot[3])));
+					if (digCount == 0 || CellAt((Vector3)wayLess[growIndex]).IsStart || CellAt((Vector3)wayLess[growIndex]).WayDown) wayLess.splice(growIndex, 1);
+					if (digCount > 0) passed.push(new Vector3(Convert.ToSingle(digResult[1]), Convert.ToSingle(digResult[2]), Convert.ToSingle(digResult[3])));
 				}
 				CellAt(furthArea.x, furthArea.y, furthArea.z).distanceFromGoal = 0;
 				CheckDistance(furthArea.x, furthArea.y, furthArea.z);
@@ -94,11 +94,11 @@ public partial class Map_Generator : MonoBehaviour
 					CellAt(furthArea.x, furthArea.y + 1, furthArea.z).WayDown = true;
 					wayLess.push(new Vector3(furthArea.x, furthArea.y + 1, furthArea.z));
 				}
-				float tt;
-				JsArray savePoints;
+				float score;
+				JsArray scoreTerms;
 				int scoreIndex;
-				tt = 0;
-				savePoints = null;
+				score = 0;
+				scoreTerms = null;
 				Vector4 savePointLog;
 				savePointLog = default(Vector4);
 				if (floor > 0)
@@ -108,14 +108,14 @@ public partial class Map_Generator : MonoBehaviour
 					for (; z < passed.length; (z)++){
 						if (!(CellAt((Vector3)passed[z]).WayUp) && !(CellAt((Vector3)passed[z]).WayDown) && !(CellAt((Vector3)passed[z]).IsGoal) && !(CellAt((Vector3)passed[z]).IsSavePoint))
 						{
-							savePoints = new JsArray();
-							savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
-							tt = 0;
+							scoreTerms = new JsArray();
+							scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
+							score = 0;
 							scoreIndex = 0;
-							for (; scoreIndex < savePoints.length; (scoreIndex)++){
-								tt = tt + Convert.ToSingle(savePoints[scoreIndex]);
+							for (; scoreIndex < scoreTerms.length; (scoreIndex)++){
+								score = score + Convert.ToSingle(scoreTerms[scoreIndex]);
 							}
-							if (tt > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, tt);
+							if (score > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, score);
 						}
 					}
 					if (savePointLog.w >= 0)
@@ -131,16 +131,16 @@ public partial class Map_Generator : MonoBehaviour
 					for (; z < passed.length; (z)++){
 						if (!(CellAt((Vector3)passed[z]).WayUp) && !(CellAt((Vector3)passed[z]).WayDown) && !(CellAt((Vector3)passed[z]).IsGoal) && !(CellAt((Vector3)passed[z]).IsSavePoint))
 						{
-							savePoints = new JsArray();
-							savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
-							savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromGoal);
-							savePoints.push(furthArea.w - Mathf.Abs(CellAt((Vector3)passed[z]).distanceFromStart - CellAt((Vector3)passed[z]).distanceFromGoal));
-							tt = 0;
+							scoreTerms = new JsArray();
+							scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
+							scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromGoal);
+							scoreTerms.push(furthArea.w - Mathf.Abs(CellAt((Vector3)passed[z]).distanceFromStart - CellAt((Vector3)passed[z]).distanceFromGoal));
+							score = 0;
 							scoreIndex = 0;
-							for (; scoreIndex < savePoints.length; (scoreIndex)++){
-								tt = tt + Convert.ToSingle(savePoints[scoreIndex]);
+							for (; scoreIndex < scoreTerms.length; (scoreIndex)++){
+								score = score + Convert.ToSingle(scoreTerms[scoreIndex]);
 							}
-							if (tt > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, tt);
+							if (score > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, score);
 						}
 					}
 					if (savePointLog.w >= 0)
@@ -155,15 +155,15 @@ public partial class Map_Generator : MonoBehaviour
 						for (; z < passed.length; (z)++){
 							if (!(CellAt((Vector3)passed[z]).WayUp) && !(CellAt((Vector3)passed[z]).WayDown) && !(CellAt((Vector3)passed[z]).IsGoal) && !(CellAt((Vector3)passed[z]).IsSavePoint))
 							{
-								savePoints = new JsArray();
-								savePoints.push(CellAt((Vector3)passed[z]).distanceFromStart);
-								savePoints.push(CellAt((Vector3)passed[z]).distanceFromGoal);
-								tt = 0;
+								scoreTerms = new JsArray();
+								scoreTerms.push(CellAt((Vector3)passed[z]).distanceFromStart);
+								scoreTerms.push(CellAt((Vector3)passed[z]).distanceFromGoal);
+								score = 0;
 								scoreIndex = 0;
-								for (; scoreIndex < savePoints.length; (scoreIndex)++){
-									tt = tt + Convert.ToSingle(savePoints[scoreIndex]);
+								for (; scoreIndex < scoreTerms.length; (scoreIndex)++){
+									score = score + Convert.ToSingle(scoreTerms[scoreIndex]);
 								}
-								if (tt > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, tt);
+								if (score > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, score);
 							}
 						}
 						if (savePointLog.w >= 0)
@@ -178,16 +178,16 @@ public partial class Map_Generator : MonoBehaviour
 						for (; z < passed.length; (z)++){
 							if (!(CellAt((Vector3)passed[z]).WayUp) && !(CellAt((Vector3)passed[z]).WayDown) && !(CellAt((Vector3)passed[z]).IsGoal) && !(CellAt((Vector3)passed[z]).IsSavePoint))
 							{
-								savePoints = new JsArray();
-								savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
-								savePoints.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromGoal);
-								savePoints.push(furthArea.w - Mathf.Abs(CellAt((Vector3)passed[z]).distanceFromStart - CellAt((Vector3)passed[z]).distanceFromGoal * 2));
-								tt = 0;
+								scoreTerms = new JsArray();
+								scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromStart);
+								scoreTerms.push(furthArea.w - CellAt((Vector3)passed[z]).distanceFromGoal);
+								scoreTerms.push(furthArea.w - Mathf.Abs(CellAt((Vector3)passed[z]).distanceFromStart - CellAt((Vector3)passed[z]).distanceFromGoal * 2));
+								score = 0;
 								scoreIndex = 0;
-								for (; scoreIndex < savePoints.length; (scoreIndex)++){
-									tt = tt + Convert.ToSingle(savePoints[scoreIndex]);
+								for (; scoreIndex < scoreTerms.length; (scoreIndex)++){
+									score = score + Convert.ToSingle(scoreTerms[scoreIndex]);
 								}
-								if (tt > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, tt);
+								if (score > savePointLog.w) savePointLog = new Vector4(((Vector3)passed[z]).x, ((Vector3)passed[z]).y, ((Vector3)passed[z]).z, score);
 							}
 						}
 						if (savePointLog.w >= 0)
@@ -204,37 +204,37 @@ public partial class Map_Generator : MonoBehaviour
 				y = UnityEngine.Random.Range(1, (mapWidth) / 2);
 				z = 0;
 				for (; z < y; (z)++) {
-					tryFlat = new Vector3(UnityEngine.Random.Range(1, mapWidth - 1), floor, UnityEngine.Random.Range(1, mapWidth - 1));
-					if (!(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsStart) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsGoal) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsSavePoint) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).WayUp) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z).WayDown) && !(CellAt(tryFlat.x + 1, tryFlat.y, tryFlat.z).IsRoom) && !(CellAt(tryFlat.x - 1, tryFlat.y, tryFlat.z).IsRoom) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z + 1).IsRoom) && !(CellAt(tryFlat.x, tryFlat.y, tryFlat.z - 1).IsRoom))if (!(tryFlat.y <= 0)) if (CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsRoom || CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsHugeRoom)
+					roomCell = new Vector3(UnityEngine.Random.Range(1, mapWidth - 1), floor, UnityEngine.Random.Range(1, mapWidth - 1));
+					if (!(CellAt(roomCell.x, roomCell.y, roomCell.z).IsStart) && !(CellAt(roomCell.x, roomCell.y, roomCell.z).IsGoal) && !(CellAt(roomCell.x, roomCell.y, roomCell.z).IsSavePoint) && !(CellAt(roomCell.x, roomCell.y, roomCell.z).WayUp) && !(CellAt(roomCell.x, roomCell.y, roomCell.z).WayDown) && !(CellAt(roomCell.x + 1, roomCell.y, roomCell.z).IsRoom) && !(CellAt(roomCell.x - 1, roomCell.y, roomCell.z).IsRoom) && !(CellAt(roomCell.x, roomCell.y, roomCell.z + 1).IsRoom) && !(CellAt(roomCell.x, roomCell.y, roomCell.z - 1).IsRoom))if (!(roomCell.y <= 0)) if (CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsRoom || CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsHugeRoom)
 {
-						CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsRoom = false;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsRoom = false;
-						CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsHugeRoom = true;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsHugeRoom = true;
-						CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).IsHugeRoomRoof = false;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsHugeRoomFloor = false;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsHugeRoomRoof = true;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis = CellAt(tryFlat.x, tryFlat.y - 1, tryFlat.z).FloorOfThis;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).title = CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis.ToString();
+						CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsRoom = false;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsRoom = false;
+						CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsHugeRoom = true;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsHugeRoom = true;
+						CellAt(roomCell.x, roomCell.y - 1, roomCell.z).IsHugeRoomRoof = false;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsHugeRoomFloor = false;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsHugeRoomRoof = true;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis = CellAt(roomCell.x, roomCell.y - 1, roomCell.z).FloorOfThis;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).title = CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis.ToString();
 					}
 					else {
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsRoom = true;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis = new Vector3(tryFlat.x, tryFlat.y, tryFlat.z);
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).title = CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis.ToString();
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsRoom = true;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis = new Vector3(roomCell.x, roomCell.y, roomCell.z);
+						CellAt(roomCell.x, roomCell.y, roomCell.z).title = CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis.ToString();
 					}
 					else {
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).IsRoom = true;
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis = new Vector3(tryFlat.x, tryFlat.y, tryFlat.z);
-						CellAt(tryFlat.x, tryFlat.y, tryFlat.z).title = CellAt(tryFlat.x, tryFlat.y, tryFlat.z).FloorOfThis.ToString();
+						CellAt(roomCell.x, roomCell.y, roomCell.z).IsRoom = true;
+						CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis = new Vector3(roomCell.x, roomCell.y, roomCell.z);
+						CellAt(roomCell.x, roomCell.y, roomCell.z).title = CellAt(roomCell.x, roomCell.y, roomCell.z).FloorOfThis.ToString();
 					}
 				}
 				(x)++;
 			}
 			floor = 0;
 			for (; floor < mapHeight; (floor)++) {
-				floors = (GameObject)Instantiate(FloorContainer, new Vector3(0, (floor) * partsHeight, 0), Quaternion.Euler(0, 0, 0));
-				floors.transform.parent = transform;
-				floors.name = "Floor" + (floor);
+				floorObject = (GameObject)Instantiate(FloorContainer, new Vector3(0, (floor) * partsHeight, 0), Quaternion.Euler(0, 0, 0));
+				floorObject.transform.parent = transform;
+				floorObject.name = "Floor" + (floor);
 				tryGenerate = 0;
 				for (; tryGenerate < mapWidth; (tryGenerate)++) {
 					z = 0;
@@ -601,7 +601,7 @@ public partial class Map_Generator : MonoBehaviour
 							else {
 								instObj = (GameObject)Instantiate(CellAt(tryGenerate, floor, z).prefab, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, CellAt(tryGenerate, floor, z).Angle, 0));
 							}
-							instObj.transform.parent = floors.transform;
+							instObj.transform.parent = floorObject.transform;
 							CellAt(tryGenerate, floor, z).GeneratedGameObject = instObj;
 							if (!string.IsNullOrEmpty(CellAt(tryGenerate, floor, z).title))instObj.name = CellAt(tryGenerate, floor, z).title;
 						}
@@ -620,7 +620,7 @@ public partial class Map_Generator : MonoBehaviour
 			player.SendMessage("SetHeading", headTmp);
 			Debug.Log("Generate Time " + (Time.realtimeSinceStartup - time));
 		}
-		else if ((bool)WhenThisNotActive){
+		else if (WhenThisNotActive){
 			instObj = (GameObject)Instantiate(WhenThisNotActive, transform.position, Quaternion.Euler(0, 0, 0));
 			instObj.transform.parent = transform;
 		}

@@ -11,16 +11,15 @@ public class EffectData {
 public class EffectSwitcher : MonoBehaviour {
 	public EffectData[] Effects;
 
-	public void SetEffect (string nam) {
+	public void SetEffect (string effectName) {
 		var effectData = Effects;
 		
-		foreach (EffectData dat in effectData) {
-			EffectData effect = dat;
+		foreach (EffectData effect in effectData) {
 			effect.@object.SetActive( false );
 		}
 			
 		for ( int i = 0; i < effectData.Length; i++ )
-			effectData[i].@object.SetActive (effectData[i].name == nam);
+			effectData[i].@object.SetActive (effectData[i].name == effectName);
 	}
 
 	public void OnDisable () {

@@ -33,21 +33,18 @@ public class FillScreen : MonoBehaviour
     {
         currentRate = (Screen.height/defaultRect.height);
         _guiTexture.pixelInset = defaultRect;
-        var td = this._guiTexture.pixelInset;
-        td.height =  defaultRect.height * currentRate;
-        _guiTexture.pixelInset = td;
-        float tsw = defaultRect.width * currentRate;
-        var ts = _guiTexture.pixelInset;
-        ts.width = tsw;
-        this._guiTexture.pixelInset = ts;
+        var heightInset = this._guiTexture.pixelInset;
+        heightInset.height =  defaultRect.height * currentRate;
+        _guiTexture.pixelInset = heightInset;
+        var widthInset = _guiTexture.pixelInset;
+        widthInset.width = defaultRect.width * currentRate;
+        this._guiTexture.pixelInset = widthInset;
        
-        float tx = defaultRect.x * currentRate;
-        var tt = _guiTexture.pixelInset;
-        tt.x = tx;
-        _guiTexture.pixelInset = tt;
-        float ty = defaultRect.y * currentRate;
-        var tux = _guiTexture.pixelInset;
-        tux.y = ty;
-        _guiTexture.pixelInset = tux;
+        var xInset = _guiTexture.pixelInset;
+        xInset.x = defaultRect.x * currentRate;
+        _guiTexture.pixelInset = xInset;
+        var yInset = _guiTexture.pixelInset;
+        yInset.y = defaultRect.y * currentRate;
+        _guiTexture.pixelInset = yInset;
     }
 }

@@ -116,8 +116,8 @@ public class DoorManager : MonoBehaviour
 
         if (Mathf.Abs(Mathf.DeltaAngle(_transform.rotation.eulerAngles.y, targetAngle)) < 1)
     	{
-    		foreach(var ua in navObstacles)
-            ua.enabled = true;
+    		foreach(var obstacle in navObstacles)
+            obstacle.enabled = true;
     		
     		if (doorState == DoorState.Closing)
             {
@@ -130,19 +130,19 @@ public class DoorManager : MonoBehaviour
     			doorState = DoorState.Open;
     		
     		
-    		var closedRot = _transform.rotation;
-    		var closedEuler = closedRot.eulerAngles;
-    		closedEuler.y = targetAngle;
-    		closedRot.eulerAngles = closedEuler;
-    		_transform.rotation = closedRot;
+    		var targetRot = _transform.rotation;
+    		var targetEuler = targetRot.eulerAngles;
+    		targetEuler.y = targetAngle;
+    		targetRot.eulerAngles = targetEuler;
+    		_transform.rotation = targetRot;
         	
         	enabled = false;
     	}
         else
 		{
 		
-		foreach(var ub in navObstacles)
-            ub.enabled = false;
+		foreach(var obstacle in navObstacles)
+            obstacle.enabled = false;
 			
 		if (targetRigid)
 		{
