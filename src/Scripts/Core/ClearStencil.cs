@@ -9,7 +9,7 @@ public class ClearStencil : MonoBehaviour {
 		GL.LoadPixelMatrix();
 		
 		clearMat.SetPass(0);
-		GL.Begin(7);
+		GL.Begin(GL.QUADS);
 		
 		// Clear the stencil buffer to zero
 		GL.Vertex3(0, Screen.height, 0.0f);
