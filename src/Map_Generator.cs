@@ -18,7 +18,7 @@ public partial class Map_Generator : MonoBehaviour
 	{
 		float time;
 		JsArray wayLess;
-		int tryGenerate;
+		int gridX;
 		int z;
 		int x;
 		Vector3 floorStartPos;
@@ -39,18 +39,18 @@ public partial class Map_Generator : MonoBehaviour
 			time = Time.realtimeSinceStartup;
 			wayLess = new JsArray();
 			mapdata = new JsArray(mapWidth);
-			tryGenerate = 0;
-			for (; tryGenerate < mapWidth; (tryGenerate)++) {
-				((JsArray)mapdata)[tryGenerate] = new JsArray(mapHeight);
+			gridX = 0;
+			for (; gridX < mapWidth; (gridX)++) {
+				((JsArray)mapdata)[gridX] = new JsArray(mapHeight);
 				z = 0;
 				for (; z < mapHeight; (z)++) {
-					((JsArray)((JsArray)mapdata)[tryGenerate])[z] = new JsArray(mapWidth);
+					((JsArray)((JsArray)mapdata)[gridX])[z] = new JsArray(mapWidth);
 					x = 0;
 					for (; x < mapWidth; (x)++) {
-						((JsArray)((JsArray)((JsArray)mapdata)[tryGenerate])[z])[x] = new celldata();
-						CellAt(tryGenerate, z, x).pos = new Vector3((tryGenerate) * partsWidth, (z) * partsHeight, (x) * partsWidth);
-						CellAt(tryGenerate, z, x).Grid = new Vector3(tryGenerate, z, x);
-						CellAt(tryGenerate, z, x).IsHugeRoomFloor = true;
+						((JsArray)((JsArray)((JsArray)mapdata)[gridX])[z])[x] = new celldata();
+						CellAt(gridX, z, x).pos = new Vector3((gridX) * partsWidth, (z) * partsHeight, (x) * partsWidth);
+						CellAt(gridX, z, x).Grid = new Vector3(gridX, z, x);
+						CellAt(gridX, z, x).IsHugeRoomFloor = true;
 					}
 				}
 			}
@@ -235,375 +235,375 @@ public partial class Map_Generator : MonoBehaviour
 				floorObject = (GameObject)Instantiate(FloorContainer, new Vector3(0, (floor) * partsHeight, 0), Quaternion.Euler(0, 0, 0));
 				floorObject.transform.parent = transform;
 				floorObject.name = "Floor" + (floor);
-				tryGenerate = 0;
-				for (; tryGenerate < mapWidth; (tryGenerate)++) {
+				gridX = 0;
+				for (; gridX < mapWidth; (gridX)++) {
 					z = 0;
 					for (; z < mapWidth; (z)++) {
-						if (CellAt(tryGenerate, floor, z).IsStart)
+						if (CellAt(gridX, floor, z).IsStart)
 {
-							if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+							if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = start;
-								CellAt(tryGenerate, floor, z).Angle = 0;
+								CellAt(gridX, floor, z).prefab = start;
+								CellAt(gridX, floor, z).Angle = 0;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = start;
-								CellAt(tryGenerate, floor, z).Angle = 90;
+								CellAt(gridX, floor, z).prefab = start;
+								CellAt(gridX, floor, z).Angle = 90;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = start;
-								CellAt(tryGenerate, floor, z).Angle = 180;
+								CellAt(gridX, floor, z).prefab = start;
+								CellAt(gridX, floor, z).Angle = 180;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 							{
-								CellAt(tryGenerate, floor, z).prefab = start;
-								CellAt(tryGenerate, floor, z).Angle = -90;
+								CellAt(gridX, floor, z).prefab = start;
+								CellAt(gridX, floor, z).Angle = -90;
 							}
 						}
-						else if ((CellAt(tryGenerate, floor, z).IsSavePoint))
+						else if ((CellAt(gridX, floor, z).IsSavePoint))
 {
-							if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+							if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = savePoint;
-								CellAt(tryGenerate, floor, z).Angle = 0;
+								CellAt(gridX, floor, z).prefab = savePoint;
+								CellAt(gridX, floor, z).Angle = 0;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = savePoint;
-								CellAt(tryGenerate, floor, z).Angle = 90;
+								CellAt(gridX, floor, z).prefab = savePoint;
+								CellAt(gridX, floor, z).Angle = 90;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = savePoint;
-								CellAt(tryGenerate, floor, z).Angle = 180;
+								CellAt(gridX, floor, z).prefab = savePoint;
+								CellAt(gridX, floor, z).Angle = 180;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 							{
-								CellAt(tryGenerate, floor, z).prefab = savePoint;
-								CellAt(tryGenerate, floor, z).Angle = -90;
+								CellAt(gridX, floor, z).prefab = savePoint;
+								CellAt(gridX, floor, z).Angle = -90;
 							}
 						}
-						else if ((CellAt(tryGenerate, floor, z).IsGoal))
+						else if ((CellAt(gridX, floor, z).IsGoal))
 {
-							if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+							if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = goal;
-								CellAt(tryGenerate, floor, z).Angle = 0;
+								CellAt(gridX, floor, z).prefab = goal;
+								CellAt(gridX, floor, z).Angle = 0;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = goal;
-								CellAt(tryGenerate, floor, z).Angle = 90;
+								CellAt(gridX, floor, z).prefab = goal;
+								CellAt(gridX, floor, z).Angle = 90;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = goal;
-								CellAt(tryGenerate, floor, z).Angle = 180;
+								CellAt(gridX, floor, z).prefab = goal;
+								CellAt(gridX, floor, z).Angle = 180;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 							{
-								CellAt(tryGenerate, floor, z).prefab = goal;
-								CellAt(tryGenerate, floor, z).Angle = -90;
+								CellAt(gridX, floor, z).prefab = goal;
+								CellAt(gridX, floor, z).Angle = -90;
 							}
 						}
-						else if ((CellAt(tryGenerate, floor, z).WayUp))if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+						else if ((CellAt(gridX, floor, z).WayUp))if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = StiarUp;
-								CellAt(tryGenerate, floor, z).Angle = 0;
+								CellAt(gridX, floor, z).prefab = StiarUp;
+								CellAt(gridX, floor, z).Angle = 0;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = StiarUp;
-								CellAt(tryGenerate, floor, z).Angle = 90;
+								CellAt(gridX, floor, z).prefab = StiarUp;
+								CellAt(gridX, floor, z).Angle = 90;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = StiarUp;
-								CellAt(tryGenerate, floor, z).Angle = 180;
+								CellAt(gridX, floor, z).prefab = StiarUp;
+								CellAt(gridX, floor, z).Angle = 180;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 							{
-								CellAt(tryGenerate, floor, z).prefab = StiarUp;
-								CellAt(tryGenerate, floor, z).Angle = -90;
+								CellAt(gridX, floor, z).prefab = StiarUp;
+								CellAt(gridX, floor, z).Angle = -90;
 							}
 							else {
-								CellAt(tryGenerate, floor, z).prefab = null;
-								CellAt(tryGenerate, floor, z).Angle = 0;
+								CellAt(gridX, floor, z).prefab = null;
+								CellAt(gridX, floor, z).Angle = 0;
 							}
-						else if ((CellAt(tryGenerate, floor, z).WayDown))
+						else if ((CellAt(gridX, floor, z).WayDown))
 {
-							if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+							if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = StiarDown;
-								CellAt(tryGenerate, floor, z).Angle = 0;
+								CellAt(gridX, floor, z).prefab = StiarDown;
+								CellAt(gridX, floor, z).Angle = 0;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = StiarDown;
-								CellAt(tryGenerate, floor, z).Angle = 90;
+								CellAt(gridX, floor, z).prefab = StiarDown;
+								CellAt(gridX, floor, z).Angle = 90;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = StiarDown;
-								CellAt(tryGenerate, floor, z).Angle = 180;
+								CellAt(gridX, floor, z).prefab = StiarDown;
+								CellAt(gridX, floor, z).Angle = 180;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+							else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 							{
-								CellAt(tryGenerate, floor, z).prefab = StiarDown;
-								CellAt(tryGenerate, floor, z).Angle = -90;
+								CellAt(gridX, floor, z).prefab = StiarDown;
+								CellAt(gridX, floor, z).Angle = -90;
 							}
 						}
-						else if ((CellAt(tryGenerate, floor, z).IsHugeRoom))if (CellAt(tryGenerate, floor, z).IsHugeRoomFloor)
+						else if ((CellAt(gridX, floor, z).IsHugeRoom))if (CellAt(gridX, floor, z).IsHugeRoomFloor)
 							{
-								CellAt(tryGenerate, floor, z).prefab = HugeRoomFloor;
+								CellAt(gridX, floor, z).prefab = HugeRoomFloor;
 							}
-							else if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+							else if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 							{
-								CellAt(tryGenerate, floor, z).prefab = HugeRoomBridge;
-								CellAt(tryGenerate, floor, z).Angle = 0;
+								CellAt(gridX, floor, z).prefab = HugeRoomBridge;
+								CellAt(gridX, floor, z).Angle = 0;
 							}
-							else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+							else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 							{
-								CellAt(tryGenerate, floor, z).prefab = HugeRoomBridge;
-								CellAt(tryGenerate, floor, z).Angle = 90;
+								CellAt(gridX, floor, z).prefab = HugeRoomBridge;
+								CellAt(gridX, floor, z).Angle = 90;
 							}
 							else {
-								CellAt(tryGenerate, floor, z).prefab = HugeRoomCatWalk;
-								CellAt(tryGenerate, floor, z).Angle = 0;
+								CellAt(gridX, floor, z).prefab = HugeRoomCatWalk;
+								CellAt(gridX, floor, z).Angle = 0;
 							}
-						else if ((CellAt(tryGenerate, floor, z).IsRoom))CellAt(tryGenerate, floor, z).prefab = BigRoom;
-						else if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+						else if ((CellAt(gridX, floor, z).IsRoom))CellAt(gridX, floor, z).prefab = BigRoom;
+						else if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 						{
-							CellAt(tryGenerate, floor, z).prefab = stop;
-							CellAt(tryGenerate, floor, z).Angle = 0;
+							CellAt(gridX, floor, z).prefab = stop;
+							CellAt(gridX, floor, z).Angle = 0;
 						}
-						else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+						else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 						{
-							CellAt(tryGenerate, floor, z).prefab = stop;
-							CellAt(tryGenerate, floor, z).Angle = 90;
+							CellAt(gridX, floor, z).prefab = stop;
+							CellAt(gridX, floor, z).Angle = 90;
 						}
-						else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+						else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 						{
-							CellAt(tryGenerate, floor, z).prefab = stop;
-							CellAt(tryGenerate, floor, z).Angle = 180;
+							CellAt(gridX, floor, z).prefab = stop;
+							CellAt(gridX, floor, z).Angle = 180;
 						}
-						else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+						else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 						{
-							CellAt(tryGenerate, floor, z).prefab = stop;
-							CellAt(tryGenerate, floor, z).Angle = -90;
+							CellAt(gridX, floor, z).prefab = stop;
+							CellAt(gridX, floor, z).Angle = -90;
 						}
-						else if (CellAt(tryGenerate, floor, z).WayNorth && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && !(CellAt(tryGenerate, floor, z).WayWest))
+						else if (CellAt(gridX, floor, z).WayNorth && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && !(CellAt(gridX, floor, z).WayWest))
 						{
-							CellAt(tryGenerate, floor, z).prefab = curve;
-							CellAt(tryGenerate, floor, z).Angle = 90;
+							CellAt(gridX, floor, z).prefab = curve;
+							CellAt(gridX, floor, z).Angle = 90;
 						}
-						else if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+						else if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 						{
-							CellAt(tryGenerate, floor, z).prefab = straight;
-							CellAt(tryGenerate, floor, z).Angle = 0;
+							CellAt(gridX, floor, z).prefab = straight;
+							CellAt(gridX, floor, z).Angle = 0;
 						}
-						else if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+						else if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 						{
-							CellAt(tryGenerate, floor, z).prefab = curve;
-							CellAt(tryGenerate, floor, z).Angle = 0;
+							CellAt(gridX, floor, z).prefab = curve;
+							CellAt(gridX, floor, z).Angle = 0;
 						}
-						else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+						else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 						{
-							CellAt(tryGenerate, floor, z).prefab = curve;
-							CellAt(tryGenerate, floor, z).Angle = 180;
+							CellAt(gridX, floor, z).prefab = curve;
+							CellAt(gridX, floor, z).Angle = 180;
 						}
-						else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+						else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 						{
-							CellAt(tryGenerate, floor, z).prefab = straight;
-							CellAt(tryGenerate, floor, z).Angle = 90;
+							CellAt(gridX, floor, z).prefab = straight;
+							CellAt(gridX, floor, z).Angle = 90;
 						}
-						else if (!(CellAt(tryGenerate, floor, z).WayNorth) && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && CellAt(tryGenerate, floor, z).WayWest)
+						else if (!(CellAt(gridX, floor, z).WayNorth) && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && CellAt(gridX, floor, z).WayWest)
 						{
-							CellAt(tryGenerate, floor, z).prefab = curve;
-							CellAt(tryGenerate, floor, z).Angle = -90;
+							CellAt(gridX, floor, z).prefab = curve;
+							CellAt(gridX, floor, z).Angle = -90;
 						}
-						else if (!(CellAt(tryGenerate, floor, z).WayNorth) && CellAt(tryGenerate, floor, z).WayEast && CellAt(tryGenerate, floor, z).WaySouth && CellAt(tryGenerate, floor, z).WayWest)
+						else if (!(CellAt(gridX, floor, z).WayNorth) && CellAt(gridX, floor, z).WayEast && CellAt(gridX, floor, z).WaySouth && CellAt(gridX, floor, z).WayWest)
 						{
-							CellAt(tryGenerate, floor, z).prefab = threeWay;
-							CellAt(tryGenerate, floor, z).Angle = -90;
+							CellAt(gridX, floor, z).prefab = threeWay;
+							CellAt(gridX, floor, z).Angle = -90;
 						}
-						else if (CellAt(tryGenerate, floor, z).WayNorth && !(CellAt(tryGenerate, floor, z).WayEast) && CellAt(tryGenerate, floor, z).WaySouth && CellAt(tryGenerate, floor, z).WayWest)
+						else if (CellAt(gridX, floor, z).WayNorth && !(CellAt(gridX, floor, z).WayEast) && CellAt(gridX, floor, z).WaySouth && CellAt(gridX, floor, z).WayWest)
 						{
-							CellAt(tryGenerate, floor, z).prefab = threeWay;
-							CellAt(tryGenerate, floor, z).Angle = 0;
+							CellAt(gridX, floor, z).prefab = threeWay;
+							CellAt(gridX, floor, z).Angle = 0;
 						}
-						else if (CellAt(tryGenerate, floor, z).WayNorth && CellAt(tryGenerate, floor, z).WayEast && !(CellAt(tryGenerate, floor, z).WaySouth) && CellAt(tryGenerate, floor, z).WayWest)
+						else if (CellAt(gridX, floor, z).WayNorth && CellAt(gridX, floor, z).WayEast && !(CellAt(gridX, floor, z).WaySouth) && CellAt(gridX, floor, z).WayWest)
 						{
-							CellAt(tryGenerate, floor, z).prefab = threeWay;
-							CellAt(tryGenerate, floor, z).Angle = 90;
+							CellAt(gridX, floor, z).prefab = threeWay;
+							CellAt(gridX, floor, z).Angle = 90;
 						}
-						else if (CellAt(tryGenerate, floor, z).WayNorth && CellAt(tryGenerate, floor, z).WayEast && CellAt(tryGenerate, floor, z).WaySouth && !(CellAt(tryGenerate, floor, z).WayWest))
+						else if (CellAt(gridX, floor, z).WayNorth && CellAt(gridX, floor, z).WayEast && CellAt(gridX, floor, z).WaySouth && !(CellAt(gridX, floor, z).WayWest))
 						{
-							CellAt(tryGenerate, floor, z).prefab = threeWay;
-							CellAt(tryGenerate, floor, z).Angle = 180;
+							CellAt(gridX, floor, z).prefab = threeWay;
+							CellAt(gridX, floor, z).Angle = 180;
 						}
-						else if (CellAt(tryGenerate, floor, z).WayNorth && CellAt(tryGenerate, floor, z).WayEast && CellAt(tryGenerate, floor, z).WaySouth && CellAt(tryGenerate, floor, z).WayWest)
+						else if (CellAt(gridX, floor, z).WayNorth && CellAt(gridX, floor, z).WayEast && CellAt(gridX, floor, z).WaySouth && CellAt(gridX, floor, z).WayWest)
 						{
-							CellAt(tryGenerate, floor, z).prefab = fourWay;
-							CellAt(tryGenerate, floor, z).Angle = 0;
+							CellAt(gridX, floor, z).prefab = fourWay;
+							CellAt(gridX, floor, z).Angle = 0;
 						}
 						else {
-							CellAt(tryGenerate, floor, z).prefab = null;
-							CellAt(tryGenerate, floor, z).Angle = 0;
+							CellAt(gridX, floor, z).prefab = null;
+							CellAt(gridX, floor, z).Angle = 0;
 						}
 						instObj = null;
-						if ((CellAt(tryGenerate, floor, z).prefab))
+						if ((CellAt(gridX, floor, z).prefab))
 {
-							if (CellAt(tryGenerate, floor, z).IsHugeRoom)
+							if (CellAt(gridX, floor, z).IsHugeRoom)
 							{
-								instObj = (GameObject)Instantiate(CellAt(tryGenerate, floor, z).prefab, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, CellAt(tryGenerate, floor, z).Angle, 0));
+								instObj = (GameObject)Instantiate(CellAt(gridX, floor, z).prefab, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, CellAt(gridX, floor, z).Angle, 0));
 								GameObject partObj;
 								partObj = null;
-								if (CellAt(tryGenerate, floor, z).IsHugeRoomRoof)
+								if (CellAt(gridX, floor, z).IsHugeRoomRoof)
 								{
-									partObj = (GameObject)Instantiate(HugeRoomRoof, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 180, 0));
+									partObj = (GameObject)Instantiate(HugeRoomRoof, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 180, 0));
 									partObj.transform.parent = instObj.transform;
-									if (CellAt(tryGenerate, floor, z).WayNorth)
+									if (CellAt(gridX, floor, z).WayNorth)
 									{
-										partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 180, 0));
+										partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 180, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 									else
 {
-										partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 180, 0));
+										partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 180, 0));
 										partObj.transform.parent = instObj.transform;
 									}
-									if (CellAt(tryGenerate, floor, z).WayEast)
+									if (CellAt(gridX, floor, z).WayEast)
 									{
-										partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, -90, 0));
+										partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, -90, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 									else
 {
-										partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, -90, 0));
+										partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, -90, 0));
 										partObj.transform.parent = instObj.transform;
 									}
-									if (CellAt(tryGenerate, floor, z).WayWest)
+									if (CellAt(gridX, floor, z).WayWest)
 									{
-										partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 90, 0));
+										partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 90, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 									else
 {
-										partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 90, 0));
+										partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 90, 0));
 										partObj.transform.parent = instObj.transform;
 									}
-									if (CellAt(tryGenerate, floor, z).WaySouth)
+									if (CellAt(gridX, floor, z).WaySouth)
 									{
-										partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 0, 0));
+										partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 0, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 									else
 {
-										partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 0, 0));
+										partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 0, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 								}
 								else
 {
-									if (CellAt(tryGenerate, floor, z).WayNorth)
+									if (CellAt(gridX, floor, z).WayNorth)
 									{
-										partObj = (GameObject)Instantiate(HugeRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 180, 0));
+										partObj = (GameObject)Instantiate(HugeRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 180, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 									else
 {
-										partObj = (GameObject)Instantiate(HugeRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 180, 0));
+										partObj = (GameObject)Instantiate(HugeRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 180, 0));
 										partObj.transform.parent = instObj.transform;
 									}
-									if (CellAt(tryGenerate, floor, z).WayEast)
+									if (CellAt(gridX, floor, z).WayEast)
 									{
-										partObj = (GameObject)Instantiate(HugeRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, -90, 0));
+										partObj = (GameObject)Instantiate(HugeRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, -90, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 									else
 {
-										partObj = (GameObject)Instantiate(HugeRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, -90, 0));
+										partObj = (GameObject)Instantiate(HugeRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, -90, 0));
 										partObj.transform.parent = instObj.transform;
 									}
-									if (CellAt(tryGenerate, floor, z).WayWest)
+									if (CellAt(gridX, floor, z).WayWest)
 									{
-										partObj = (GameObject)Instantiate(HugeRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 90, 0));
+										partObj = (GameObject)Instantiate(HugeRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 90, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 									else
 {
-										partObj = (GameObject)Instantiate(HugeRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 90, 0));
+										partObj = (GameObject)Instantiate(HugeRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 90, 0));
 										partObj.transform.parent = instObj.transform;
 									}
-									if (CellAt(tryGenerate, floor, z).WaySouth)
+									if (CellAt(gridX, floor, z).WaySouth)
 									{
-										partObj = (GameObject)Instantiate(HugeRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 0, 0));
+										partObj = (GameObject)Instantiate(HugeRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 0, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 									else
 {
-										partObj = (GameObject)Instantiate(HugeRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 0, 0));
+										partObj = (GameObject)Instantiate(HugeRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 0, 0));
 										partObj.transform.parent = instObj.transform;
 									}
 								}
 							}
-							else if (CellAt(tryGenerate, floor, z).IsRoom)
+							else if (CellAt(gridX, floor, z).IsRoom)
 {
-								instObj = (GameObject)Instantiate(CellAt(tryGenerate, floor, z).prefab, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, CellAt(tryGenerate, floor, z).Angle, 0));
+								instObj = (GameObject)Instantiate(CellAt(gridX, floor, z).prefab, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, CellAt(gridX, floor, z).Angle, 0));
 								GameObject partObj;
 								partObj = null;
-								partObj = (GameObject)Instantiate(HugeRoomRoof, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 180, 0));
+								partObj = (GameObject)Instantiate(HugeRoomRoof, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 180, 0));
 								partObj.transform.parent = instObj.transform;
-								if (CellAt(tryGenerate, floor, z).WayNorth)
+								if (CellAt(gridX, floor, z).WayNorth)
 								{
-									partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 180, 0));
+									partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 180, 0));
 									partObj.transform.parent = instObj.transform;
 								}
 								else
 {
-									partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 180, 0));
+									partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 180, 0));
 									partObj.transform.parent = instObj.transform;
 								}
-								if (CellAt(tryGenerate, floor, z).WayEast)
+								if (CellAt(gridX, floor, z).WayEast)
 								{
-									partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, -90, 0));
+									partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, -90, 0));
 									partObj.transform.parent = instObj.transform;
 								}
 								else
 {
-									partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, -90, 0));
+									partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, -90, 0));
 									partObj.transform.parent = instObj.transform;
 								}
-								if (CellAt(tryGenerate, floor, z).WayWest)
+								if (CellAt(gridX, floor, z).WayWest)
 								{
-									partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 90, 0));
+									partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 90, 0));
 									partObj.transform.parent = instObj.transform;
 								}
 								else
 {
-									partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 90, 0));
+									partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 90, 0));
 									partObj.transform.parent = instObj.transform;
 								}
-								if (CellAt(tryGenerate, floor, z).WaySouth)
+								if (CellAt(gridX, floor, z).WaySouth)
 								{
-									partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 0, 0));
+									partObj = (GameObject)Instantiate(BigRoomDoor, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 0, 0));
 									partObj.transform.parent = instObj.transform;
 								}
 								else
 {
-									partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, 0, 0));
+									partObj = (GameObject)Instantiate(BigRoomWall, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, 0, 0));
 									partObj.transform.parent = instObj.transform;
 								}
 							}
 							else {
-								instObj = (GameObject)Instantiate(CellAt(tryGenerate, floor, z).prefab, transform.position + CellAt(tryGenerate, floor, z).pos, Quaternion.Euler(0, CellAt(tryGenerate, floor, z).Angle, 0));
+								instObj = (GameObject)Instantiate(CellAt(gridX, floor, z).prefab, transform.position + CellAt(gridX, floor, z).pos, Quaternion.Euler(0, CellAt(gridX, floor, z).Angle, 0));
 							}
 							instObj.transform.parent = floorObject.transform;
-							CellAt(tryGenerate, floor, z).GeneratedGameObject = instObj;
-							if (!string.IsNullOrEmpty(CellAt(tryGenerate, floor, z).title))instObj.name = CellAt(tryGenerate, floor, z).title;
+							CellAt(gridX, floor, z).GeneratedGameObject = instObj;
+							if (!string.IsNullOrEmpty(CellAt(gridX, floor, z).title))instObj.name = CellAt(gridX, floor, z).title;
 						}
 					}
 				}
