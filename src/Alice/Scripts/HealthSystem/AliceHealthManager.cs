@@ -197,55 +197,55 @@ public class AliceHealthManager : HealthManager
             }
             else
             {
-                PartDamage a = new PartDamage(DamageParts.Head, 0, 0, Camera.main.transform.position);
-                a.type = DamageType.StompMelee;
-                a.Damage = 10;
+                PartDamage testDamage = new PartDamage(DamageParts.Head, 0, 0, Camera.main.transform.position);
+                testDamage.type = DamageType.StompMelee;
+                testDamage.Damage = 10;
                 if (Input.GetKey("left alt"))
                 {
-                    a.Penetrate = 1;
-                    a.Damage = 80;
-                    a.type = DamageType.Bullet;
+                    testDamage.Penetrate = 1;
+                    testDamage.Damage = 80;
+                    testDamage.type = DamageType.Bullet;
                 }
                 else if (Input.GetKey("left ctrl"))
                 {
-                    a.Penetrate = 10;
-                    a.type = DamageType.Bullet;
-                    a.Damage = 20000;
+                    testDamage.Penetrate = 10;
+                    testDamage.type = DamageType.Bullet;
+                    testDamage.Damage = 20000;
                 }
                 if (Input.GetKeyDown(KeyCode.KeypadDivide))
                 {
-                    a.Target = DamageParts.Head;
-                    ApplyPartDamage(a);
+                    testDamage.Target = DamageParts.Head;
+                    ApplyPartDamage(testDamage);
                 }
                 if (Input.GetKeyDown(KeyCode.Keypad8))
                 {
-                    a.Target = DamageParts.UpBody;
-                    ApplyPartDamage(a);
+                    testDamage.Target = DamageParts.UpBody;
+                    ApplyPartDamage(testDamage);
                 }
                 if (Input.GetKeyDown(KeyCode.Keypad7))
                 {
-                    a.Target = DamageParts.LeftArm;
-                    ApplyPartDamage(a);
+                    testDamage.Target = DamageParts.LeftArm;
+                    ApplyPartDamage(testDamage);
                 }
                 if (Input.GetKeyDown(KeyCode.Keypad9))
                 {
-                    a.Target = DamageParts.RightArm;
-                    ApplyPartDamage(a);
+                    testDamage.Target = DamageParts.RightArm;
+                    ApplyPartDamage(testDamage);
                 }
                 if (Input.GetKeyDown(KeyCode.Keypad4))
                 {
-                    a.Target = DamageParts.LeftLeg;
-                    ApplyPartDamage(a);
+                    testDamage.Target = DamageParts.LeftLeg;
+                    ApplyPartDamage(testDamage);
                 }
                 if (Input.GetKeyDown(KeyCode.Keypad6))
                 {
-                    a.Target = DamageParts.RightLeg;
-                    ApplyPartDamage(a);
+                    testDamage.Target = DamageParts.RightLeg;
+                    ApplyPartDamage(testDamage);
                 }
                 if (Input.GetKeyDown(KeyCode.Keypad5))
                 {
-                    a.Target = DamageParts.DownBody;
-                    ApplyPartDamage(a);
+                    testDamage.Target = DamageParts.DownBody;
+                    ApplyPartDamage(testDamage);
                 }
             }
         }
@@ -829,93 +829,93 @@ public class AliceHealthManager : HealthManager
 
     public override void SetInitialize(string initMessage)
     {
-        char[] arrays = null;
-        char[] arrays2 = null;
-        arrays = new char[1] { char.Parse(",") };
-        arrays2 = new char[1] { char.Parse("=") };
-        string[] _data = initMessage.Split(arrays);
-        for (int i = 0; i < _data.Length; i++)
+        char[] entrySeparator = null;
+        char[] valueSeparator = null;
+        entrySeparator = new char[1] { char.Parse(",") };
+        valueSeparator = new char[1] { char.Parse("=") };
+        string[] entries = initMessage.Split(entrySeparator);
+        for (int i = 0; i < entries.Length; i++)
         {
-            string[] _data2 = _data[i].Split(arrays2);
-            if (_data2[0] == "BloodAmount") bloodAmount = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "HeartBeat") heartBeat = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "leftArmHP")
+            string[] pair = entries[i].Split(valueSeparator);
+            if (pair[0] == "BloodAmount") bloodAmount = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "HeartBeat") heartBeat = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "leftArmHP")
             {
-                entireHealthData.ArmLeft.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.ArmLeft.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.ArmLeft.health <= -entireHealthData.ArmLeft.healthMax / 2)
                     entireHealthData.ArmLeft.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "rightArmHP")
+            if (pair[0] == "rightArmHP")
             {
-                entireHealthData.ArmRight.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.ArmRight.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.ArmRight.health <= -entireHealthData.ArmRight.healthMax / 2)
                     entireHealthData.ArmRight.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "leftLegHP")
+            if (pair[0] == "leftLegHP")
             {
-                entireHealthData.LegLeft.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.LegLeft.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.LegLeft.health <= -entireHealthData.LegLeft.healthMax / 2)
                     entireHealthData.LegLeft.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "rightLegHP")
+            if (pair[0] == "rightLegHP")
             {
-                entireHealthData.LegRight.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.LegRight.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.LegRight.health <= -entireHealthData.LegRight.healthMax / 2)
                     entireHealthData.LegRight.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "UpBodyHP")
+            if (pair[0] == "UpBodyHP")
             {
-                entireHealthData.BodyUp.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.BodyUp.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.BodyUp.health <= -entireHealthData.BodyUp.healthMax / 2)
                     entireHealthData.BodyUp.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "DownBodyHP")
+            if (pair[0] == "DownBodyHP")
             {
-                entireHealthData.BodyDown.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.BodyDown.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.BodyDown.health <= -entireHealthData.BodyDown.healthMax / 2)
                     entireHealthData.BodyDown.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "HeadHP")
+            if (pair[0] == "HeadHP")
             {
-                entireHealthData.Head.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.Head.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.Head.health <= -entireHealthData.Head.healthMax / 2)
                     entireHealthData.Head.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "BrainHP")
+            if (pair[0] == "BrainHP")
             {
-                entireHealthData.Brain.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.Brain.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.Brain.health <= -entireHealthData.Brain.healthMax / 2)
                     entireHealthData.Brain.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "ChestHP")
+            if (pair[0] == "ChestHP")
             {
-                entireHealthData.Chest.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.Chest.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.Chest.health <= -entireHealthData.Chest.healthMax / 2)
                     entireHealthData.Chest.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "StomachHP")
+            if (pair[0] == "StomachHP")
             {
-                entireHealthData.Stomach.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.Stomach.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.Stomach.health <= -entireHealthData.Stomach.healthMax / 2)
                     entireHealthData.Stomach.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "HeartHP")
+            if (pair[0] == "HeartHP")
             {
-                entireHealthData.Heart.health = UnityBuiltins.parseFloat(_data2[1]);
+                entireHealthData.Heart.health = UnityBuiltins.parseFloat(pair[1]);
                 if (entireHealthData.Heart.health <= -entireHealthData.Heart.healthMax / 2)
                     entireHealthData.Heart.state = PartBodyStat.Unrecoverable;
             }
-            if (_data2[0] == "leftArmBleeding") entireHealthData.ArmLeft.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "rightArmBleeding") entireHealthData.ArmRight.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "leftLegBleeding") entireHealthData.LegLeft.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "rightLegBleeding") entireHealthData.LegRight.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "UpBodyBleeding") entireHealthData.BodyUp.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "DownBodyBleeding") entireHealthData.BodyDown.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "HeadBleeding") entireHealthData.Head.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "BrainBleeding") entireHealthData.Brain.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "ChestBleeding") entireHealthData.Chest.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "StomachBleeding") entireHealthData.Stomach.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
-            if (_data2[0] == "HeartBleeding") entireHealthData.Heart.nowBleeding = UnityBuiltins.parseFloat(_data2[1]);
+            if (pair[0] == "leftArmBleeding") entireHealthData.ArmLeft.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "rightArmBleeding") entireHealthData.ArmRight.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "leftLegBleeding") entireHealthData.LegLeft.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "rightLegBleeding") entireHealthData.LegRight.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "UpBodyBleeding") entireHealthData.BodyUp.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "DownBodyBleeding") entireHealthData.BodyDown.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "HeadBleeding") entireHealthData.Head.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "BrainBleeding") entireHealthData.Brain.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "ChestBleeding") entireHealthData.Chest.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "StomachBleeding") entireHealthData.Stomach.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
+            if (pair[0] == "HeartBleeding") entireHealthData.Heart.nowBleeding = UnityBuiltins.parseFloat(pair[1]);
             BroadcastMessage("UpdateAllDamageTexture");
         }
     }
@@ -1075,59 +1075,59 @@ public class AliceHealthManager : HealthManager
 
     public override FPSSaveData GetSaveData()
     {
-        AliceHealthSaveData a = new AliceHealthSaveData();
-        a.isDead = isDead;
+        AliceHealthSaveData saveData = new AliceHealthSaveData();
+        saveData.isDead = isDead;
 
-        a.Stamina = Stamina;
-        a.bloodAmount = bloodAmount;
-        a.breathSpeed = breathSpeed;
-        a.bloodQuality = bloodQuality;
-        a.bloodO2Rate = bloodO2Rate;
-        a.o2Quality = o2Quality;
-        a.heartBeat = heartBeat;
+        saveData.Stamina = Stamina;
+        saveData.bloodAmount = bloodAmount;
+        saveData.breathSpeed = breathSpeed;
+        saveData.bloodQuality = bloodQuality;
+        saveData.bloodO2Rate = bloodO2Rate;
+        saveData.o2Quality = o2Quality;
+        saveData.heartBeat = heartBeat;
 
-        a.hemorrhagicShock = hemorrhagicShock;
-        a.concussion = concussion;
-        a.concussionRecoverTime = concussionRecoverTime;
+        saveData.hemorrhagicShock = hemorrhagicShock;
+        saveData.concussion = concussion;
+        saveData.concussionRecoverTime = concussionRecoverTime;
 
-        a.lowO2 = lowO2;
-        a.noO2 = noO2;
-        a.noO2Time = noO2Time;
-        a.heartBeatStop = heartBeatStop;
+        saveData.lowO2 = lowO2;
+        saveData.noO2 = noO2;
+        saveData.noO2Time = noO2Time;
+        saveData.heartBeatStop = heartBeatStop;
 
-        a.heavyBleedTime = heavyBleedTime;
-        a.hemorrhagicShockTime = hemorrhagicShockTime;
-        a.currentVisible = currentVisible;
-        a.entireHealthSaveData = new EntireHealthSaveData(entireHealthData);
-        return a;
+        saveData.heavyBleedTime = heavyBleedTime;
+        saveData.hemorrhagicShockTime = hemorrhagicShockTime;
+        saveData.currentVisible = currentVisible;
+        saveData.entireHealthSaveData = new EntireHealthSaveData(entireHealthData);
+        return saveData;
     }
 
     public override void LoadSaveData(FPSSaveData dat)
     {
-        AliceHealthSaveData a = dat as AliceHealthSaveData;
-        isDead = a.isDead;
+        AliceHealthSaveData saveData = dat as AliceHealthSaveData;
+        isDead = saveData.isDead;
 
-        Stamina = a.Stamina;
-        bloodAmount = a.bloodAmount;
-        breathSpeed = a.breathSpeed;
-        bloodQuality = a.bloodQuality;
-        bloodO2Rate = a.bloodO2Rate;
-        o2Quality = a.o2Quality;
-        heartBeat = a.heartBeat;
+        Stamina = saveData.Stamina;
+        bloodAmount = saveData.bloodAmount;
+        breathSpeed = saveData.breathSpeed;
+        bloodQuality = saveData.bloodQuality;
+        bloodO2Rate = saveData.bloodO2Rate;
+        o2Quality = saveData.o2Quality;
+        heartBeat = saveData.heartBeat;
 
-        hemorrhagicShock = a.hemorrhagicShock;
-        concussion = a.concussion;
-        concussionRecoverTime = a.concussionRecoverTime;
+        hemorrhagicShock = saveData.hemorrhagicShock;
+        concussion = saveData.concussion;
+        concussionRecoverTime = saveData.concussionRecoverTime;
 
-        lowO2 = a.lowO2;
-        noO2 = a.noO2;
-        noO2Time = a.noO2Time;
-        heartBeatStop = a.heartBeatStop;
+        lowO2 = saveData.lowO2;
+        noO2 = saveData.noO2;
+        noO2Time = saveData.noO2Time;
+        heartBeatStop = saveData.heartBeatStop;
 
-        heavyBleedTime = a.heavyBleedTime;
-        hemorrhagicShockTime = a.hemorrhagicShockTime;
-        currentVisible = a.currentVisible;
-        entireHealthData.LoadDat(a.entireHealthSaveData);
+        heavyBleedTime = saveData.heavyBleedTime;
+        hemorrhagicShockTime = saveData.hemorrhagicShockTime;
+        currentVisible = saveData.currentVisible;
+        entireHealthData.LoadDat(saveData.entireHealthSaveData);
 
         BroadcastMessage("UpdateAllDamageTexture");
         BroadcastMessage("BreakSomePart");
